@@ -1,0 +1,7 @@
+namespace keydepositor.eMCT2
+{
+    /// <summary>
+    /// Handler for internal data read notifications.
+    /// </summary>
+    public delegate void DataReadInternalEventHandler(DataReadInternalEventArgs e);
+}

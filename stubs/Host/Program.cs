@@ -1,0 +1,37 @@
+// Host example: the only start. Does the Android host's part and no more: chooses the data folder,
+// loads the app, starts its [Activity(MainLauncher = true)] and gives a person the screen as text
+// and a way to touch it (commands: see HostShell.Help).
+using System;
+using System.Reflection;
+using Android.Runtime;
+
+namespace keydepositor.Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            string data = args.Length > 1 && args[0] == "--data" ? args[1]
+                : Environment.GetEnvironmentVariable("KEYDEPOSITOR_DATA") ?? "data";
+            AndroidHost.Init(data, Assembly.Load("keydepositor"));
+            Console.WriteLine("data folder: " + AndroidHost.DataFolder);
+            Console.WriteLine(HostShell.Help);
+            AndroidHost.StartLauncher();
+            Console.Write(HostShell.Screen());
+            string line;
+            while ((line = Console.ReadLine()) != null)
+            {
+                try
+                {
+                    if (!HostShell.Execute(line)) break;
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine("! " + (e.InnerException ?? e).Message);
+                }
+                Console.Write(HostShell.Screen());
+            }
+            return 0;
+        }
+    }
+}

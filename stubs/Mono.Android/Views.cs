@@ -1,0 +1,164 @@
+// Stand-in for Android.Views and Android.Widget (Mono.Android): views keep their state and raise
+// their events; LayoutInflater builds them from the app's Resources/layout/*.xml.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Xml.Linq;
+using Android.Content;
+using Android.Runtime;
+using Android.Widget;
+
+namespace Android.Views
+{
+    public enum ViewStates { Visible = 0, Invisible = 4, Gone = 8 }
+
+    public class View : Java.Lang.Object
+    {
+        public View(Context context) { Context = context; }
+        public Context Context { get; }
+        public int Id { get; set; } = -1;
+        public ViewStates Visibility { get; set; }
+        public bool Enabled { get; set; } = true;
+        public Java.Lang.Object Tag { get; set; }
+        public ViewGroup Parent { get; internal set; }
+        public event EventHandler Click;
+        public event EventHandler<LongClickEventArgs> LongClick;
+
+        public class LongClickEventArgs : EventArgs
+        {
+            public bool Handled { get; set; } = true;
+        }
+
+        public virtual bool PerformClick()
+        {
+            if (Click == null) return false;
+            Click(this, EventArgs.Empty);
+            return true;
+        }
+
+        public bool PerformLongClick()
+        {
+            if (LongClick == null) return false;
+            LongClick(this, new LongClickEventArgs());
+            return true;
+        }
+
+        public View FindViewById(int id) => Find(id);
+        public T FindViewById<T>(int id) where T : View => (T)Find(id);
+        internal virtual View Find(int id) => Id == id ? this : null;
+        internal virtual IEnumerable<View> Tree() { yield return this; }
+
+        /// <summary>The text a person reads on this view, for the console.</summary>
+        internal virtual string Shown => null;
+    }
+
+    public class ViewGroup : View
+    {
+        internal readonly List<View> Children = new List<View>();
+        public ViewGroup(Context context) : base(context) { }
+        public int ChildCount => Children.Count;
+        public View GetChildAt(int index) => Children[index];
+        public virtual void AddView(View child) { child.Parent = this; Children.Add(child); }
+        public virtual void RemoveAllViews() => Children.Clear();
+        internal override View Find(int id) => Id == id ? this : Children.Select(c => c.Find(id)).FirstOrDefault(v => v != null);
+        internal override IEnumerable<View> Tree() => new[] { (View)this }.Concat(Children.SelectMany(c => c.Tree()));
+    }
+
+    public class LayoutInflater : Java.Lang.Object
+    {
+        static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
+        readonly Context _context;
+        internal LayoutInflater(Context context) { _context = context; }
+        public static LayoutInflater From(Context context) => new LayoutInflater(context);
+
+        public View Inflate(int resource, ViewGroup root) => Inflate(resource, root, root != null);
+
+        public View Inflate(int resource, ViewGroup root, bool attachToRoot)
+        {
+            var file = AndroidHost.ResourceFile("layout", AndroidHost.ResourceName("Layout", resource));
+            var view = Build(XDocument.Load(file).Root);
+            if (root != null && attachToRoot) { root.AddView(view); return root; }
+            return view;
+        }
+
+        View Build(XElement e)
+        {
+            var name = e.Name.LocalName;
+            var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => typeof(View).IsAssignableFrom(t) && t.Name == name.Split('.').Last())
+                ?? (e.HasElements ? typeof(LinearLayout) : typeof(View));
+            var view = (View)Activator.CreateInstance(type, _context);
+            var id = (string)e.Attribute(A + "id");
+            if (id != null) view.Id = AndroidHost.ResourceId("Id", id.Substring(id.IndexOf('/') + 1));
+            var visibility = (string)e.Attribute(A + "visibility");
+            if (visibility != null) view.Visibility = Enum.Parse<ViewStates>(visibility, true);
+            if (view is TextView tv)
+            {
+                tv.Text = Content.Res.Resources.Resolve((string)e.Attribute(A + "text")) ?? "";
+                tv.Hint = Content.Res.Resources.Resolve((string)e.Attribute(A + "hint"));
+            }
+            if (view is CompoundButton cb) cb.Checked = (string)e.Attribute(A + "checked") == "true";
+            if (view is ViewGroup g) foreach (var c in e.Elements()) g.AddView(Build(c));
+            return view;
+        }
+    }
+}
+
+namespace Android.Widget
+{
+    using Android.Views;
+
+    public class LinearLayout : ViewGroup { public LinearLayout(Context context) : base(context) { } }
+    public class RelativeLayout : ViewGroup { public RelativeLayout(Context context) : base(context) { } }
+    public class FrameLayout : ViewGroup { public FrameLayout(Context context) : base(context) { } }
+    public class ScrollView : FrameLayout { public ScrollView(Context context) : base(context) { } }
+
+    public class TextView : View
+    {
+        string _text = "";
+        public TextView(Context context) : base(context) { }
+        public virtual string Text { get => _text; set => _text = value ?? ""; }
+        public string Hint { get; set; }
+        public void SetText(string text, BufferType type) => Text = text;
+        internal override string Shown => Text;
+    }
+
+    public enum BufferType { Normal = 0 }
+
+    public class EditText : TextView { public EditText(Context context) : base(context) { } }
+    public class Button : TextView { public Button(Context context) : base(context) { } }
+
+    public class CompoundButton : Button
+    {
+        bool _checked;
+        public CompoundButton(Context context) : base(context) { }
+        public event EventHandler<CheckedChangeEventArgs> CheckedChange;
+        public bool Checked
+        {
+            get => _checked;
+            set { if (_checked == value) return; _checked = value; CheckedChange?.Invoke(this, new CheckedChangeEventArgs(value)); }
+        }
+        public class CheckedChangeEventArgs : EventArgs
+        {
+            public CheckedChangeEventArgs(bool isChecked) { IsChecked = isChecked; }
+            public bool IsChecked { get; }
+        }
+        public override bool PerformClick() { Checked = !Checked; base.PerformClick(); return true; }
+        internal override string Shown => (Checked ? "[x] " : "[ ] ") + Text;
+    }
+
+    public class CheckBox : CompoundButton { public CheckBox(Context context) : base(context) { } }
+    public class Switch : CompoundButton { public Switch(Context context) : base(context) { } }
+
+    public class ImageView : View { public ImageView(Context context) : base(context) { } }
+
+    public enum ToastLength { Short = 0, Long = 1 }
+
+    public class Toast : Java.Lang.Object
+    {
+        readonly string _text;
+        Toast(string text) { _text = text; }
+        public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
+        public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.GetString(resId));
+        public void Show() { lock (AndroidHost.Toasts) AndroidHost.Toasts.Add(_text); }
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using System.IO;
+using System.Reflection;
+using Android.Runtime;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace keydepositor.Tests
+{
+    /// <summary>Starts the app through the host stand-in, as the host example does, on a fresh data folder.</summary>
+    public static class Device
+    {
+        public static string Start()
+        {
+            var data = Path.Combine(Path.GetTempPath(), "kd-test-" + Guid.NewGuid().ToString("N"));
+            AndroidHost.Init(data, typeof(LoginActivity).Assembly);
+            AndroidHost.StartLauncher();
+            return data;
+        }
+
+        public static string Run(string command)
+        {
+            HostShell.Execute(command);
+            return HostShell.Screen();
+        }
+    }
+}

@@ -14,65 +14,6 @@ using Android.Content;
 namespace keydepositor
 {
 	/// <summary>
-	/// Event data raised when the add dialog is confirmed. It carries the new credential, the
-	/// picked id lists, the quick-pickup flag and the key limit. A list whose picker was never used
-	/// is passed as null.
-	/// </summary>
-	public class CredentialUserSettingsAddDialogOK : EventArgs
-	{
-		private RACSCredential mEditCredential;
-		private List<int> mRights;
-		private List<int> mFactors;
-		private List<int>mAddGroup;
-		private bool mAddFastGet;
-		private int mAddLimit;
-	
-		public RACSCredential EditCredential
-		{
-			get { return mEditCredential; }
-			set { mEditCredential = value; }
-		}
-	
-		public List<int> Rights
-		{
-			get { return mRights; }
-			set { mRights = value; }
-		}
-	
-		public List<int> Factors
-		{
-			get { return mFactors; }
-			set { mFactors = value; }
-		}
-		public List<int> AddGroup
-		{
-			get { return mAddGroup; }
-			set { mAddGroup = value; }
-		}
-		public bool AddFastGet
-		{
-			get { return mAddFastGet; }
-			set { mAddFastGet = value; }
-		}
-
-		public int AddLimit
-		{
-			get { return mAddLimit; }
-			set { mAddLimit = value; }
-		}
-		  
-		public CredentialUserSettingsAddDialogOK(RACSCredential editcredential,List<int>rights,List<int>factors,List<int>Group,bool fastget,int limit)
-		{
-			EditCredential = editcredential;
-			Rights = rights;
-			Factors = factors;
-			AddGroup = Group;
-			AddFastGet = fastget;
-			AddLimit = limit;
-		}
-	}
-
-	/// <summary>
 	/// Dialog for creating a credential. The right, factor and group lists are kept as passed in
 	/// and are not copied.
 	/// </summary>

@@ -6,10 +6,7 @@ using Unosquare.Labs.EmbedIO.Modules;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;
 using System.Net;
-using Android.Locations;
 using System.Net.Http;
-using M2MqttUnity.Examples;
-using M2MqttUnity;
 using Newtonsoft.Json;
 
 namespace keydepositor
@@ -52,7 +49,7 @@ namespace keydepositor
             if (LoginActivity._serverlogin && ( (timeout < 2) && (cip.Equals(LoginActivity._serverClientIp)) ))
             {
                 LoginActivity._serverLoginTime = DateTime.Now;
-                var keys = Request.RequestFormDataDictionary().Keys.ToArray();
+                var keys = this.RequestFormDataDictionary().Keys.ToArray();
                 if (keys.Length > 0)
                 {
                     List<RACSScheduleRange> BObj = JsonConvert.DeserializeObject<List<RACSScheduleRange>>(keys[0]);
@@ -125,7 +122,7 @@ namespace keydepositor
             if (LoginActivity._serverlogin && ( (timeout < 2) && (cip.Equals(LoginActivity._serverClientIp)) ))
             {
                 LoginActivity._serverLoginTime = DateTime.Now;
-                var keys = Request.RequestFormDataDictionary().Keys.ToArray();
+                var keys = this.RequestFormDataDictionary().Keys.ToArray();
                 if (keys.Length > 0)
                 {
                     List<RACSReservationKey> BObj = JsonConvert.DeserializeObject<List<RACSReservationKey>>(keys[0]);
@@ -281,7 +278,7 @@ namespace keydepositor
                 else
                         if (type.ToLower().Equals("delete"))
                 {
-                    var keys = Request.RequestFormDataDictionary().Keys.ToArray();
+                    var keys = this.RequestFormDataDictionary().Keys.ToArray();
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
@@ -366,7 +363,7 @@ namespace keydepositor
                 else
                         if (type.ToLower().Equals("get"))
                 {
-                    var keys = Request.RequestFormDataDictionary().Keys.ToArray();
+                    var keys = this.RequestFormDataDictionary().Keys.ToArray();
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
@@ -421,7 +418,7 @@ namespace keydepositor
                 else
                     if (type.ToLower().StartsWith("releasekey"))
                 {
-                    var keys = Request.RequestFormDataDictionary().Keys.ToArray();
+                    var keys = this.RequestFormDataDictionary().Keys.ToArray();
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
@@ -445,7 +442,7 @@ namespace keydepositor
                 else
                     if (type.ToLower().StartsWith("lockkey"))
                 {
-                    var keys = Request.RequestFormDataDictionary().Keys.ToArray();
+                    var keys = this.RequestFormDataDictionary().Keys.ToArray();
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
@@ -497,10 +494,10 @@ namespace keydepositor
                             if (state)
                             {
                                 RACSEventDataBase.Instance.EDBAddEvent((int)RACSEventDataBase.EventType.CONFIG_KEY_SLOT_OPEN, ControllerStates.Instance.DTString(DateTime.Now), rp.HumanId.ToString(), 0, "", (int)MainActivity.USER.ADMIN);
-                                EPSOcomm.ValnerioFrameObj fob = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, (byte)Const485.VALNERIO485SVEnum("KeySlotOpen"));
+                                EPSOcomm.ValnerioFrameObj fob = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotOpen"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
                                 KeySlotBus.Instance.mFrameToSendList.Add(fob);
-                                fob = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, (byte)Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
+                                fob = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
                                 KeySlotBus.Instance.mFrameToSendList.Add(fob);
                                 KeySlotBus.Instance.mFrameToSend = true;
@@ -508,10 +505,10 @@ namespace keydepositor
                             else
                             {
                                 RACSEventDataBase.Instance.EDBAddEvent((int)RACSEventDataBase.EventType.CONFIG_KEY_SLOT_CLOSE, ControllerStates.Instance.DTString(DateTime.Now), rp.HumanId.ToString(), 0, "", (int)MainActivity.USER.ADMIN);
-                                EPSOcomm.ValnerioFrameObj fob1 = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, (byte)Const485.VALNERIO485SVEnum("KeySlotClose"));
+                                EPSOcomm.ValnerioFrameObj fob1 = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotClose"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
                                 KeySlotBus.Instance.mFrameToSendList.Add(fob1);
-                                fob1 = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, (byte)Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
+                                fob1 = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
                                 KeySlotBus.Instance.mFrameToSendList.Add(fob1);
                                 KeySlotBus.Instance.mFrameToSend = true;

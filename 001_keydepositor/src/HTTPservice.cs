@@ -30,7 +30,6 @@ using System.Net.Http;
 using System.Timers;
 using iTextSharp.text.pdf.draw;
 using MimeKit;
-using keydepositor.MqttTaskService;
 using System.ComponentModel;
 
 namespace keydepositor

@@ -1,5 +1,4 @@
 using Android.Content;
-using Org.Json;
 using System;
 using System.Collections.Generic;
 using System.Linq;

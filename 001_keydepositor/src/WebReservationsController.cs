@@ -1,18 +1,12 @@
-using Android.Bluetooth;
 using Android.Content;
-using Java.Util;
 using System.Collections.Generic;
 using System.Linq;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;
 using Unosquare.Labs.EmbedIO.Modules;
-using Unosquare.Labs.EmbedIO.Log;
 using System;
-using SerialPortTest;
 using System.Net;
 using keydepositor;
-using Unosquare.Swan;
-using Unosquare.Swan.Attributes;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 

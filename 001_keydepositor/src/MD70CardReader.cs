@@ -5,7 +5,6 @@ using Android.Content;
 using Android.Media;
 using Android.Util;
 using Dratara.Ma.Core.Credential;
-using Plugin.Connectivity;
 
 namespace keydepositor
 {

@@ -1846,6 +1846,8 @@ namespace keydepositor {
             
             public const int beep_1x_50ms = 2131099648;
             
+            public const int deposit = 2140400000;
+            
             public const int beep_2x_2s_error = 2131099649;
             
             public const int beep_2x_50ms_continue = 2131099650;

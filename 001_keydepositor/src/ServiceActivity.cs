@@ -11,8 +11,6 @@ using System.Xml.Serialization;
 using Android.Content.Res;
 using Android.Graphics;
 using Android.Preferences;
-using VALNERIOComm;
-using VALNERIO485BusDriver;
 
 
 namespace keydepositor

@@ -2,7 +2,6 @@ using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using Android.Hardware.Usb;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -13,7 +12,6 @@ using keydepositor.Controller;
 using VALNERIO485;
 using EPSOcomm;
 using Android.Util;
-using KeyAssist.Controller;
 
 namespace keydepositor
 {

@@ -4,4 +4,8 @@ namespace keydepositor.eMCT2
     /// Handler for internal data read notifications.
     /// </summary>
     public delegate void DataReadInternalEventHandler(DataReadInternalEventArgs e);
+
+    public class DataReadInternalEventArgs : System.EventArgs
+    {
+    }
 }

@@ -1,0 +1,8 @@
+using System;
+
+namespace Dratara.Ma.Core.Credential
+{
+    public class CardReadEventArgs : EventArgs
+    {
+    }
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace VALNERIO485
+{
+    public class DataReadEventArgs : EventArgs
+    {
+    }
+}

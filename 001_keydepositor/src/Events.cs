@@ -1,4 +1,3 @@
-using Android.Graphics;
 using Android.Views;
 using System;
 using System.Collections.Generic;

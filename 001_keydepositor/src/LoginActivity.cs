@@ -1,9 +1,12 @@
 using System;
+using System.Linq;
 using System.Net;
 using Android.App;
 using Android.Content;
 using Android.OS;
 using Dratara.Ma.Core.Preferences;
+using keydepositor.Config;
+using keydepositor.Controller;
 
 namespace keydepositor
 {
@@ -33,7 +36,97 @@ namespace keydepositor
             apcontext = this;
             SplashActivity.apcontexts = this;
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
+            ApplySettings(_customPreferences);
             SetContentView(Resource.Layout.LoginActivityLayout);
+        }
+
+        /// <summary>
+        /// Fills ControllerStates and BoxControllerStates from the stored settings, as the
+        /// settings screens re-apply a changed setting (GeneralSettingsActivity on leaving,
+        /// WebConfigurationController.UpdateControllerStates, ServiceSettingsActivity).
+        /// </summary>
+        void ApplySettings(CustomPreferences p)
+        {
+            ControllerStates cs = ControllerStates.Instance;
+            cs.apContext = this;
+            cs.lang = GetString(Resource.String.ApplicationLanguageEnUS);
+            cs.StartTime = DateTime.Now;
+
+            // "100;101;102": the bus addresses of the key-slot modules. Cabinet n holds the
+            // modules its door controller 900 + n polls: 100-215, 300-415, 500-615, 700-815,
+            // 1000-1115, 1200-1315.
+            cs.SlotList = p.SlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList();
+            cs.NumberOfCabinet = cs.SlotList.Select(a => a / 100).Where(m => m != 9 && m <= 13).Select(m => m < 9 ? (m + 1) / 2 : (m - 10) / 2 + 5).DefaultIfEmpty(0).Max();
+            cs.CabinetList = Enumerable.Range(1, cs.NumberOfCabinet).Select(n => new RKDScabinet("Cabinet " + n)).ToList();
+
+            cs.GeneralPurpose = p.PrefGeneralPurpose;
+            cs.FobFixedId = p.PrefFixedFobPosition;
+            cs.NDoption = p.PrefOptionND;
+            cs.SHoption = p.PrefOptionSH;
+            cs.PrefXLcabinet = p.PrefXLcabinet;
+            cs.StrictModeValnerio = p.PrefStrictValnerioLog;
+            cs.RKDSVersion = p.RKDSVersion;
+            cs.V2PWR = p.V2_911_PWR;
+
+            cs.WaitLogout = p.PrefLogOutDelay;
+            cs.prefRelogin = p.PrefRelogin;
+            cs.FastReturnMode = p.PrefFastReturn;
+            cs.LoginWithOffice = p.PrefOfficeMode;
+            cs.FobIdentification = p.PrefFobIdentification;
+            cs.FireAlarmEnable = p.FireAlarmEnable;
+            cs.OfficeModeDoorOnly = p.PrefOfficeDoorOnly;
+            cs.Camera = p.Camera;
+            cs._SelectiveCabinetOpening = p.PrefSelectiveCabinetOpening;
+            cs._PrefEMlock = p.PrefEMlock;
+            cs.NoSlotLed = p.PrefNoSlotLed;
+            cs.NoSlotLock = p.PrefNoSlotLock;
+            cs.PrefAlertTime = p.PrefAlertTime;
+            cs.Voice = GetString(Resource.String.language_code).Equals("pl") && p.PrefVoice;
+
+            cs._sendAlarmMessages = p.sendAlarmMessages;
+            cs._customPreferencesPrefEmailHost = p.PrefEmailHost;
+            cs._customPreferencesPrefEmailPort = p.PrefEmailPort;
+            cs._customPreferencesPrefEmailLogin = p.PrefEmailLogin;
+            cs._customPreferencesPrefEmailPass = p.PrefEmailPass;
+            cs._customPreferencesPrefEmailSSL = p.PrefEmailSSL;
+            cs._customPreferencesPrefEmailAddress = p.PrefEmailAddress;
+            cs._customPreferencesPrefEmailAddressTo1 = p.PrefEmailAddressTo1;
+            cs._customPreferencesPrefEmailAddressTo2 = p.PrefEmailAddressTo2;
+            cs._customPreferencesPrefOwner = p.PrefOwner;
+
+            cs.WWWtimeout = p.PrefWWWLogout;
+            cs.WWWlogout = cs.WWWtimeout != 0;
+
+            // Hours; 30 is off. The second report is 12 hours after the first.
+            cs.AutoReport = p.PrefAutoReport;
+            cs.AutoReportTime = Math.Min(p.PrefAutoReportTime, 23);
+            cs.AutoReport2 = cs.AutoReport && p.PrefAutoReport2;
+            cs.AutoReportTime2 = cs.AutoReportTime >= 12 ? cs.AutoReportTime - 12 : cs.AutoReportTime + 12;
+            if (!cs.AutoReport2 || cs.AutoReportTime2 < 0 || cs.AutoReportTime2 > 23)
+                cs.AutoReportTime2 = 30;
+            if (!cs.AutoReport)
+                cs.AutoReportTime = 30;
+
+            BoxControllerStates box = BoxControllerStates.Instance;
+            box.RCC512mode = p.RCC512mode;
+            box.RCC512Paczkomatmode = p.RCC512Paczkomatmode;
+            box.PoolNegative = p.PrefPoolNegative;
+            box._anyreader = p.PrefBHPAnyReader;
+            box.PrefAutoOpen = p.PrefAutoOpen;
+            box.PrefInstantCardNeeded = p.PrefInstantCardNeeded;
+            box.PrefInstantCardNeededStoreOnly = p.PrefInstantCardNeededStoreOnly;
+            box.PrefInstantFastStore = p.PrefInstantFastStore;
+            box.PrefInstantShowPIN = p.PrefInstantShowPIN;
+            box.PrefStoreLock = p.PrefStoreLock;
+            box.MultiPrzechowalnia = p.PrefInstantMultiStore;
+            box.InstantGroup = p.PrefInstantGroup;
+            box.PostExpire = p.PrefPostPeriod;
+            box.GracePeriod = p.PrefGracePeriod;
+            box.stateClose = p.PrefCabinetLockPolar.Equals("1") ? "NO" : "AL";
+            box.stateOpen = p.PrefCabinetLockPolar.Equals("1") ? "AL" : "NO";
+            // PrefCabinetLockTime "0" to "3" is the box lock's open time, PT=FF-01-01 to -04.
+            if ("0123".Contains(p.PrefCabinetLockTime) && p.PrefCabinetLockTime.Length == 1)
+                Const485.DepositOpen = "{0}:SV:PT=FF-01-0" + (int.Parse(p.PrefCabinetLockTime) + 1);
         }
     }
 }

@@ -1892,6 +1892,8 @@ namespace keydepositor {
             
             public const int AnyMode = 2131165264;
             
+            public const int ApplicationLanguageEnUS = 2140100000;
+            
             public const int ApplicationName = 2131165186;
             
             public const int AssignTo = 2131165217;
@@ -3415,6 +3417,8 @@ namespace keydepositor {
             public const int key_status_table_header_title = 2131165994;
             
             public const int langReset = 2131165664;
+            
+            public const int language_code = 2140100001;
             
             public const int library_name = 2131165184;
             

@@ -8,12 +8,13 @@ using Xunit;
 
 namespace keydepositor.Tests
 {
-    /// <summary>Starts the app through the host stand-in, as the host example does, on a fresh data folder.</summary>
+    /// <summary>Starts the app through the host stand-in, as the host example does, on a fresh data folder, or again on a
+    /// given one as a restart does.</summary>
     public static class Device
     {
-        public static string Start()
+        public static string Start(string data = null)
         {
-            var data = Path.Combine(Path.GetTempPath(), "kd-test-" + Guid.NewGuid().ToString("N"));
+            data = data ?? Path.Combine(Path.GetTempPath(), "kd-test-" + Guid.NewGuid().ToString("N"));
             AndroidHost.Init(data, typeof(LoginActivity).Assembly);
             AndroidHost.StartLauncher();
             return data;

@@ -73,5 +73,30 @@ namespace keydepositor.Tests
             Assert.Equal("2", cs.FobHumanId(301));
             Assert.Equal("keydepositor", Utils.xmlStringResourcesMap["app_name"]);
         }
+
+        [Fact]
+        public void FactoryDefaultsAreWrittenAndOnlyTheNewestTenReportsKept()
+        {
+            var data = Device.Start();
+            var prefs = LoginActivity._customPreferences;
+            prefs.PrefWWWLogout = 7;
+            prefs.SlotList = "300";
+            Utils.setDefault(prefs);
+            Assert.Equal(2, prefs.PrefWWWLogout);
+            var stored = File.ReadAllText(Path.Combine(data, "shared_prefs", "pl.dratara.keydepositor_preferences.xml"));
+            Assert.Contains("100;101;102;103;104", stored);
+            Assert.Contains("PrefAdminPass", stored);
+
+            var dir = Directory.CreateDirectory(Path.Combine(data, "KeyReport")).FullName;
+            for (int i = 0; i < 12; i++)
+            {
+                File.WriteAllText(Path.Combine(dir, "r" + i + ".pdf"), "");
+                File.SetLastWriteTime(Path.Combine(dir, "r" + i + ".pdf"), new DateTime(2024, 1, 1).AddHours(i));
+            }
+            Utils.leave10ReportFiles(dir);
+            Assert.Equal(10, Directory.GetFiles(dir).Length);
+            Assert.False(File.Exists(Path.Combine(dir, "r0.pdf")));
+            Assert.False(File.Exists(Path.Combine(dir, "r1.pdf")));
+        }
     }
 }

@@ -16,6 +16,7 @@ namespace keydepositor
     {
         public static Context apcontext;
         public static CustomPreferences _customPreferences;
+        public static RACSDataBase _database;
 
         // The web panel's one session.
         public static bool webServerLogin;
@@ -33,6 +34,10 @@ namespace keydepositor
             apcontext = this;
             SplashActivity.apcontexts = this;
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
+            // Opens the databases in FilesDir, creating or upgrading them.
+            _database = new RACSDataBase(this);
+            _database.CreateGeneralBase(this);
+            _ = Config.AlarmDataBase.Instance;
             SetContentView(Resource.Layout.LoginActivityLayout);
         }
     }

@@ -5,12 +5,8 @@ using Android.Widget;
 using System;
 using System.Collections.Generic;
 using System.Text;
-using Android.Database;
 using Mono.Data.Sqlite;
 using System.Data;
-using Android.Database.Sqlite;
-using Android.Telephony.Gsm;
-using Android.Util;
 using System.Globalization;
 using System.Xml.Serialization;
 

@@ -11,7 +11,7 @@ namespace keydepositor
     /// Owns the local SQLite event database: the event table, the PIN/box table and the mail table,
     /// plus the eventDBver table that records the schema version.
     /// </summary>
-    public class RACSEventDataBase
+    public partial class RACSEventDataBase
     {
         /// <summary>
         /// Raised after an access event is inserted, but only while the MQTT service is connected.

@@ -1878,6 +1878,10 @@ namespace keydepositor {
         
         public class String {
             
+            public const int CkForScheduleAllways = 2140200000;
+            
+            public const int CkForScheduleNegotShedule = 2140200001;
+            
             public const int AccessDoorKeyFobUserDetails = 2131165502;
             
             public const int AddComment = 2131165409;

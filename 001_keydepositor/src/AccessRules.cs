@@ -16,16 +16,16 @@ namespace keydepositor
     /// </summary>
     public class AccessRulesSettingsAddDialogOK : EventArgs
     {
-        CYTABEXRules mAddRule;
+        RACSRules mAddRule;
 
-        public CYTABEXRules AddRule
+        public RACSRules AddRule
         {
             get { return mAddRule; }
             set { mAddRule = value; }
         }
 
 
-        public AccessRulesSettingsAddDialogOK(CYTABEXRules addrule)
+        public AccessRulesSettingsAddDialogOK(RACSRules addrule)
         {
             this.AddRule = addrule;
         }
@@ -37,7 +37,7 @@ namespace keydepositor
     /// </summary>
     public class AccessRulesSettingsAddDialog : DialogFragment
     {
-        CYTABEXRules rule;
+        RACSRules rule;
         List<long> scheduleIds;
         List<string> scheduleNames;
         List<long> locationIds;
@@ -52,7 +52,7 @@ namespace keydepositor
 
         public event EventHandler<AccessRulesSettingsAddDialogOK> mOnAccessRuleSettingsAddComplete;
 
-        public AccessRulesSettingsAddDialog(CYTABEXRules Rule, List<string> ScheduleNames, List<long> ScheduleIds, List<string> locationNames, List<long> locationIds)
+        public AccessRulesSettingsAddDialog(RACSRules Rule, List<string> ScheduleNames, List<long> ScheduleIds, List<string> locationNames, List<long> locationIds)
         {
 
             rule = Rule;
@@ -177,7 +177,7 @@ namespace keydepositor
                 scheduleid = 0;
             }
             // The ID box is not read; the rule keeps rule.ID and takes only the typed name.
-            CYTABEXRules newactrule = new CYTABEXRules(rule.ID, name, true, scheduleid, locationid, false);
+            RACSRules newactrule = new RACSRules(rule.ID, name, true, scheduleid, locationid, false);
             if (newactrule != null)
                 this.mOnAccessRuleSettingsAddComplete(this, new AccessRulesSettingsAddDialogOK(newactrule));
 
@@ -196,16 +196,16 @@ namespace keydepositor
     /// </summary>
     public class AccessRulesSettingsEditDialogOK : EventArgs
     {
-        CYTABEXRules mEditRule;
+        RACSRules mEditRule;
 
-        public CYTABEXRules EditRule
+        public RACSRules EditRule
         {
             get { return mEditRule; }
             set { mEditRule = value; }
         }
 
 
-        public AccessRulesSettingsEditDialogOK(CYTABEXRules addrule)
+        public AccessRulesSettingsEditDialogOK(RACSRules addrule)
         {
             this.EditRule = addrule;
         }

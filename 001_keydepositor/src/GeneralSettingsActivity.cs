@@ -1177,8 +1177,8 @@ namespace keydepositor
                                 if (tabs[1].Contains("'")) { tabs[1] = tabs[1].Replace("'", ""); }
                                 if (tabs[2].Contains("'")) { tabs[2] = tabs[2].Replace("'", ""); }
                                 db.DBAddFactor(xNumber, xNumber, false, "card " + tabs[1] + " " + tabs[2], tabs[4], 254, 0);
-                                db.DBAddCredential(new RACSCredential(xNumber, xNumber, false, tabs[1] + " " + tabs[2]));
-                                db.DBAddUser(new RACSUser(xNumber, tabs[1] + " " + tabs[2]));
+                                db.DBAddCredential(new RACSCredential(xNumber, xNumber, false, tabs[1] + " " + tabs[2], 0, false, "", "", false, 0, 0));
+                                db.DBAddUser(new RACSUser(xNumber, tabs[1] + " " + tabs[2], false, -1, 0, 0, ""));
 
                             }
                             else { LineError.Add(lineNumber); }
@@ -1239,8 +1239,8 @@ namespace keydepositor
                             else if (!listId.Contains(xNumber) && !listIdc.Contains(xNumber) && !listIdu.Contains(xNumber))
                             {
                                 db.DBAddFactor(numberFact, xNumber, false, "PIN " + tabs[1] + " " + tabs[2], decodePIN(tabs[5]), 1, 0);
-                                db.DBAddCredential(new RACSCredential(xNumber, xNumber, false, tabs[1] + " " + tabs[2]));
-                                db.DBAddUser(new RACSUser(xNumber, tabs[1] + " " + tabs[2]));
+                                db.DBAddCredential(new RACSCredential(xNumber, xNumber, false, tabs[1] + " " + tabs[2], 0, false, "", "", false, 0, 0));
+                                db.DBAddUser(new RACSUser(xNumber, tabs[1] + " " + tabs[2], false, -1, 0, 0, ""));
                             }
                             else { if (!LineError.Contains(lineNumber)) { LineError.Add(lineNumber); } }
 

@@ -225,6 +225,55 @@ namespace keydepositor
         public string Name { get; set; }
         public long Time { get; set; }
     }
+
+    /// <summary>A key fob as the key-status screens list it, with the slot it sits in (Id, HumanId).</summary>
+    public class Fobs
+    {
+        public Fobs(long id, int humanId, string name, long fobId, int zoneId, int fobStatus, bool accompaniment, int authMode, string comment, int group, int externalAuth)
+        {
+            Id = id; HumanId = humanId; Name = name; FobId = fobId; ZoneId = zoneId; FobStatus = fobStatus; Accompaniment = accompaniment;
+            AuthMode = authMode; Comment = comment; Group = group; ExternalAuth = externalAuth;
+        }
+        public long Id { get; set; }
+        public int HumanId { get; set; }
+        public string Name { get; set; }
+        public long FobId { get; set; }
+        public int ZoneId { get; set; }
+        public int FobStatus { get; set; }
+        public bool Accompaniment { get; set; }
+        public int AuthMode { get; set; }
+        public string Comment { get; set; }
+        public int Group { get; set; }
+        public int ExternalAuth { get; set; }
+    }
+
+    /// <summary>A row of the key-status screen: Status 1 in a slot, 2 out; Owner and ReservationList are display text.</summary>
+    public class KeyStatus
+    {
+        public KeyStatus(long id, string name, int status, bool reserved, string owner, string reservationList)
+        {
+            Id = id; Name = name; Status = status; Reserved = reserved; Owner = owner; ReservationList = reservationList;
+        }
+        public long Id { get; set; }
+        public string Name { get; set; }
+        public int Status { get; set; }
+        public bool Reserved { get; set; }
+        public string Owner { get; set; }
+        public string ReservationList { get; set; }
+    }
+
+    /// <summary>The settings part of an RCC512 configuration export.</summary>
+    public class ConfigData
+    {
+    }
+}
+
+namespace keydepositor.Config
+{
+    /// <summary>A day of a ScheduleWithDays.</summary>
+    public class Days
+    {
+    }
 }
 
 namespace keydepositor.Config

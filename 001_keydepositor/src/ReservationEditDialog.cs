@@ -14,12 +14,12 @@ namespace keydepositor
     /// Carries the edited reservation to the subscriber.
     /// </summary>
     public class ReservationEditDialogOK : EventArgs {
-        private CYTABEXReservationKey mUpdateReservationKey;
-        public CYTABEXReservationKey UpdateReservationKey {
+        private RACSReservationKey mUpdateReservationKey;
+        public RACSReservationKey UpdateReservationKey {
             get { return mUpdateReservationKey; }
             set {mUpdateReservationKey = value;}
         }
-        public ReservationEditDialogOK(CYTABEXReservationKey addreservation){
+        public ReservationEditDialogOK(RACSReservationKey addreservation){
             UpdateReservationKey = addreservation;
         }
     }
@@ -36,14 +36,14 @@ namespace keydepositor
         private TextView mReservationFrom;
         private TextView mReservationTo;
         private Spinner mReservationFob;
-        private CYTABEXDataBase _database;
+        private RACSDataBase _database;
         private List<long> _locationIds;
         private List<string> _locationNames;
         private long _UserId;
         private long _resId;
         private int _maxtime;
         private int LocationPosition;
-        private CYTABEXReservationKey _reservation;
+        private RACSReservationKey _reservation;
         private Button mButton;
         private Button mButtonNegative;
         private CheckBox mLevelCheckbox;
@@ -53,7 +53,7 @@ namespace keydepositor
         /// locationNames and locationIds are parallel lists, so the same index gives a location's
         /// name and its id.
         /// </summary>
-        public ReservationEditDialog(long UserId, List<string> locationNames, List<long> locationIds, long resId, int maxtime, CYTABEXReservationKey reservation)
+        public ReservationEditDialog(long UserId, List<string> locationNames, List<long> locationIds, long resId, int maxtime, RACSReservationKey reservation)
         {
             _UserId = UserId;
             _locationIds = locationIds;
@@ -89,7 +89,7 @@ namespace keydepositor
             mButton.Click += mButtonClick;
             mButtonNegative.Click += MButtonNegativeClick;
 
-            _database = new CYTABEXDataBase(LoginActivity.apcontext);
+            _database = new RACSDataBase(LoginActivity.apcontext);
 
             if (_reservation.Level > 0)
             {
@@ -219,7 +219,7 @@ namespace keydepositor
 
 
             // A null result skips both the format checks and the overlap check.
-            List<CYTABEXReservationKey> DBReservations = _database.DBGetReservationsByFobId(newFobID);
+            List<RACSReservationKey> DBReservations = _database.DBGetReservationsByFobId(newFobID);
             if (DBReservations != null)
             {
 
@@ -259,7 +259,7 @@ namespace keydepositor
                     // another user holds 10:00–12:00, a new range starting at 12:00 is rejected.
                     // Rows of the same user are ignored, which includes the reservation being
                     // edited.
-                    foreach (CYTABEXReservationKey item in DBReservations)
+                    foreach (RACSReservationKey item in DBReservations)
                     {
                         DateTime tempTimeFromDb = DateTime.ParseExact(item.RangeFrom, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
                         DateTime tempTimeToDb = DateTime.ParseExact(item.RangeTo, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
@@ -316,7 +316,7 @@ namespace keydepositor
 
                 // The original ID and UserId are kept, and the times are stored exactly as the
                 // text shows them.
-                CYTABEXReservationKey UpdateReservation = new CYTABEXReservationKey(_reservation.ID,(int)_reservation.UserId,mReservationFrom.Text,mReservationTo.Text,newFobID,lvl);
+                RACSReservationKey UpdateReservation = new RACSReservationKey(_reservation.ID,(int)_reservation.UserId,mReservationFrom.Text,mReservationTo.Text,newFobID,lvl);
 
 
                 // Only the event is raised here; this dialog uses _database only for reading.

@@ -19,11 +19,11 @@ namespace keydepositor
     /// </summary>
     public class RightSettingsAddOK : EventArgs
     {
-        CYTABEXRights mAddRight;
+        RACSRights mAddRight;
         public List<int> mAddRules;
         public List<int> mAddFun;
 
-        public CYTABEXRights AddRight
+        public RACSRights AddRight
         {
             get { return mAddRight; }
             set { mAddRight = value; }
@@ -41,7 +41,7 @@ namespace keydepositor
             set { mAddFun = value; }
         }
 
-        public RightSettingsAddOK(CYTABEXRights addright, List<int> rulesids, List<int> functionsid)
+        public RightSettingsAddOK(RACSRights addright, List<int> rulesids, List<int> functionsid)
         {
             this.AddRight = addright;
             this.AddRules = rulesids;
@@ -55,7 +55,7 @@ namespace keydepositor
     /// </summary>
     public class RightSettingsAddDialog : DialogFragment
     {
-        CYTABEXRights right;
+        RACSRights right;
         List<string> _RulesNames;
         List<long> _RulesIds;
         Button mButton;
@@ -69,13 +69,13 @@ namespace keydepositor
         CheckBox mRightFunReservation;
         TextView mRightRules;
         List<int> checkedid;
-        CYTABEXDataBase _database;
+        RACSDataBase _database;
 
         public event EventHandler<RightSettingsAddOK> mRightSettingsAddOK;
 
         string checkedids = "";
 
-        public RightSettingsAddDialog(CYTABEXRights fctr, List<string> RulesNames, List<long> RulesIds)
+        public RightSettingsAddDialog(RACSRights fctr, List<string> RulesNames, List<long> RulesIds)
         {
             right = fctr;
             _RulesIds = RulesIds;
@@ -138,14 +138,14 @@ namespace keydepositor
             mRightRules.Click += mRightRulesClick;
             mButton.Click += mButtonClick;
             mButtonNegative.Click += MButtonNegativeClick;
-            _database = new CYTABEXDataBase(LoginActivity.apcontext);
+            _database = new RACSDataBase(LoginActivity.apcontext);
             return view;
         }
 
         private void mButtonClick(object sender, EventArgs e)
         {
             string name = mRightNameEdit.Text;
-            CYTABEXRights r = new CYTABEXRights(right.ID, name, true, "", "", false, false);
+            RACSRights r = new RACSRights(right.ID, name, true, "", "", false, false);
             List<int> functionsid = new List<int>();
             // Function ids: 1 settings, 2 events, 3 key status, 4 reservation, 5 master. Master is
             // added before reservation, so a full set comes out as 1, 2, 3, 5, 4.
@@ -207,7 +207,7 @@ namespace keydepositor
                 // The label is rebuilt from the database in pick order, with names joined by "; ".
                 foreach (int id in checkedid)
                 {
-                    CYTABEXRules r = _database.DBGetRule(id);
+                    RACSRules r = _database.DBGetRule(id);
                     string t = "";
                     if (this.mRightRules.Text.Length > 0)
                         t = "; ";

@@ -20,11 +20,11 @@ namespace keydepositor
     /// </summary>
     public class RightSettingsEditOK : EventArgs
     {
-        CYTABEXRights mEditRight;
+        RACSRights mEditRight;
         List<int> mEditRules;
         List<int> mEditFun;
 
-        public CYTABEXRights EditRight
+        public RACSRights EditRight
         {
             get { return mEditRight; }
             set { mEditRight = value; }
@@ -42,7 +42,7 @@ namespace keydepositor
             set { mEditFun = value; }
         }
 
-        public RightSettingsEditOK(CYTABEXRights editright, List<int> editrules, List<int> editfun)
+        public RightSettingsEditOK(RACSRights editright, List<int> editrules, List<int> editfun)
         {
             this.EditRight = editright;
             this.EditRules = editrules;
@@ -56,7 +56,7 @@ namespace keydepositor
     /// </summary>
     public class RightSettingsEditDialog : DialogFragment
     {
-        CYTABEXRights right;
+        RACSRights right;
         List<string> _RulesNames;
         List<long> _RulesIds;
         Button mButton;
@@ -70,7 +70,7 @@ namespace keydepositor
         CheckBox mRightFunReservation;
         TextView mRightRules;
         List<int> checkedid;
-        CYTABEXDataBase _database;
+        RACSDataBase _database;
         List<string> _AllRulesNames;
         List<long> _AllRulesIds;
 
@@ -78,7 +78,7 @@ namespace keydepositor
 
         string checkedids = "";
 
-        public RightSettingsEditDialog(CYTABEXRights fctr, List<string> RulesNames, List<long> RulesIds)
+        public RightSettingsEditDialog(RACSRights fctr, List<string> RulesNames, List<long> RulesIds)
         {
             right = fctr;
             _RulesIds = RulesIds;
@@ -138,7 +138,7 @@ namespace keydepositor
             };
 
             mRightRules = view.FindViewById<TextView>(Resource.Id.mRightRules);
-            _database = new CYTABEXDataBase(LoginActivity.apcontext);
+            _database = new RACSDataBase(LoginActivity.apcontext);
             // Restores the saved functions. Setting Checked in code does not fire the click
             // handler above. For master (5), the other boxes are therefore locked here by hand and
             // keep their own stored state rather than being forced on.
@@ -204,7 +204,7 @@ namespace keydepositor
             if (mRightFunReservation.Checked)
                 functionsid.Add(4);
             // Only the name is read from the form; the ID always comes from the right passed in.
-            CYTABEXRights newright = new CYTABEXRights(right.ID, name, true, "", "", false, false);
+            RACSRights newright = new RACSRights(right.ID, name, true, "", "", false, false);
             if (newright != null)
                 this.mRightSettingsEditOK(this, new RightSettingsEditOK(newright, checkedid, functionsid));
 
@@ -265,7 +265,7 @@ namespace keydepositor
                 this.mRightRules.Text = "";
                 foreach (int id in checkedid)
                 {
-                    CYTABEXRules r = _database.DBGetRule(id);
+                    RACSRules r = _database.DBGetRule(id);
                     string t = "";
                     if (this.mRightRules.Text.Length > 0)
                         t = "; ";

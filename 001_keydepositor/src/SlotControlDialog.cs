@@ -59,7 +59,7 @@ namespace keydepositor
 
         private void mCloseClick(object sender, EventArgs e)
         {
-            var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotClose"));
+            var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotClose"));
             // If the bus marks its send list as locked, there is one 30 ms pause. The frame is
             // added after it either way.
             if (KeySlotBus.Instance.mFrameToSendListLock)
@@ -74,7 +74,7 @@ namespace keydepositor
 
         private void mOpenClick(object sender, EventArgs e)
         {
-            var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotOpen"));
+            var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotOpen"));
             if (KeySlotBus.Instance.mFrameToSendListLock)
             {
                 Thread.Sleep(30);
@@ -88,7 +88,7 @@ namespace keydepositor
             // When the flag says on, the Off frame is queued.
             if (_blue)
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotBlueOff"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotBlueOff"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -97,7 +97,7 @@ namespace keydepositor
             }
             else
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotBlueOn"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotBlueOn"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -115,7 +115,7 @@ namespace keydepositor
         {
             if (_orange)
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotOrangeOff"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotOrangeOff"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -124,7 +124,7 @@ namespace keydepositor
             }
             else
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotOrangeOn"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotOrangeOn"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -142,7 +142,7 @@ namespace keydepositor
             // Green uses the disarm LED commands.
             if (_green)
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -151,7 +151,7 @@ namespace keydepositor
             }
             else
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -169,7 +169,7 @@ namespace keydepositor
             // Red uses the arm LED commands.
             if (_red)
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotLedArmOff"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedArmOff"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
@@ -178,7 +178,7 @@ namespace keydepositor
             }
             else
             {
-                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, keydepositor.Config.Const485.VALNERIO485SVEnum("KeySlotLedArmOn"));
+                var packet = new EPSOcomm.ValnerioFrameObj(_id, _humanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedArmOn"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);

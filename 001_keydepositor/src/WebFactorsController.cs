@@ -175,7 +175,7 @@ namespace keydepositor
                     // becomes "DEADBEEF". A negative number gives 16 hex digits, e.g. -1 becomes
                     // "FFFFFFFFFFFFFFFF".
                     string factorValue = outValue.ToString("x").ToUpper();
-                    RACSFactor factor = new RACSFactor((int)factorID, 0, false, factorName, factorValue, 254, 0);
+                    RACSFactor factor = new RACSFactor((int)factorID, 0, false, factorName, factorValue, 254, 0, false, false);
                     // Names must be unique among non-deleted factors only, so a deleted factor's
                     // name can be reused. The comparison is case-sensitive.
                     var factorsWithName = LoginActivity._database.DBGetFactors()

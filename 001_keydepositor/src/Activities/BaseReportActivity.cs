@@ -33,7 +33,7 @@ namespace keydepositor.Activities
         private List<Credential2Right> mCredential2Right = new List<Credential2Right>();
 
         private ListView mListView;
-        private Database.RACSDataBase _database;
+        private RACSDataBase _database;
         private BaseUserInterface _ui;
         private ProgressDialog progress;
 
@@ -46,7 +46,7 @@ namespace keydepositor.Activities
             mListView = FindViewById<ListView>(Resource.Id.myListView);
             _ui = new BaseUserInterface();
 
-            _database = new Database.RACSDataBase(this);
+            _database = new RACSDataBase(this);
             // Sorting on PadNumbers puts "User 2" before "User 10". mList is filled from this same
             // order, so a list position indexes mUsers directly.
             mUsers = _database.DBGetUsers().OrderBy(x => PadNumbers(x.Name)).Cast<RACSUser>().ToList();

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.Content;
 using Android.Views;
 using Android.Widget;
-using keydepositor.Database;
 using keydepositor.Config;
 using keydepositor.Controller;
 

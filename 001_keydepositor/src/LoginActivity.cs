@@ -33,11 +33,11 @@ namespace keydepositor
             base.OnCreate(savedInstanceState);
             apcontext = this;
             SplashActivity.apcontexts = this;
-            _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             // Opens the databases in FilesDir, creating or upgrading them.
             _database = new RACSDataBase(this);
             _database.CreateGeneralBase(this);
             _ = Config.AlarmDataBase.Instance;
+            _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             SetContentView(Resource.Layout.LoginActivityLayout);
         }
     }

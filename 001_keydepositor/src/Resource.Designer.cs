@@ -1878,10 +1878,6 @@ namespace keydepositor {
         
         public class String {
             
-            public const int CkForScheduleAllways = 2140200000;
-            
-            public const int CkForScheduleNegotShedule = 2140200001;
-            
             public const int AccessDoorKeyFobUserDetails = 2131165502;
             
             public const int AddComment = 2131165409;
@@ -1939,6 +1935,10 @@ namespace keydepositor {
             public const int CancelAction = 2131165203;
             
             public const int CheckUpdate = 2131165683;
+            
+            public const int CkForScheduleAllways = 2140200000;
+            
+            public const int CkForScheduleNegotShedule = 2140200001;
             
             public const int CommentKeyActivity = 2131165289;
             

@@ -53,6 +53,19 @@ namespace keydepositor
             return ids;
         }
 
+        private void InsertRow(RACSBaseModifierCode table, RACSBaseModifierCode[] columns, params object[] values)
+        {
+            Execute(string.Format("INSERT INTO {0} ({1}) VALUES ({2})", N(table), string.Join(", ", columns.Select(N)),
+                string.Join(", ", columns.Select((c, i) => "@p" + i))), values);
+        }
+
+        /// <summary>Sets every column but the first on the row whose first column holds the first value.</summary>
+        private void UpdateRow(RACSBaseModifierCode table, RACSBaseModifierCode[] columns, params object[] values)
+        {
+            Execute(string.Format("UPDATE {0} SET {2} WHERE {1} = @p0", N(table), N(columns[0]),
+                string.Join(", ", columns.Skip(1).Select((c, i) => N(c) + " = @p" + (i + 1)))), values);
+        }
+
         private long MaxId(RACSBaseModifierCode table, RACSBaseModifierCode id)
         {
             return QueryTableLong(string.Format("SELECT MAX({1}) FROM {0}", N(table), N(id)));
@@ -102,10 +115,9 @@ namespace keydepositor
 
         public void DBAddRight(long id, string name, bool enable, string From, string To, bool Spec, bool All)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}) VALUES (@p0, @p1, 'False', @p2, @p3, @p4, @p5, @p6)",
-                N(RACSBaseModifierCode.TableRight), N(RACSBaseModifierCode.TableRightId), N(RACSBaseModifierCode.TableRightName), N(RACSBaseModifierCode.TableRightDeleted),
-                N(RACSBaseModifierCode.TableRightEnable), N(RACSBaseModifierCode.TableRightValidFrom), N(RACSBaseModifierCode.TableRightValidTo),
-                N(RACSBaseModifierCode.TableRightSpecificValid), N(RACSBaseModifierCode.TableRightAll)), id, name, enable, From, To, Spec, All);
+            InsertRow(RACSBaseModifierCode.TableRight, new[] { RACSBaseModifierCode.TableRightId, RACSBaseModifierCode.TableRightName, RACSBaseModifierCode.TableRightDeleted,
+                RACSBaseModifierCode.TableRightEnable, RACSBaseModifierCode.TableRightValidFrom, RACSBaseModifierCode.TableRightValidTo,
+                RACSBaseModifierCode.TableRightSpecificValid, RACSBaseModifierCode.TableRightAll }, id, name, false, enable, From, To, Spec, All);
         }
 
         /// <summary>Soft delete, as for users and credentials: the row stays, marked deleted.</summary>
@@ -143,20 +155,17 @@ namespace keydepositor
             return MaxId(RACSBaseModifierCode.TableAccessRule, RACSBaseModifierCode.TableAccessRuleId);
         }
 
+        private static readonly RACSBaseModifierCode[] RuleColumns = { RACSBaseModifierCode.TableAccessRuleId, RACSBaseModifierCode.TableAccessRuleName,
+            RACSBaseModifierCode.TableAccessRuleType, RACSBaseModifierCode.TableAccessRuleSchedule, RACSBaseModifierCode.TableAccessRuleLocation, RACSBaseModifierCode.TableAccessRuleAll };
+
         public void DBAddRule(RACSRules rule)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
-                N(RACSBaseModifierCode.TableAccessRule), N(RACSBaseModifierCode.TableAccessRuleId), N(RACSBaseModifierCode.TableAccessRuleName), N(RACSBaseModifierCode.TableAccessRuleType),
-                N(RACSBaseModifierCode.TableAccessRuleSchedule), N(RACSBaseModifierCode.TableAccessRuleLocation), N(RACSBaseModifierCode.TableAccessRuleAll)),
-                rule.ID, rule.Name, rule.Positive, rule.Schedule, rule.Location, rule.All);
+            InsertRow(RACSBaseModifierCode.TableAccessRule, RuleColumns, rule.ID, rule.Name, rule.Positive, rule.Schedule, rule.Location, rule.All);
         }
 
         public void DBEditRule(RACSRules rule)
         {
-            Execute(string.Format("UPDATE {0} SET {2} = @p1, {3} = @p2, {4} = @p3, {5} = @p4, {6} = @p5 WHERE {1} = @p0",
-                N(RACSBaseModifierCode.TableAccessRule), N(RACSBaseModifierCode.TableAccessRuleId), N(RACSBaseModifierCode.TableAccessRuleName), N(RACSBaseModifierCode.TableAccessRuleType),
-                N(RACSBaseModifierCode.TableAccessRuleSchedule), N(RACSBaseModifierCode.TableAccessRuleLocation), N(RACSBaseModifierCode.TableAccessRuleAll)),
-                rule.ID, rule.Name, rule.Positive, rule.Schedule, rule.Location, rule.All);
+            UpdateRow(RACSBaseModifierCode.TableAccessRule, RuleColumns, rule.ID, rule.Name, rule.Positive, rule.Schedule, rule.Location, rule.All);
         }
 
         public void DBAddEditRule(RACSRules rule)
@@ -188,8 +197,7 @@ namespace keydepositor
         /// </summary>
         public void DBAddScheduleOld(int id, string name, bool always)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}) VALUES (@p0, @p1, @p2)", N(RACSBaseModifierCode.TableSchedule),
-                N(RACSBaseModifierCode.TableScheduleId), N(RACSBaseModifierCode.TableScheduleName), N(RACSBaseModifierCode.TableScheduleType)), id, name, always);
+            InsertRow(RACSBaseModifierCode.TableSchedule, ScheduleColumns.Take(3).ToArray(), id, name, always);
         }
 
         public RACSSchedule DBGetSchedule(long id)
@@ -217,20 +225,17 @@ namespace keydepositor
             return MaxId(RACSBaseModifierCode.TableSchedule, RACSBaseModifierCode.TableScheduleId);
         }
 
+        private static readonly RACSBaseModifierCode[] ScheduleColumns = { RACSBaseModifierCode.TableScheduleId, RACSBaseModifierCode.TableScheduleName,
+            RACSBaseModifierCode.TableScheduleType, RACSBaseModifierCode.TableScheduleValidFrom, RACSBaseModifierCode.TableScheduleValidTo, RACSBaseModifierCode.TableScheduleSpecificValid };
+
         public void DBAddSchedule(RACSSchedule schedule)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
-                N(RACSBaseModifierCode.TableSchedule), N(RACSBaseModifierCode.TableScheduleId), N(RACSBaseModifierCode.TableScheduleName), N(RACSBaseModifierCode.TableScheduleType),
-                N(RACSBaseModifierCode.TableScheduleValidFrom), N(RACSBaseModifierCode.TableScheduleValidTo), N(RACSBaseModifierCode.TableScheduleSpecificValid)),
-                schedule.ID, schedule.Name, schedule.Always, schedule.ValidFrom, schedule.ValidTo, schedule.SpecificValid);
+            InsertRow(RACSBaseModifierCode.TableSchedule, ScheduleColumns, schedule.ID, schedule.Name, schedule.Always, schedule.ValidFrom, schedule.ValidTo, schedule.SpecificValid);
         }
 
         public void DBEditSchedule(RACSSchedule schedule)
         {
-            Execute(string.Format("UPDATE {0} SET {2} = @p1, {3} = @p2, {4} = @p3, {5} = @p4, {6} = @p5 WHERE {1} = @p0",
-                N(RACSBaseModifierCode.TableSchedule), N(RACSBaseModifierCode.TableScheduleId), N(RACSBaseModifierCode.TableScheduleName), N(RACSBaseModifierCode.TableScheduleType),
-                N(RACSBaseModifierCode.TableScheduleValidFrom), N(RACSBaseModifierCode.TableScheduleValidTo), N(RACSBaseModifierCode.TableScheduleSpecificValid)),
-                schedule.ID, schedule.Name, schedule.Always, schedule.ValidFrom, schedule.ValidTo, schedule.SpecificValid);
+            UpdateRow(RACSBaseModifierCode.TableSchedule, ScheduleColumns, schedule.ID, schedule.Name, schedule.Always, schedule.ValidFrom, schedule.ValidTo, schedule.SpecificValid);
         }
 
         public void DBAddEditSchedule(RACSSchedule schedule)
@@ -281,16 +286,19 @@ namespace keydepositor
             DBAddScheduleRange(r.ID, r.ScheduleID, r.Day1, r.Day2, r.Day3, r.Day4, r.Day5, r.Day6, r.Day7, r.Time1, r.Time2);
         }
 
+        private static readonly RACSBaseModifierCode[] RangeColumns = { RACSBaseModifierCode.TableScheduleRangeId, RACSBaseModifierCode.TableScheduleRangeScheduleId,
+            RACSBaseModifierCode.TableScheduleRangeD1, RACSBaseModifierCode.TableScheduleRangeD2, RACSBaseModifierCode.TableScheduleRangeD3, RACSBaseModifierCode.TableScheduleRangeD4,
+            RACSBaseModifierCode.TableScheduleRangeD5, RACSBaseModifierCode.TableScheduleRangeD6, RACSBaseModifierCode.TableScheduleRangeD7,
+            RACSBaseModifierCode.TableScheduleRangeT1, RACSBaseModifierCode.TableScheduleRangeT2 };
+
         public void DBAddScheduleRange(long id, long scheduleId, bool d1, bool d2, bool d3, bool d4, bool d5, bool d6, bool d7, string t1, string t2)
         {
-            Execute(string.Format("INSERT INTO {0} VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, @p7, @p8, @p9, @p10)", N(RACSBaseModifierCode.TableScheduleRange2)),
-                id, scheduleId, d1, d2, d3, d4, d5, d6, d7, t1, t2);
+            InsertRow(RACSBaseModifierCode.TableScheduleRange2, RangeColumns, id, scheduleId, d1, d2, d3, d4, d5, d6, d7, t1, t2);
         }
 
         public void DBEditScheduleRange(long id, long scheduleId, bool d1, bool d2, bool d3, bool d4, bool d5, bool d6, bool d7, string t1, string t2)
         {
-            DBDelScheduleRange(id);
-            DBAddScheduleRange(id, scheduleId, d1, d2, d3, d4, d5, d6, d7, t1, t2);
+            UpdateRow(RACSBaseModifierCode.TableScheduleRange2, RangeColumns, id, scheduleId, d1, d2, d3, d4, d5, d6, d7, t1, t2);
         }
 
         public void DBDelScheduleRange(long id)
@@ -339,29 +347,36 @@ namespace keydepositor
             return MaxId(RACSBaseModifierCode.TableAccessDoorKeyFob, RACSBaseModifierCode.TableAccessDoorKeyFobId);
         }
 
-        public void DBAddAccessDoorKeyFob(RACSAccessDoorKeyFob f)
+        private static readonly RACSBaseModifierCode[] FobColumns = { RACSBaseModifierCode.TableAccessDoorKeyFobId, RACSBaseModifierCode.TableAccessDoorKeyRulesId,
+            RACSBaseModifierCode.TableAccessDoorKeyFobName, RACSBaseModifierCode.TableAccessDoorKeyFobValue, RACSBaseModifierCode.TableAccessDoorKeyFobStatus,
+            RACSBaseModifierCode.TableAccessDoorKeyFobEspoId, RACSBaseModifierCode.TableAccessDoorKeyFobThreadLevel, RACSBaseModifierCode.TableAccessDoorKeyFobDeleted,
+            RACSBaseModifierCode.TableAccessDoorKeyFobZoneId, RACSBaseModifierCode.TableAccessDoorKeyFobOfficeLock, RACSBaseModifierCode.TableAccessDoorKeyFobCommision,
+            RACSBaseModifierCode.TableAccessDoorKeyFobLoginMode, RACSBaseModifierCode.TableAccessDoorKeyFobComment, RACSBaseModifierCode.TableAccessDoorKeyFobGroup,
+            RACSBaseModifierCode.TableAccessDoorKeyFobTimeMode, RACSBaseModifierCode.TableAccessDoorKeyFobTimeValue, RACSBaseModifierCode.TableAccessDoorKeyExternalAuth };
+
+        private static object[] FobValues(RACSAccessDoorKeyFob f)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}, {7}, {8}, {9}, {10}, {11}, {12}, {13}, {14}, {15}, {16}, {17}) VALUES (@p0, @p1, @p2, @p3, @p4, @p5, @p6, 'False', @p7, @p8, @p9, @p10, @p11, @p12, @p13, @p14, @p15)",
-                N(RACSBaseModifierCode.TableAccessDoorKeyFob), N(RACSBaseModifierCode.TableAccessDoorKeyFobId), N(RACSBaseModifierCode.TableAccessDoorKeyRulesId),
-                N(RACSBaseModifierCode.TableAccessDoorKeyFobName), N(RACSBaseModifierCode.TableAccessDoorKeyFobValue), N(RACSBaseModifierCode.TableAccessDoorKeyFobStatus),
-                N(RACSBaseModifierCode.TableAccessDoorKeyFobEspoId), N(RACSBaseModifierCode.TableAccessDoorKeyFobThreadLevel), N(RACSBaseModifierCode.TableAccessDoorKeyFobDeleted),
-                N(RACSBaseModifierCode.TableAccessDoorKeyFobZoneId), N(RACSBaseModifierCode.TableAccessDoorKeyFobOfficeLock), N(RACSBaseModifierCode.TableAccessDoorKeyFobCommision),
-                N(RACSBaseModifierCode.TableAccessDoorKeyFobLoginMode), N(RACSBaseModifierCode.TableAccessDoorKeyFobComment), N(RACSBaseModifierCode.TableAccessDoorKeyFobGroup),
-                N(RACSBaseModifierCode.TableAccessDoorKeyFobTimeMode), N(RACSBaseModifierCode.TableAccessDoorKeyFobTimeValue), N(RACSBaseModifierCode.TableAccessDoorKeyExternalAuth)),
-                f.ID, f.RulesId, f.Name, f.FobValue, f.FobStatus, f.ValnerioId, f.ThreadLevel, f.ZoneId, f.OfficeLock, f.Accompaniment, f.AuthMode,
-                f.Comment, f.Group, f.TimeMode, f.TimeValue, f.ExternalAuth);
+            return new object[] { f.ID, f.RulesId, f.Name, f.FobValue, f.FobStatus, f.ValnerioId, f.ThreadLevel, false, f.ZoneId, f.OfficeLock,
+                f.Accompaniment, f.AuthMode, f.Comment, f.Group, f.TimeMode, f.TimeValue, f.ExternalAuth };
         }
 
-        /// <summary>Rewrites the fob's row; like the other edits, this also restores a deleted fob.</summary>
+        public void DBAddAccessDoorKeyFob(RACSAccessDoorKeyFob f)
+        {
+            InsertRow(RACSBaseModifierCode.TableAccessDoorKeyFob, FobColumns, FobValues(f));
+        }
+
+        /// <summary>Like the other edits, this also restores a deleted fob.</summary>
         public void DBEditAccessDoorKeyFob(RACSAccessDoorKeyFob f)
         {
-            DeleteWhere(RACSBaseModifierCode.TableAccessDoorKeyFob, RACSBaseModifierCode.TableAccessDoorKeyFobId, f.ID);
-            DBAddAccessDoorKeyFob(f);
+            UpdateRow(RACSBaseModifierCode.TableAccessDoorKeyFob, FobColumns, FobValues(f));
         }
 
         public void DBAddEditAccessDoorKeyFob(RACSAccessDoorKeyFob f)
         {
-            DBEditAccessDoorKeyFob(f);
+            if (DBGetAccessDoorKeyFob(f.ID) != null)
+                DBEditAccessDoorKeyFob(f);
+            else
+                DBAddAccessDoorKeyFob(f);
         }
 
         /// <summary>Soft delete: the fob stays, marked deleted, and drops out of the fob lists.</summary>
@@ -404,14 +419,12 @@ namespace keydepositor
 
         public void DBAddUserGroups(RACSUserGroup group)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}) VALUES (@p0, @p1, '')", N(RACSBaseModifierCode.TableUGroup),
-                N(RACSBaseModifierCode.TableUGroupId), N(RACSBaseModifierCode.TableUGroupName), N(RACSBaseModifierCode.TableUGroupRights)), group.ID, group.Name);
+            InsertRow(RACSBaseModifierCode.TableUGroup, new[] { RACSBaseModifierCode.TableUGroupId, RACSBaseModifierCode.TableUGroupName, RACSBaseModifierCode.TableUGroupRights }, group.ID, group.Name, "");
         }
 
         public void DBEditUserGroups(RACSUserGroup group)
         {
-            Execute(string.Format("UPDATE {0} SET {2} = @p1 WHERE {1} = @p0", N(RACSBaseModifierCode.TableUGroup),
-                N(RACSBaseModifierCode.TableUGroupId), N(RACSBaseModifierCode.TableUGroupName)), group.ID, group.Name);
+            UpdateRow(RACSBaseModifierCode.TableUGroup, new[] { RACSBaseModifierCode.TableUGroupId, RACSBaseModifierCode.TableUGroupName }, group.ID, group.Name);
         }
 
         public void DBDelUserGroup(long id)
@@ -421,8 +434,8 @@ namespace keydepositor
 
         public void DBAddUser2Group(long userId, long groupId)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}) VALUES (@p0, @p1, 'True')", N(RACSBaseModifierCode.TableUser2Group),
-                N(RACSBaseModifierCode.TableUser2GroupUserId), N(RACSBaseModifierCode.TableUser2GroupGroupId), N(RACSBaseModifierCode.TableUser2GroupEnable)), userId, groupId);
+            InsertRow(RACSBaseModifierCode.TableUser2Group, new[] { RACSBaseModifierCode.TableUser2GroupUserId, RACSBaseModifierCode.TableUser2GroupGroupId,
+                RACSBaseModifierCode.TableUser2GroupEnable }, userId, groupId, true);
         }
 
         public void DBDelUser2GroupByUser(long userId)
@@ -438,8 +451,8 @@ namespace keydepositor
 
         public void DBAddUserGroup2Right(long groupId, long rightId)
         {
-            Execute(string.Format("INSERT INTO {0} ({1}, {2}, {3}) VALUES (@p0, @p1, 'True')", N(RACSBaseModifierCode.TableUserGroup2Right),
-                N(RACSBaseModifierCode.TableUserGroup2RightGroupId), N(RACSBaseModifierCode.TableUserGroup2RightRightId), N(RACSBaseModifierCode.TableUserGroup2RightEnable)), groupId, rightId);
+            InsertRow(RACSBaseModifierCode.TableUserGroup2Right, new[] { RACSBaseModifierCode.TableUserGroup2RightGroupId, RACSBaseModifierCode.TableUserGroup2RightRightId,
+                RACSBaseModifierCode.TableUserGroup2RightEnable }, groupId, rightId, true);
         }
 
         public void DBDeluserGroup2RightByUserGroup(long groupId)

@@ -117,7 +117,7 @@ namespace keydepositor.Tests
             db.DBEditScheduleRange(2, 3, false, false, false, false, false, true, true, "09:00", "13:00");
             var range = db.DBgetScheduleRange(2);
             Assert.Equal((true, "13:00", 3L), (range.Day7, range.Time2, range.ScheduleID));
-            Assert.Equal(new List<long> { 1, 2 }, db.DBgetScheduleRangeByScheduleId(3).OrderBy(x => x).ToList());
+            Assert.Equal(new List<long> { 1, 2 }, db.DBgetScheduleRangeByScheduleId(3));
 
             db.DBDelScheduleRange(1);
             Assert.False(db.rangeExists(1));

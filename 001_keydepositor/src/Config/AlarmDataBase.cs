@@ -89,14 +89,16 @@ namespace keydepositor.Config
         }
 
         /// <summary>
-        /// The alarms from day `from` to day `to` ("yyyy.MM.dd", both included; a date that does
-        /// not parse sets no bound), oldest first; confirmed ones only when withConfirmed is true.
+        /// The alarms from day `from` to day `to` ("yyyy.MM.dd" or "yyyy-MM-dd", both included; a
+        /// date that does not parse sets no bound), oldest first; confirmed ones only when
+        /// withConfirmed is true.
         /// </summary>
         public List<AlarmEvent> GetAllEvents(string from, string to, bool withConfirmed)
         {
             DateTime dfrom, dto;
-            string sfrom = DateTime.TryParseExact(from, "yyyy.MM.dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dfrom) ? dfrom.ToString("yyyy-MM-dd") : "";
-            string sto = DateTime.TryParseExact(to, "yyyy.MM.dd", CultureInfo.InvariantCulture, DateTimeStyles.None, out dto) ? dto.AddDays(1).ToString("yyyy-MM-dd") : "9999";
+            string[] formats = { "yyyy.MM.dd", "yyyy-MM-dd" };
+            string sfrom = DateTime.TryParseExact(from, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out dfrom) ? dfrom.ToString("yyyy-MM-dd") : "";
+            string sto = DateTime.TryParseExact(to, formats, CultureInfo.InvariantCulture, DateTimeStyles.None, out dto) ? dto.AddDays(1).ToString("yyyy-MM-dd") : "9999";
             string date = GetName(AlarmDataBaseModifierCode.TableDate);
             return Query(string.Format("SELECT * FROM {0} WHERE {1} >= @from AND {1} < @to{2} ORDER BY {1}", GetName(AlarmDataBaseModifierCode.Table), date,
                 withConfirmed ? "" : " AND " + GetName(AlarmDataBaseModifierCode.TableConfirmed) + " = 'False'"),

@@ -10,37 +10,45 @@ namespace keydepositor.Tests
 {
     public class DataTests
     {
-        static RACSDataBase Start()
+        // The alarm database is one per process, as on the device; a test start gets its own.
+        static void NewProcess()
         {
-            // The alarm database is one per process, as on the device; a test start gets its own.
             typeof(AlarmDataBase).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-            Device.Start();
+        }
+
+        static RACSDataBase Start(out string data)
+        {
+            NewProcess();
+            data = Device.Start();
             return LoginActivity._database;
         }
 
         [Fact]
         public void TheStartCreatesTheDatabasesInTheDataFolderAndReopensThem()
         {
-            var data = Device.Start();
-            var db = LoginActivity._database;
+            var db = Start(out string data);
             Assert.True(File.Exists(Path.Combine(data, "files", "RACS.db")));
+            Assert.True(File.Exists(Path.Combine(data, "files", "RACSAlarm.db")));
             Assert.Equal(33, db.DBversion15());
             Assert.True(db.DBGetSchedule(1).Always);
             Assert.False(db.DBGetSchedule(2).Always);
             db.DBAddRight(1, "doors", true, "", "", false, false);
+            AlarmDataBase.Instance.AddAlarm(AlarmCodeEnum.FireAlarmBegin, "901", 0);
 
+            NewProcess();
             AndroidHost.Init(data, typeof(LoginActivity).Assembly);
             AndroidHost.StartLauncher();
             Assert.NotSame(db, LoginActivity._database);
             Assert.Equal(33, LoginActivity._database.DBversion15());
             Assert.Equal(new List<string> { "doors" }, LoginActivity._database.DBGetRightsnames());
             Assert.Equal(2, LoginActivity._database.DBGetSchedules().Count);
+            Assert.Equal("901", AlarmDataBase.Instance.GetAllEvents("", "", true).Single().Source);
         }
 
         [Fact]
         public void MaxIdOfAnEmptyTableIsZeroAndDeletesTouchOnlyTheirRows()
         {
-            var db = Start();
+            var db = Start(out _);
             Assert.Equal(0, db.DBGetRightMaxId());
             Assert.Equal(0, db.DBGetRuleMaxId());
             Assert.Equal(0, db.DBGetAccessDoorKeyFobMaxId());
@@ -74,7 +82,7 @@ namespace keydepositor.Tests
         [Fact]
         public void FobsAndRulesAreFoundByValueAndADeletedFobIsNoLongerFound()
         {
-            var db = Start();
+            var db = Start(out _);
             db.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(1, 0, "van", "A1B2", 0, 5, 0, 0, false, true, 2, "", 0, 0, "", 1));
             db.DBAddEditAccessDoorKeyFob(new RACSAccessDoorKeyFob(2, 0, "hall", "C3", 0, 6, 0, 1, false, false, 0, "spare", 3, 1, "08:00", 0));
             Assert.Equal(1, db.DBFindKeyFob("A1B2").ID);
@@ -103,7 +111,7 @@ namespace keydepositor.Tests
         [Fact]
         public void AScheduleHasTheSetOfRangesAddedToItUntilTheyAreDeleted()
         {
-            var db = Start();
+            var db = Start(out _);
             db.DBAddEditSchedule(new RACSSchedule(3, "office", false, "", "", false));
             db.DBAddEditSchedule(new RACSSchedule(3, "office hours", false, "2026.01.01", "", true));
             db.DBAddSchedule(new RACSSchedule(4, "night", false, "", "", false));
@@ -131,7 +139,7 @@ namespace keydepositor.Tests
         [Fact]
         public void AlarmsAreStoredReadByDayAndConfirmed()
         {
-            Start();
+            Start(out _);
             var alarms = AlarmDataBase.Instance;
             string today = DateTime.Now.ToString("yyyy.MM.dd"), tomorrow = DateTime.Now.AddDays(1).ToString("yyyy.MM.dd");
             long door = alarms.AddAlarm(AlarmCodeEnum.DoorForceOpen, "905", 0);

@@ -66,7 +66,7 @@ namespace keydepositor.Config
         {
             Android.Content.Context context = LoginActivity.apcontext ?? SplashActivity.apcontexts;
             _path = System.IO.Path.Combine(context.FilesDir.Path, GetName(AlarmDataBaseModifierCode.AlertDBname));
-            Execute(string.Format("CREATE TABLE IF NOT EXISTS {0} ({1} int, {2} datetime, {3} nvarchar(255), {4} int, {5} int, {6} nvarchar(10), {7} datetime, {8} int)",
+            Execute(string.Format("CREATE TABLE IF NOT EXISTS {0} ({1} int, {2} nvarchar(32), {3} nvarchar(255), {4} int, {5} int, {6} nvarchar(10), {7} nvarchar(32), {8} int)",
                 GetName(AlarmDataBaseModifierCode.Table), GetName(AlarmDataBaseModifierCode.TableId), GetName(AlarmDataBaseModifierCode.TableDate),
                 GetName(AlarmDataBaseModifierCode.TableSource), GetName(AlarmDataBaseModifierCode.TableCode), GetName(AlarmDataBaseModifierCode.TableStatus),
                 GetName(AlarmDataBaseModifierCode.TableConfirmed), GetName(AlarmDataBaseModifierCode.TableDateEnd), GetName(AlarmDataBaseModifierCode.TableCredential)));

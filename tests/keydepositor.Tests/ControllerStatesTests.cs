@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Xml.Linq;
 using keydepositor.Controller;
@@ -97,6 +98,18 @@ namespace keydepositor.Tests
             Assert.Equal(10, Directory.GetFiles(dir).Length);
             Assert.False(File.Exists(Path.Combine(dir, "r0.pdf")));
             Assert.False(File.Exists(Path.Combine(dir, "r1.pdf")));
+        }
+
+        [Fact]
+        public void UnusedFobPositionsAreTheSlotsNoFobHoldsButTheEditedFobsOwn()
+        {
+            Device.Start();
+            var states = ControllerStates.Instance;
+            states.SlotList = new List<int> { 100, 101, 102, 103, 104 };
+            foreach (var (id, slot) in new[] { (1L, 101), (2L, 103) })
+                LoginActivity._database.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(id, 0, "key" + id, "F" + id, 0, slot, 0, 0, false, false, 0, "", 0, 0, "", 0));
+            Assert.Equal(new List<string> { "1", "3", "5" }, states.UnUsedFobIdsList());
+            Assert.Equal(new List<string> { "1", "2", "3", "5" }, states.UnUsedFobIdsList(101));
         }
     }
 }

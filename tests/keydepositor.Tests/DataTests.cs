@@ -10,15 +10,8 @@ namespace keydepositor.Tests
 {
     public class DataTests
     {
-        // The alarm database is one per process, as on the device; a test start gets its own.
-        static void NewProcess()
-        {
-            typeof(AlarmDataBase).GetField("_instance", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, null);
-        }
-
         static RACSDataBase Start(out string data)
         {
-            NewProcess();
             data = Device.Start();
             return LoginActivity._database;
         }
@@ -35,9 +28,7 @@ namespace keydepositor.Tests
             db.DBAddRight(1, "doors", true, "", "", false, false);
             AlarmDataBase.Instance.AddAlarm(AlarmCodeEnum.FireAlarmBegin, "901", 0);
 
-            NewProcess();
-            AndroidHost.Init(data, typeof(LoginActivity).Assembly);
-            AndroidHost.StartLauncher();
+            Device.Start(data);
             Assert.NotSame(db, LoginActivity._database);
             Assert.Equal(33, LoginActivity._database.DBversion15());
             Assert.Equal(new List<string> { "doors" }, LoginActivity._database.DBGetRightsnames());
@@ -155,6 +146,24 @@ namespace keydepositor.Tests
 
             alarms.DelAllAlarms();
             Assert.Empty(alarms.GetAllEvents("", "", true));
+        }
+
+        [Fact]
+        public void EventsAreStoredWithTheirOffsetReadByDayAndConfirmed()
+        {
+            Start(out string data);
+            var events = RACSEventDataBase.Instance;
+            Assert.True(File.Exists(Path.Combine(data, "files", "RACSEvent.db")));
+            string today = DateTime.Now.ToString("yyyy.MM.dd"), tomorrow = DateTime.Now.AddDays(1).ToString("yyyy.MM.dd");
+            events.EDBAddEvent(5, ControllerStates.Instance.DTString(DateTime.Now), "101", 7, "F1", 0);
+            var ev = events.EDBGetAllEvents(today, today, false).Single();
+            Assert.Equal((5, 7L, "101", "F1"), (ev.Type, ev.Credential, ev.Locale, ev.Value));
+            Assert.Equal(10005, events.EDBGetAllEvents(today, today, true).Single().Type);
+            Assert.Empty(events.EDBGetAllEvents(tomorrow, tomorrow, false));
+
+            Assert.Single(events.EDBGetAllEventsUnconfirmed(false));
+            events.EDBConfirmAll();
+            Assert.Empty(events.EDBGetAllEventsUnconfirmed(false));
         }
     }
 }

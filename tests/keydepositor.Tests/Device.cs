@@ -15,6 +15,9 @@ namespace keydepositor.Tests
         public static string Start(string data = null)
         {
             data = data ?? Path.Combine(Path.GetTempPath(), "kd-test-" + Guid.NewGuid().ToString("N"));
+            // A start is a new process: the database singletons open the files of this data folder.
+            foreach (var t in new[] { typeof(Config.AlarmDataBase), typeof(RACSEventDataBase) })
+                t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             AndroidHost.Init(data, typeof(LoginActivity).Assembly);
             AndroidHost.StartLauncher();
             return data;

@@ -1,7 +1,5 @@
 using Android.Content;
 using Android.Views;
-using Android.Database;
-using Android.Database.Sqlite;
 using Android.App;
 using Android.OS;
 using Android.Runtime;

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.Views;
 using Android.Widget;
-using Android.Text.Format;
 
 namespace keydepositor
 {

@@ -11,7 +11,6 @@ using Android.Runtime;
 using Android.Views;
 using Android.Views.InputMethods;
 using Android.Widget;
-using Android.Graphics.Drawables;
 using System.Threading;
 using Android.Provider;
 

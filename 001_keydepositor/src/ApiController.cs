@@ -6,7 +6,6 @@ using Unosquare.Labs.EmbedIO.Modules;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;
 using System.Net;
-using Android.Locations;
 using System.Net.Http;
 using M2MqttUnity.Examples;
 using M2MqttUnity;

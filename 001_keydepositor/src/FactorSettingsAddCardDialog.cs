@@ -6,14 +6,10 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using Android.Database;
-using Android.Database.Sqlite;
 using Teltedex;
 using Android.Net;
-using Java.Util;
 using Android.Text;
 using Android.Util;
-using Java.Lang.Reflect;
 
 namespace keydepositor
 {

@@ -6,11 +6,8 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using Android.Database;
-using Android.Database.Sqlite;
 using Teltedex;
 using Android.Net;
-using Java.Util;
 using Android.Text;
 using Android.Util;
 

@@ -2,11 +2,7 @@ using System;
 using Mono.Data.Sqlite;
 using System.IO;
 using Android.Content;
-using Android.Net.Wifi;
-using Android.Database;
-using Android.Telephony;
 using Android.App;
-using Java.Util;
 
 namespace keydepositor
 {

@@ -1,7 +1,5 @@
 using Android.App;
 using Android.Content;
-using Android.Database;
-using Android.Database.Sqlite;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using Android.Graphics;
-using Android.Graphics.Drawables;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Database.Sqlite;
 using Android.OS;
 using Android.Widget;
 using Android.Views;

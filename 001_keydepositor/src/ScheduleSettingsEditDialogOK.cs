@@ -5,11 +5,9 @@ using Android.Views;
 using Android.Widget;
 using Android.Content;
 using Android.Content.PM;
-using Android.Text.Method;
 using Plugin.Connectivity;
 
 using System.Linq.Expressions;
-using Java.Nio;
 using Android.Graphics;
 using Java.Lang;
 

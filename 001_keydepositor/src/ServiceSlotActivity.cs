@@ -5,17 +5,14 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Runtime;
 using Android.Views;
-using Android.Webkit;
 using Android.Widget;
 using Android.OS;
 using Android.Net;
-using Android.Net.Wifi;
 using Android.Media;
 using System.Linq;
 using System.Net;
 using Java.Net;
 using Java.IO;
-using System.Diagnostics;
 using System.Threading;
 using Android.Util;
 

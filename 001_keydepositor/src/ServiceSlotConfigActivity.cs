@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO.Compression;
 using System.Net.Mail;
 using System.Net.Sockets;
@@ -10,18 +9,14 @@ using Android.Content;
 using Android.Content.PM;
 using Android.Media;
 using Android.OS;
-using Android.Nfc;
 using Android.App;
 using Android.Runtime;
 using Android.Util;
 using Android.Views;
-using Android.Webkit;
 using Android.Widget;
 using Android.Net;
-using Android.Net.Wifi;
 
 using Java.IO;
-using Java.Net;
 
 using keydepositor.Communication;
 using keydepositor.Dao;

@@ -18,7 +18,6 @@ namespace keydepositor
 
     using keydepositor.Activities;
 
-    using Java.Util;
 
     using Exception = Java.Lang.Exception;
 

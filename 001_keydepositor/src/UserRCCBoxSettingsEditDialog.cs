@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.OS;
-using Android.Graphics.Drawables;
 using Android.Views;
 using Android.Widget;
 using Android.Graphics;

@@ -1,5 +1,4 @@
 using Android.Net;
-using Android.Net.Wifi;
 using System.Net.Sockets;
 
 namespace keydepositor

@@ -1,5 +1,4 @@
 using Android.Content;
-using Java.Security;
 using keydepositor.Controller;
 using Newtonsoft.Json;
 using System;

@@ -1,6 +1,4 @@
-using Android.Bluetooth;
 using Android.Content;
-using Java.Util;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;
 using Unosquare.Labs.EmbedIO.Modules;

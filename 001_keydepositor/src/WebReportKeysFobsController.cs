@@ -7,8 +7,6 @@ using Unosquare.Labs.EmbedIO.Constants;
 using Unosquare.Labs.EmbedIO.Modules;
 using Unosquare.Labs.EmbedIO.Log;
 using System.Collections.Generic;
-using Android.Webkit;
-using static Android.Support.V4.Provider.DocumentFile;
 using System.Linq;
 using Android.Widget;
 using System.Net.Http;
@@ -16,16 +14,11 @@ using Newtonsoft.Json;
 using Dratara.Ma.Core.Preferences;
 using Plugin.Connectivity;
 using Unosquare.Labs.EmbedIO.Constants;
-using static Android.Provider.UserDictionary;
-using static Android.Renderscripts.RenderScript;
 using Newtonsoft.Json.Linq;
 using keydepositor.Adapters;
 
 using System.IO;
-using static Android.Support.V4.Provider.DocumentFile;
 using Unosquare.Labs.EmbedIO.Constants;
-using static Android.Provider.UserDictionary;
-using static Android.Renderscripts.RenderScript;
 using Newtonsoft.Json.Linq;
 using keydepositor.Adapters;
 

@@ -1,6 +1,4 @@
-using Android.Bluetooth;
 using Android.Content;
-using Java.Util;
 using System.Collections.Generic;
 using System.Linq;
 using Unosquare.Labs.EmbedIO;

@@ -2,7 +2,6 @@ using Android.Content.Res;
 using Android.Views;
 using Android.Widget;
 using Android.OS;
-using Android.Hardware.Usb;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -7,10 +7,8 @@ using Android.OS;
 using System.Collections.Generic;
 using Android.App;
 using Android.Content;
-using Android.Graphics.Drawables;
 using Android.Graphics;
 using ZXing;
-using Android.Views.Animations;
 
 namespace keydepositor
 {

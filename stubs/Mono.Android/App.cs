@@ -26,6 +26,13 @@ namespace Android.App
         public string Label { get; set; }
     }
 
+    [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
+    public class IntentFilterAttribute : Attribute
+    {
+        public IntentFilterAttribute(string[] actions) { Actions = actions; }
+        public string[] Actions { get; }
+    }
+
     public enum Result { Canceled = 0, Ok = -1, FirstUser = 1 }
 
     public class Application : ContextWrapper
@@ -47,9 +54,16 @@ namespace Android.App
         public override Context ApplicationContext => Application.Context;
         public bool IsFinishing => Finished;
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
+        public MenuInflater MenuInflater => new MenuInflater(this);
+        public ActionBar ActionBar { get; } = new ActionBar();
+        public Window Window { get; } = new Window();
+        public FragmentManager FragmentManager => _fragments ??= new FragmentManager(this);
+        FragmentManager _fragments;
+        internal Menu OptionsMenu;
 
         internal static void Start(Context from, Intent intent, int requestCode)
         {
+            if (Context.Outside(intent)) return;
             var activity = (Activity)Activator.CreateInstance(intent.Component);
             activity.Intent = intent;
             activity.Title = Content.Res.Resources.Resolve(((ActivityAttribute)Attribute.GetCustomAttribute(intent.Component, typeof(ActivityAttribute)))?.Label);
@@ -61,6 +75,8 @@ namespace Android.App
             if (activity.Finished) return;
             activity.OnStart();
             activity.OnResume();
+            var menu = new Menu { Owner = activity };
+            if (!activity.Finished && activity.OnCreateOptionsMenu(menu)) activity.OptionsMenu = menu;
         }
 
         public override void StartActivity(Intent intent) => Start(this, intent, -1);
@@ -75,6 +91,20 @@ namespace Android.App
         protected virtual void OnDestroy() { }
         protected virtual void OnActivityResult(int requestCode, Result resultCode, Intent data) { }
         public virtual void OnBackPressed() => Finish();
+        public virtual bool OnCreateOptionsMenu(IMenu menu) => true;
+        public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
+        public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
+        public virtual bool OnContextItemSelected(IMenuItem item) => false;
+        public void RegisterForContextMenu(View view) => view.ContextMenuOwner = this;
+        public void SetTheme(int resid) { }
+
+        /// <summary>An item of the options menu (or the action bar's Up) is touched.</summary>
+        internal void SelectOption(int id)
+        {
+            var item = id == Android.Resource.Id.Home && ActionBar.HomeAsUp ? new Menu().Add(0, id, 0, "up")
+                : OptionsMenu?.Items.FirstOrDefault(i => i.ItemId == id && i.IsVisible) ?? throw new ArgumentException("no menu item " + id);
+            OnOptionsItemSelected(item);
+        }
 
         public void SetResult(Result resultCode) => SetResult(resultCode, null);
         public void SetResult(Result resultCode, Intent data) { _result = resultCode; _resultData = data; }
@@ -106,6 +136,12 @@ namespace Android.App
             if (AndroidHost.OnUiThread) action();
             else AndroidHost.Post(action);
         }
+    }
+
+    public class ActionBar : Java.Lang.Object
+    {
+        internal bool HomeAsUp;
+        public void SetDisplayHomeAsUpEnabled(bool showHomeAsUp) => HomeAsUp = showHomeAsUp;
     }
 
     /// <summary>A window that closes with the activity it was shown over (a dialog).</summary>
@@ -146,6 +182,7 @@ namespace Android.OS
     {
         /// <summary>The device's serial number; this host has none.</summary>
         public static string Serial => "unknown";
+        public static string Product => "host";
     }
 }
 
@@ -189,7 +226,7 @@ namespace Java.IO
 {
     public class File : Java.Lang.Object
     {
-        public File(string path) { Path = path; }
+        public File(string path) { Path = AndroidHost.DevicePath(path); }
         public File(string dir, string name) { Path = System.IO.Path.Combine(dir, name); }
         public File(File dir, string name) : this(dir.Path, name) { }
         public string Path { get; }
@@ -209,6 +246,9 @@ namespace Java.IO
             ? Directory.GetFileSystemEntries(Path).OrderBy(p => p).Select(p => new File(p)).ToArray() : null;
         public override string ToString() => Path;
     }
+
+    public class IOException : Java.Lang.Exception { public IOException(string message) : base(message) { } }
+    public class FileNotFoundException : IOException { public FileNotFoundException(string message) : base(message) { } }
 }
 
 namespace Android.Runtime

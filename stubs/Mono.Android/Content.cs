@@ -28,10 +28,23 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params object[] args) => Resources.GetString(resId, args);
-        public virtual object GetSystemService(string name) => null;
+        public const string InputMethodService = "input_method";
+        public virtual Java.Lang.Object GetSystemService(string name) => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
+        public PM.PackageManager PackageManager { get; } = new PM.PackageManager();
+        public Res.AssetManager Assets => Res.AssetManager.Instance;
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
 
         public virtual void StartActivity(Intent intent) => Activity.Start(this, intent, -1);
+
+        /// <summary>An intent for no class of the app goes to the system (home, settings, the package
+        /// installer): the app is left as it is. One for another app's component finds no such app here.</summary>
+        internal static bool Outside(Intent intent)
+        {
+            if (intent.Component != null) return false;
+            if (intent.ComponentName != null) throw new ActivityNotFoundException("No Activity found to handle " + intent.ComponentName.ClassName);
+            lock (AndroidHost.Toasts) AndroidHost.Toasts.Add("system: " + intent.Action + (intent.Data != null ? " " + intent.Data : ""));
+            return true;
+        }
 
         public virtual ComponentName StartService(Intent intent)
         {
@@ -55,12 +68,18 @@ namespace Android.Content
             return true;
         }
 
+        /// <summary>Reaches the registered receivers and those the app declares for the action ([BroadcastReceiver], [IntentFilter]).</summary>
         public virtual void SendBroadcast(Intent intent)
         {
+            var declared = AndroidHost.App.GetTypes().Where(t => t.IsDefined(typeof(BroadcastReceiverAttribute), false)
+                && t.GetCustomAttributes(typeof(IntentFilterAttribute), false).Cast<IntentFilterAttribute>().Any(f => f.Actions.Contains(intent.Action)));
+            foreach (var t in declared) AndroidHost.Post(() => ((BroadcastReceiver)Activator.CreateInstance(t)).OnReceive(this, intent));
             foreach (var r in AndroidHost.Receivers.ToList())
                 if (r.Filter == null || r.Filter.Actions.Contains(intent.Action))
                     AndroidHost.Post(() => r.OnReceive(this, intent));
         }
+
+        public virtual void SendBroadcast(Intent intent, string receiverPermission) => SendBroadcast(intent);
 
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
@@ -72,7 +91,14 @@ namespace Android.Content
         public virtual void UnregisterReceiver(BroadcastReceiver receiver) => AndroidHost.Receivers.Remove(receiver);
     }
 
-    public class ContextWrapper : Context { }
+    public class ContextWrapper : Context
+    {
+        readonly Context _base;
+        public ContextWrapper() { }
+        public ContextWrapper(Context baseContext) { _base = baseContext; }
+        internal Context BaseContextOrNull => _base;
+        public Context BaseContext => _base ?? Application.Context;
+    }
 
     public enum FileCreationMode { Private = 0 }
 
@@ -89,8 +115,17 @@ namespace Android.Content
         public Intent() { }
         public Intent(string action) { Action = action; }
         public Intent(Context context, Type type) { Component = type; }
+        public const string ActionMain = "android.intent.action.MAIN";
+        public const string ActionView = "android.intent.action.VIEW";
+        public const string CategoryHome = "android.intent.category.HOME";
         public Type Component { get; set; }
         public string Action { get; set; }
+        internal ComponentName ComponentName;
+        internal Android.Net.Uri Data;
+        public Intent SetComponent(ComponentName component) { ComponentName = component; return this; }
+        public Intent AddCategory(string category) => this;
+        public Intent AddFlags(ActivityFlags flags) => this;
+        public Intent SetDataAndType(Android.Net.Uri data, string type) { Data = data; return this; }
         public Intent SetAction(string action) { Action = action; return this; }
         public Intent PutExtra(string name, string value) { _extras[name] = value; return this; }
         public Intent PutExtra(string name, int value) { _extras[name] = value; return this; }
@@ -103,6 +138,13 @@ namespace Android.Content
         public bool HasExtra(string name) => _extras.ContainsKey(name);
     }
 
+    [Flags] public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864 }
+
+    public class ActivityNotFoundException : Java.Lang.Exception
+    {
+        public ActivityNotFoundException(string message) : base(message) { }
+    }
+
     public class IntentFilter : Java.Lang.Object
     {
         internal readonly List<string> Actions = new List<string>();
@@ -110,6 +152,9 @@ namespace Android.Content
         public IntentFilter(string action) { Actions.Add(action); }
         public void AddAction(string action) => Actions.Add(action);
     }
+
+    [AttributeUsage(AttributeTargets.Class)]
+    public class BroadcastReceiverAttribute : Attribute { }
 
     public abstract class BroadcastReceiver : Java.Lang.Object
     {
@@ -124,6 +169,14 @@ namespace Android.Content
         int GetInt(string key, int defValue);
         bool Contains(string key);
         ISharedPreferencesEditor Edit();
+        IDictionary<string, object> All { get; }
+        void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
+        void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener);
+    }
+
+    public interface ISharedPreferencesOnSharedPreferenceChangeListener
+    {
+        void OnSharedPreferenceChanged(ISharedPreferences sharedPreferences, string key);
     }
 
     public interface ISharedPreferencesEditor
@@ -180,6 +233,10 @@ namespace Android.Content
         public int GetInt(string key, int defValue) => Get(key, defValue);
         public bool Contains(string key) { lock (_values) return _values.ContainsKey(key); }
         public ISharedPreferencesEditor Edit() => new Editor(this);
+        public IDictionary<string, object> All { get { lock (_values) return new Dictionary<string, object>(_values); } }
+        readonly List<ISharedPreferencesOnSharedPreferenceChangeListener> _listeners = new List<ISharedPreferencesOnSharedPreferenceChangeListener>();
+        public void RegisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) { lock (_listeners) if (!_listeners.Contains(listener)) _listeners.Add(listener); }
+        public void UnregisterOnSharedPreferenceChangeListener(ISharedPreferencesOnSharedPreferenceChangeListener listener) { lock (_listeners) _listeners.Remove(listener); }
 
         bool Save()
         {
@@ -208,10 +265,26 @@ namespace Android.Content
             public ISharedPreferencesEditor PutInt(string key, int value) => Add(d => d[key] = value);
             public ISharedPreferencesEditor Remove(string key) => Add(d => d.Remove(key));
             public ISharedPreferencesEditor Clear() => Add(d => d.Clear());
+            /// <summary>Writes the changes, then tells the registered listeners of each changed key on the UI thread.</summary>
             public bool Commit()
             {
-                lock (_p._values) foreach (var c in _changes) c(_p._values);
-                return _p.Save();
+                List<string> changed;
+                lock (_p._values)
+                {
+                    var before = new Dictionary<string, object>(_p._values);
+                    foreach (var c in _changes) c(_p._values);
+                    changed = before.Keys.Union(_p._values.Keys)
+                        .Where(k => !before.TryGetValue(k, out var a) || !_p._values.TryGetValue(k, out var b) || !a.Equals(b)).ToList();
+                }
+                bool saved = _p.Save();
+                List<ISharedPreferencesOnSharedPreferenceChangeListener> listeners;
+                lock (_p._listeners) listeners = _p._listeners.ToList();
+                if (changed.Count > 0 && listeners.Count > 0)
+                {
+                    Action tell = () => { foreach (var k in changed) foreach (var l in listeners) l.OnSharedPreferenceChanged(_p, k); };
+                    if (AndroidHost.OnUiThread) tell(); else AndroidHost.Post(tell);
+                }
+                return saved;
             }
             public void Apply() => Commit();
         }
@@ -220,6 +293,17 @@ namespace Android.Content
 
 namespace Android.Content.Res
 {
+    /// <summary>The app's Assets folder, beside its Resources.</summary>
+    public class AssetManager : Java.Lang.Object
+    {
+        internal static readonly AssetManager Instance = new AssetManager();
+        public Stream Open(string fileName)
+        {
+            var path = Path.Combine(Path.GetDirectoryName(AndroidHost.ResourcesFolder), "Assets", fileName);
+            return System.IO.File.Exists(path) ? System.IO.File.OpenRead(path) : throw new Java.IO.FileNotFoundException(fileName);
+        }
+    }
+
     public class Resources : Java.Lang.Object
     {
         internal static readonly Resources Instance = new Resources();

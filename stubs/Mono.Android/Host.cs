@@ -95,6 +95,15 @@ namespace Android.Runtime
             Invoke(() => Application.Context.StartActivity(new Intent(Application.Context, type)));
         }
 
+        /// <summary>A path on the device: the app's /data/data/PACKAGE is the data folder; any other
+        /// absolute path (/sdcard, /storage/usbdisk, …) is the same path under the data folder.</summary>
+        public static string DevicePath(string path)
+        {
+            var app = "/data/data/" + PackageName;
+            if (DataFolder == null || !path.StartsWith("/") || path.StartsWith(DataFolder)) return path;
+            return path.StartsWith(app) ? DataFolder + path.Substring(app.Length) : DataFolder + path;
+        }
+
         internal static Activity TopActivity => Windows.OfType<Activity>().LastOrDefault();
         internal static object TopWindow => Windows.LastOrDefault();
 

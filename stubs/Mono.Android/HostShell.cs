@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Android.App;
+using Android.Preferences;
 using Android.Views;
 using Android.Widget;
 
@@ -12,36 +13,74 @@ namespace Android.Runtime
 {
     public static class HostShell
     {
-        public const string Help = "commands: tap ID | type ID TEXT | check ID | back | start ACTIVITY | quit";
+        public const string Help = "commands: tap ID | type ID TEXT | check ID | row ID N | longrow ID N | pick ID N | menu ID | ctx N"
+            + " | dialog positive|negative|neutral|N | pref KEY VALUE | back | start ACTIVITY | quit";
 
-        /// <summary>The top window as text: each view with an id as `id-name Type "text"`, then new toasts.</summary>
+        /// <summary>The top window as text: each view with an id as `id-name Type "text"`, list rows
+        /// numbered, a dialog's message and buttons, menus, then new toasts.</summary>
         public static string Screen()
         {
             var sb = new StringBuilder();
             AndroidHost.Invoke(() =>
             {
                 var top = AndroidHost.TopWindow;
-                if (top is Activity a)
+                if (top is PreferenceActivity p)
+                {
+                    sb.AppendLine($"== {p.GetType().Name}: {p.Title}");
+                    foreach (var pref in p.Preferences.Where(x => x.Key != null))
+                        sb.AppendLine($"{pref.Key} {pref.GetType().Name} \"{pref.Title}: {pref.Shown}\"{(pref.Enabled ? "" : " (disabled)")}");
+                }
+                else if (top is Activity a)
                 {
                     sb.AppendLine($"== {a.GetType().Name}: {a.Title}");
                     Views(a.ContentView, sb);
                 }
+                else if (top is Dialog d)
+                {
+                    sb.AppendLine($"== dialog{(d.Fragment != null ? " " + d.Fragment.GetType().Name : "")}: {d.TitleText}");
+                    if (d is AlertDialog ad)
+                    {
+                        if (ad.Message != null) sb.AppendLine("message: " + ad.Message.Replace("\n", "\\n"));
+                        for (int i = 0; ad.Items != null && i < ad.Items.Length; i++) sb.AppendLine($"  {i}: {ad.Items[i]}");
+                        foreach (var b in ad.Buttons) sb.AppendLine($"[{b.Key.ToString().ToLower()}] {b.Value.Text}");
+                    }
+                    Views(d.ContentView, sb);
+                }
+                else if (top is Menu m)
+                {
+                    sb.AppendLine("== menu: " + m.Title);
+                    var items = m.Visible;
+                    for (int i = 0; i < items.Count; i++) sb.AppendLine($"  {i}: {items[i].TitleFormatted}");
+                }
                 else sb.AppendLine("== (no window)");
+                if (top is Activity act && act.OptionsMenu != null)
+                    sb.AppendLine("menu: " + string.Join(" | ", act.OptionsMenu.Visible.Select(i => $"{IdName(i.ItemId)} \"{i.TitleFormatted}\"")));
                 lock (AndroidHost.Toasts)
                 {
-                    foreach (var t in AndroidHost.Toasts) sb.AppendLine("toast: " + t);
+                    foreach (var t in AndroidHost.Toasts) sb.AppendLine(t);
                     AndroidHost.Toasts.Clear();
                 }
             });
             return sb.ToString();
         }
 
+        static string IdName(int id) => id == DatePicker.PickerId ? "picker" : AndroidHost.ResourceName("Id", id);
+
         static void Views(View root, StringBuilder sb)
         {
             if (root == null) return;
             foreach (var v in root.Tree().Where(v => v.Id != -1 && Shown(v)))
-                sb.AppendLine($"{AndroidHost.ResourceName("Id", v.Id)} {v.GetType().Name} \"{v.Shown?.Replace("\n", "\\n")}\"");
+            {
+                var shown = v is Spinner s && s.SelectedItemPosition >= 0 ? RowText(s, s.SelectedItemPosition) : v.Shown;
+                sb.AppendLine($"{IdName(v.Id)} {v.GetType().Name} \"{shown?.Replace("\n", "\\n")}\"{(v.Enabled ? "" : " (disabled)")}");
+                if (v is AdapterView list)
+                    for (int i = 0; i < list.Count; i++)
+                        sb.AppendLine($"  {i}: {(list is ListView lv && lv.IsItemChecked(i) ? "[x] " : "")}{RowText(list, i)}");
+            }
         }
+
+        static string RowText(AdapterView list, int i) =>
+            string.Join(" | ", list.Row(i).Tree().Where(Shown).Select(r => r.Shown).Where(t => !string.IsNullOrEmpty(t))).Replace("\n", "\\n");
 
         static bool Shown(View v)
         {
@@ -51,9 +90,13 @@ namespace Android.Runtime
 
         static View Find(string id)
         {
-            var top = AndroidHost.TopWindow as Activity;
-            return top?.FindViewById(AndroidHost.ResourceId("Id", id)) ?? throw new ArgumentException("no view " + id);
+            var top = AndroidHost.TopWindow;
+            var root = top is Activity a ? a.ContentView : (top as Dialog)?.ContentView;
+            int n = id == "picker" ? DatePicker.PickerId : AndroidHost.ResourceId("Id", id);
+            return root?.FindViewById(n) ?? throw new ArgumentException("no view " + id);
         }
+
+        static T Top<T>() where T : class => AndroidHost.TopWindow as T ?? throw new ArgumentException("the top window is no " + typeof(T).Name);
 
         /// <summary>Carries out one command; false when the command is quit.</summary>
         public static bool Execute(string line)
@@ -61,13 +104,49 @@ namespace Android.Runtime
             var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
             if (parts.Length == 0) return true;
             string Arg(int i) => parts.Length > i ? parts[i] : throw new ArgumentException(Help);
+            int Num(int i) => int.Parse(Arg(i));
             switch (parts[0])
             {
                 case "quit": return false;
-                case "tap": AndroidHost.Invoke(() => Find(Arg(1)).PerformClick()); break;
-                case "type": AndroidHost.Invoke(() => ((TextView)Find(Arg(1))).Text = parts.Length > 2 ? parts[2] : ""); break;
-                case "check": AndroidHost.Invoke(() => { var c = (CompoundButton)Find(Arg(1)); c.Checked = !c.Checked; }); break;
-                case "back": AndroidHost.Invoke(() => AndroidHost.TopActivity?.OnBackPressed()); break;
+                case "tap": AndroidHost.Invoke(() => Find(Arg(1)).Tap()); break;
+                case "type":
+                    AndroidHost.Invoke(() =>
+                    {
+                        var v = Find(Arg(1));
+                        if (v is SeekBar bar) bar.Progress = int.Parse(Arg(2));
+                        else ((TextView)v).Text = parts.Length > 2 ? parts[2] : "";
+                    });
+                    break;
+                case "check": AndroidHost.Invoke(() => ((CompoundButton)Find(Arg(1))).PerformClick()); break;
+                case "row": AndroidHost.Invoke(() => ((ListView)Find(Arg(1))).ClickRow(Num(2))); break;
+                case "longrow": AndroidHost.Invoke(() => ((AdapterView)Find(Arg(1))).LongClickRow(Num(2))); break;
+                case "pick": AndroidHost.Invoke(() => ((Spinner)Find(Arg(1))).ClickRow(Num(2))); break;
+                case "menu": AndroidHost.Invoke(() => Top<Activity>().SelectOption(Arg(1) == "home" ? Android.Resource.Id.Home : AndroidHost.ResourceId("Id", Arg(1)))); break;
+                case "ctx": AndroidHost.Invoke(() => Top<Menu>().Choose(Num(1))); break;
+                case "dialog":
+                    AndroidHost.Invoke(() =>
+                    {
+                        var d = Top<AlertDialog>();
+                        d.Press(Arg(1) switch { "positive" => -1, "negative" => -2, "neutral" => -3, _ => Num(1) });
+                    });
+                    break;
+                case "pref":
+                    AndroidHost.Invoke(() =>
+                    {
+                        var p = Top<PreferenceActivity>().FindPreference(Arg(1)) ?? throw new ArgumentException("no preference " + Arg(1));
+                        if (!p.Enabled) throw new ArgumentException(Arg(1) + " is disabled");
+                        p.Set(parts.Length > 2 ? parts[2] : "");
+                    });
+                    break;
+                case "back":
+                    AndroidHost.Invoke(() =>
+                    {
+                        var top = AndroidHost.TopWindow;
+                        if (top is Dialog d) d.Back();
+                        else if (top is Menu m) AndroidHost.Windows.Remove(m);
+                        else AndroidHost.TopActivity?.OnBackPressed();
+                    });
+                    break;
                 case "start": AndroidHost.StartActivity(Arg(1)); break;
                 default: throw new ArgumentException(Help);
             }

@@ -21,8 +21,57 @@ namespace Android.Views
         public bool Enabled { get; set; } = true;
         public Java.Lang.Object Tag { get; set; }
         public ViewGroup Parent { get; internal set; }
+        public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public event EventHandler Click;
         public event EventHandler<LongClickEventArgs> LongClick;
+        public event EventHandler<TouchEventArgs> Touch;
+        public event EventHandler<FocusChangeEventArgs> FocusChange;
+        internal object ContextMenuOwner;
+        internal string Background;
+        static View _focused;
+
+        public class TouchEventArgs : EventArgs
+        {
+            public TouchEventArgs(MotionEvent e) { Event = e; }
+            public MotionEvent Event { get; }
+            public bool Handled { get; set; } = true;
+        }
+
+        public class FocusChangeEventArgs : EventArgs
+        {
+            public FocusChangeEventArgs(bool hasFocus) { HasFocus = hasFocus; }
+            public bool HasFocus { get; }
+        }
+
+        public void Post(Action action) => AndroidHost.Post(action);
+        public void SetBackgroundColor(Android.Graphics.Color color) => Background = color.ToString();
+        public void SetBackgroundResource(int resid) => Background = resid.ToString();
+        public bool RequestFocus()
+        {
+            if (_focused == this) return true;
+            var old = _focused;
+            _focused = this;
+            old?.FocusChange?.Invoke(old, new FocusChangeEventArgs(false));
+            FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
+            return true;
+        }
+
+        /// <summary>A finger touches the view and lifts: Touch down and up, focus for text fields, then the click.</summary>
+        internal void Tap()
+        {
+            if (!Enabled) return;
+            if (Touch != null)
+            {
+                var down = new TouchEventArgs(new MotionEvent(MotionEventActions.Down));
+                Touch(this, down);
+                if (down.Handled) return;
+                var up = new TouchEventArgs(new MotionEvent(MotionEventActions.Up));
+                Touch(this, up);
+                if (up.Handled) return;
+            }
+            if (this is EditText) RequestFocus();
+            PerformClick();
+        }
 
         public class LongClickEventArgs : EventArgs
         {
@@ -52,8 +101,25 @@ namespace Android.Views
         internal virtual string Shown => null;
     }
 
+    public enum MotionEventActions { Down = 0, Up = 1, Move = 2, Cancel = 3 }
+
+    public class MotionEvent : Java.Lang.Object
+    {
+        internal MotionEvent(MotionEventActions action) { Action = action; }
+        public MotionEventActions Action { get; }
+    }
+
     public class ViewGroup : View
     {
+        public class LayoutParams : Java.Lang.Object
+        {
+            public const int MatchParent = -1;
+            public const int WrapContent = -2;
+            public LayoutParams(int width, int height) { Width = width; Height = height; }
+            public int Width { get; set; }
+            public int Height { get; set; }
+        }
+
         internal readonly List<View> Children = new List<View>();
         public ViewGroup(Context context) : base(context) { }
         public int ChildCount => Children.Count;
@@ -107,7 +173,13 @@ namespace Android.Widget
 {
     using Android.Views;
 
-    public class LinearLayout : ViewGroup { public LinearLayout(Context context) : base(context) { } }
+    public class LinearLayout : ViewGroup
+    {
+        public LinearLayout(Context context) : base(context) { }
+        public new class LayoutParams : ViewGroup.LayoutParams { public LayoutParams(int width, int height) : base(width, height) { } }
+    }
+
+    public class RadioGroup : LinearLayout { public RadioGroup(Context context) : base(context) { } }
     public class RelativeLayout : ViewGroup { public RelativeLayout(Context context) : base(context) { } }
     public class FrameLayout : ViewGroup { public FrameLayout(Context context) : base(context) { } }
     public class ScrollView : FrameLayout { public ScrollView(Context context) : base(context) { } }
@@ -116,9 +188,21 @@ namespace Android.Widget
     {
         string _text = "";
         public TextView(Context context) : base(context) { }
-        public virtual string Text { get => _text; set => _text = value ?? ""; }
+        public virtual string Text
+        {
+            get => _text;
+            set
+            {
+                var old = _text;
+                _text = value ?? "";
+                TextChanged?.Invoke(this, new Android.Text.TextChangedEventArgs(_text, 0, old.Length, _text.Length));
+            }
+        }
+        public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
         public string Hint { get; set; }
         public void SetText(string text, BufferType type) => Text = text;
+        public void Append(string text) => Text += text;
+        public void SetTextColor(Android.Graphics.Color color) { }
         internal override string Shown => Text;
     }
 
@@ -149,16 +233,41 @@ namespace Android.Widget
     public class CheckBox : CompoundButton { public CheckBox(Context context) : base(context) { } }
     public class Switch : CompoundButton { public Switch(Context context) : base(context) { } }
 
-    public class ImageView : View { public ImageView(Context context) : base(context) { } }
+    public class RadioButton : CompoundButton
+    {
+        public RadioButton(Context context) : base(context) { CheckedChange += (s, e) =>
+        {
+            if (e.IsChecked && Parent is RadioGroup g)
+                foreach (var r in g.Children.OfType<RadioButton>().Where(r => r != this)) r.Checked = false;
+        }; }
+        public override bool PerformClick() { if (!Checked) Checked = true; return true; }
+    }
+
+    public class SeekBar : View
+    {
+        public SeekBar(Context context) : base(context) { }
+        public int Progress { get; set; }
+        public int Max { get; set; } = 100;
+        internal override string Shown => Progress.ToString();
+    }
+
+    public class ImageView : View
+    {
+        string _image;
+        public ImageView(Context context) : base(context) { }
+        public void SetImageResource(int resId) => _image = AndroidHost.ResourceName("Drawable", resId);
+        internal override string Shown => _image;
+    }
 
     public enum ToastLength { Short = 0, Long = 1 }
 
     public class Toast : Java.Lang.Object
     {
         readonly string _text;
-        Toast(string text) { _text = text; }
+        Toast(string text) { _text = text; View = new View(Android.App.Application.Context); }
+        public View View { get; set; }
         public static Toast MakeText(Context context, string text, ToastLength duration) => new Toast(text);
         public static Toast MakeText(Context context, int resId, ToastLength duration) => new Toast(context.GetString(resId));
-        public void Show() { lock (AndroidHost.Toasts) AndroidHost.Toasts.Add(_text); }
+        public void Show() { lock (AndroidHost.Toasts) AndroidHost.Toasts.Add("toast: " + _text); }
     }
 }

@@ -4,7 +4,6 @@ using Android.OS;
 using Android.Widget;
 using Android.Views;
 using Android.Graphics;
-using Android.Speech.Tts;
 
 namespace keydepositor.Activities
 {

@@ -9,7 +9,6 @@ using Android.Views;
 using keydepositor.Adapters;
 using keydepositor.Config;
 using System.Text.RegularExpressions;
-using Java.Util.Zip;
 
 namespace keydepositor.Activities
 {

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using keydepositor.Config;
-using Android.Database;
 
 namespace keydepositor.Activities
 {

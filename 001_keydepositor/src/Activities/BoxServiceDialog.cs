@@ -7,7 +7,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using keydepositor.Config;
-using Android.Database;
 using keydepositor.Controller;
 
 namespace keydepositor.Activities

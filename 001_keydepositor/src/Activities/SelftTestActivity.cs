@@ -9,7 +9,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Java.Net;
-using Java.Util;
 using Dratara.Ma.Core.Preferences;
 using Enumerable = System.Linq.Enumerable;
 

@@ -53,8 +53,12 @@ namespace Android.Runtime
                     for (int i = 0; i < items.Count; i++) sb.AppendLine($"  {i}: {items[i].TitleFormatted}");
                 }
                 else sb.AppendLine("== (no window)");
-                if (top is Activity act && act.OptionsMenu != null)
-                    sb.AppendLine("menu: " + string.Join(" | ", act.OptionsMenu.Visible.Select(i => $"{IdName(i.ItemId)} \"{i.TitleFormatted}\"")));
+                if (top is Activity act)
+                {
+                    var options = (act.OptionsMenu?.Visible.Select(i => $"{IdName(i.ItemId)} \"{i.TitleFormatted}\"") ?? new string[0])
+                        .Concat(act.ActionBar.HomeAsUp ? new[] { "home \"up\"" } : new string[0]).ToList();
+                    if (options.Count > 0) sb.AppendLine("menu: " + string.Join(" | ", options));
+                }
                 lock (AndroidHost.Toasts)
                 {
                     foreach (var t in AndroidHost.Toasts) sb.AppendLine(t);

@@ -56,15 +56,14 @@ namespace Android.Views
             return true;
         }
 
-        /// <summary>A finger touches the view and lifts: Touch down and up, focus for text fields, then the click.</summary>
+        /// <summary>A finger touches the view and lifts: Touch down and up; unless the listener
+        /// consumes the lift, a text field takes the focus and the click follows.</summary>
         internal void Tap()
         {
             if (!Enabled) return;
             if (Touch != null)
             {
-                var down = new TouchEventArgs(new MotionEvent(MotionEventActions.Down));
-                Touch(this, down);
-                if (down.Handled) return;
+                Touch(this, new TouchEventArgs(new MotionEvent(MotionEventActions.Down)));
                 var up = new TouchEventArgs(new MotionEvent(MotionEventActions.Up));
                 Touch(this, up);
                 if (up.Handled) return;

@@ -16,6 +16,10 @@ namespace Android.Runtime
         public const string Help = "commands: tap ID | type ID TEXT | check ID | row ID N | longrow ID N | pick ID N | menu ID | ctx N"
             + " | dialog positive|negative|neutral|N | pref KEY VALUE | back | start ACTIVITY | quit";
 
+        /// <summary>Commands that other stand-ins add (such as the device stand-in's), by their first
+        /// word; each gets the command's words and runs on the console's thread.</summary>
+        public static readonly Dictionary<string, Action<string[]>> Commands = new Dictionary<string, Action<string[]>>();
+
         /// <summary>The top window as text: each view with an id as `id-name Type "text"`, list rows
         /// numbered, a dialog's message and buttons, menus, then new toasts.</summary>
         public static string Screen()
@@ -152,7 +156,11 @@ namespace Android.Runtime
                     });
                     break;
                 case "start": AndroidHost.StartActivity(Arg(1)); break;
-                default: throw new ArgumentException(Help);
+                default:
+                    if (!Commands.TryGetValue(parts[0], out var command)) throw new ArgumentException(Help + string.Concat(Commands.Keys.Select(k => " | " + k)));
+                    command(line.Trim().Split(' ', StringSplitOptions.RemoveEmptyEntries));
+                    AndroidHost.WaitIdle();
+                    break;
             }
             return true;
         }

@@ -131,6 +131,10 @@ namespace Android.Views
 
     public class LayoutInflater : Java.Lang.Object
     {
+        /// <summary>A view class of a library the app uses, named in full in the layout (com.x.y.Name).</summary>
+        static Type LibraryView(string name) => AndroidHost.App.GetReferencedAssemblies().Select(System.Reflection.Assembly.Load)
+            .SelectMany(a => a.GetTypes()).FirstOrDefault(t => typeof(View).IsAssignableFrom(t) && string.Equals(t.FullName, name, StringComparison.OrdinalIgnoreCase));
+
         static readonly XNamespace A = "http://schemas.android.com/apk/res/android";
         readonly Context _context;
         internal LayoutInflater(Context context) { _context = context; }
@@ -150,6 +154,7 @@ namespace Android.Views
         {
             var name = e.Name.LocalName;
             var type = typeof(View).Assembly.GetTypes().FirstOrDefault(t => typeof(View).IsAssignableFrom(t) && t.Name == name.Split('.').Last())
+                ?? (name.Contains('.') ? LibraryView(name) : null)
                 ?? (e.HasElements ? typeof(LinearLayout) : typeof(View));
             var view = (View)Activator.CreateInstance(type, _context);
             var id = (string)e.Attribute(A + "id");

@@ -174,14 +174,15 @@ namespace Android.Widget
             get => _adapter;
             set
             {
-                if (_adapter is BaseAdapter old) old.Changed -= DataChanged;
+                if (_adapter is BaseAdapter old) old.Changed -= Notified;
                 _adapter = value;
-                if (_adapter is BaseAdapter now) now.Changed += DataChanged;
-                DataChanged();
+                if (_adapter is BaseAdapter now) now.Changed += Notified;
+                DataChanged(true);
             }
         }
 
-        internal virtual void DataChanged() { }
+        void Notified() => DataChanged(false);
+        internal virtual void DataChanged(bool newAdapter) { }
     }
 
     public enum ChoiceMode { None = 0, Single = 1, Multiple = 2 }
@@ -191,7 +192,7 @@ namespace Android.Widget
         SparseBooleanArray _checked = new SparseBooleanArray();
         public ListView(Context context) : base(context) { }
         public ChoiceMode ChoiceMode { get; set; }
-        public SparseBooleanArray CheckedItemPositions => ChoiceMode == ChoiceMode.Multiple ? _checked : null;
+        public SparseBooleanArray CheckedItemPositions => ChoiceMode != ChoiceMode.None ? _checked : null;
         public int CheckedItemPosition => ChoiceMode == ChoiceMode.Single ? _checked.Keys.FirstOrDefault(k => _checked.Get(k), -1) : -1;
         public bool IsItemChecked(int position) => _checked.Get(position);
         public void SetSelection(int position) { }
@@ -204,7 +205,7 @@ namespace Android.Widget
         }
 
         public void ClearChoices() => _checked = new SparseBooleanArray();
-        internal override void DataChanged() { if (Rows == null) ClearChoices(); }
+        internal override void DataChanged(bool newAdapter) { if (newAdapter) ClearChoices(); }
 
         internal override void ClickRow(int position)
         {
@@ -226,7 +227,12 @@ namespace Android.Widget
         public void SetSelection(int position) => Select(position);
         public void SetSelection(int position, bool animate) => Select(position);
 
-        internal override void DataChanged() => Select(Count == 0 ? -1 : Math.Min(Math.Max(_selected, 0), Count - 1));
+        /// <summary>A new adapter starts at its first item and is announced again; new data keeps the selection.</summary>
+        internal override void DataChanged(bool newAdapter)
+        {
+            if (newAdapter) _notified = -1;
+            Select(Count == 0 ? -1 : newAdapter ? 0 : Math.Min(Math.Max(_selected, 0), Count - 1));
+        }
 
         /// <summary>Android tells the listener of a new selection after the current message, once.</summary>
         void Select(int position)

@@ -181,6 +181,8 @@ namespace Java.Lang
             try
             {
                 var files = args.Skip(1).Where(a => !a.StartsWith("-")).Select(AndroidHost.DevicePath).ToList();
+                if ((args.FirstOrDefault() == "cp" || args.FirstOrDefault() == "rm") && files.Any(f => !System.IO.Path.GetFullPath(f).StartsWith(AndroidHost.DataFolder + System.IO.Path.DirectorySeparatorChar)))
+                    throw new UnauthorizedAccessException("Permission denied");
                 switch (args.FirstOrDefault())
                 {
                     case "cp":

@@ -71,11 +71,15 @@ namespace Android.App
 
         public void Hide() => AndroidHost.Windows.Remove(this);
 
+        /// <summary>Closes the dialog; as on Android, its listeners and fragment hear of it after the current message.</summary>
         public virtual void Dismiss()
         {
             if (!AndroidHost.Windows.Remove(this)) return;
-            DismissEvent?.Invoke(this, EventArgs.Empty);
-            Fragment?.OnDismiss(this);
+            AndroidHost.Post(() =>
+            {
+                DismissEvent?.Invoke(this, EventArgs.Empty);
+                Fragment?.OnDismiss(this);
+            });
         }
 
         public void Cancel() => Dismiss();

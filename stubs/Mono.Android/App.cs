@@ -75,6 +75,7 @@ namespace Android.App
             if (activity.Finished) return;
             activity.OnStart();
             activity.OnResume();
+            View.FocusFirst(activity.ContentView);
             var menu = new Menu { Owner = activity };
             if (!activity.Finished && activity.OnCreateOptionsMenu(menu)) activity.OptionsMenu = menu;
         }

@@ -66,7 +66,9 @@ namespace Android.App
         public virtual void Show()
         {
             if (Owner == null || Owner.Finished) throw new InvalidOperationException("Unable to add window -- token is not valid; is your activity running?");
-            if (!IsShowing) AndroidHost.Windows.Add(this);
+            if (IsShowing) return;
+            AndroidHost.Windows.Add(this);
+            View.FocusFirst(ContentView);
         }
 
         public void Hide() => AndroidHost.Windows.Remove(this);

@@ -90,11 +90,7 @@ namespace Android.Runtime
         static string RowText(AdapterView list, int i) =>
             string.Join(" | ", list.Row(i).Tree().Where(Shown).Select(r => r.Shown).Where(t => !string.IsNullOrEmpty(t))).Replace("\n", "\\n");
 
-        static bool Shown(View v)
-        {
-            for (; v != null; v = v.Parent) if (v.Visibility != ViewStates.Visible) return false;
-            return true;
-        }
+        static bool Shown(View v) => View.Visible(v);
 
         static View Find(string id)
         {

@@ -28,7 +28,7 @@ namespace Android.Views
         public event EventHandler<FocusChangeEventArgs> FocusChange;
         internal object ContextMenuOwner;
         internal string Background;
-        static View _focused;
+        View _focused;
 
         public class TouchEventArgs : EventArgs
         {
@@ -46,14 +46,30 @@ namespace Android.Views
         public void Post(Action action) => AndroidHost.Post(action);
         public void SetBackgroundColor(Android.Graphics.Color color) => Background = color.ToString();
         public void SetBackgroundResource(int resid) => Background = resid.ToString();
+        /// <summary>Takes the focus of its window; the view that had it hears that it lost it.</summary>
         public bool RequestFocus()
         {
-            if (_focused == this) return true;
-            var old = _focused;
-            _focused = this;
+            var root = this;
+            while (root.Parent != null) root = root.Parent;
+            if (root._focused == this) return true;
+            var old = root._focused;
+            root._focused = this;
             old?.FocusChange?.Invoke(old, new FocusChangeEventArgs(false));
             FocusChange?.Invoke(this, new FocusChangeEventArgs(true));
             return true;
+        }
+
+        internal static bool Visible(View v)
+        {
+            for (; v != null; v = v.Parent) if (v.Visibility != ViewStates.Visible) return false;
+            return true;
+        }
+
+        /// <summary>A window comes up: its first text field takes the focus, after the current message.</summary>
+        internal static void FocusFirst(View root)
+        {
+            var field = root?.Tree().OfType<EditText>().FirstOrDefault(v => v.Enabled && Visible(v));
+            if (field != null) AndroidHost.Post(() => { if (root._focused == null) field.RequestFocus(); });
         }
 
         /// <summary>A finger touches the view and lifts: Touch down and up; unless the listener

@@ -9,7 +9,6 @@ using Android.Util;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Widget;
 using System.Threading;
 using Android.Provider;

@@ -7,7 +7,6 @@ using Android.Runtime;
 using Android.Text;
 using Android.Views;
 using Android.Widget;
-using Android.Views.InputMethods;
 namespace keydepositor
 {
 	/// <summary>

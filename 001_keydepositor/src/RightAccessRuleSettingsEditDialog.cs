@@ -10,7 +10,6 @@ using Android.Widget;
 using Android.Util;
 using System.Net.NetworkInformation;
 using Dratara.Ma.Core;
-using Android.Views.InputMethods;
 using System.Timers;
 
 namespace keydepositor

@@ -4,7 +4,6 @@ using Android.Content;
 using Android.OS;
 using Android.Views;
 using Android.Widget;
-using Android.Views.InputMethods;
 using System.Collections.Generic;
 using keydepositor.Config;
 using keydepositor.Controller;

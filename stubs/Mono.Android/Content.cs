@@ -28,8 +28,7 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params object[] args) => Resources.GetString(resId, args);
-        public const string InputMethodService = "input_method";
-        public virtual Java.Lang.Object GetSystemService(string name) => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
+        public virtual Java.Lang.Object GetSystemService(string name) => null;
         public PM.PackageManager PackageManager { get; } = new PM.PackageManager();
         public Res.AssetManager Assets => Res.AssetManager.Instance;
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);

@@ -52,7 +52,6 @@ namespace Android.App
         public Context Context { get; }
         public Window Window { get; } = new Window();
         public bool IsShowing => AndroidHost.Windows.Contains(this);
-        public event EventHandler DismissEvent;
 
         public void SetTitle(string title) => TitleText = title;
         public void SetTitle(int resId) => TitleText = Context.GetString(resId);
@@ -73,15 +72,10 @@ namespace Android.App
 
         public void Hide() => AndroidHost.Windows.Remove(this);
 
-        /// <summary>Closes the dialog; as on Android, its listeners and fragment hear of it after the current message.</summary>
+        /// <summary>Closes the dialog; as on Android, its fragment hears of it after the current message.</summary>
         public virtual void Dismiss()
         {
-            if (!AndroidHost.Windows.Remove(this)) return;
-            AndroidHost.Post(() =>
-            {
-                DismissEvent?.Invoke(this, EventArgs.Empty);
-                Fragment?.OnDismiss(this);
-            });
+            if (AndroidHost.Windows.Remove(this) && Fragment != null) AndroidHost.Post(() => Fragment.OnDismiss(this));
         }
 
         public void Cancel() => Dismiss();
@@ -219,12 +213,9 @@ namespace Android.App
         public Context Context => Activity;
         public FragmentManager FragmentManager => Activity?.FragmentManager;
         public Content.Res.Resources Resources => Activity.Resources;
-        public string Tag { get; internal set; }
         public View View { get; internal set; }
-        public bool IsAdded => Activity != null;
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params object[] args) => Resources.GetString(resId, args);
-        public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
         public virtual bool OnContextItemSelected(IMenuItem item) => false;
@@ -237,31 +228,23 @@ namespace Android.App
         public bool Cancelable { get; set; } = true;
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
-        public virtual void OnDismiss(IDialogInterface dialog)
-        {
-            if (Activity == null) return;
-            Activity.FragmentManager.Fragments.Remove(this);
-            Activity = null;
-        }
+        public virtual void OnDismiss(IDialogInterface dialog) => Activity = null;
 
         public void Show(FragmentManager manager, string tag) => Show(manager.BeginTransaction(), tag);
 
         public int Show(FragmentTransaction transaction, string tag)
         {
-            transaction.Add(this, tag);
+            transaction.Add(this);
             return transaction.Commit();
         }
 
         public virtual void Dismiss() => Dialog?.Dismiss();
 
         /// <summary>Attaches the fragment to its activity and shows it, as a committed transaction does.</summary>
-        internal void Attach(Activity activity, string tag)
+        internal void Attach(Activity activity)
         {
             if (activity.Finished) return;
             Activity = activity;
-            Tag = tag;
-            activity.FragmentManager.Fragments.Add(this);
-            OnCreate(null);
             Dialog = OnCreateDialog(null);
             Dialog.Fragment = this;
             Dialog.SetCancelable(Cancelable);
@@ -274,10 +257,8 @@ namespace Android.App
     public class FragmentManager : Java.Lang.Object
     {
         internal readonly Activity Activity;
-        internal readonly List<Fragment> Fragments = new List<Fragment>();
         internal FragmentManager(Activity activity) { Activity = activity; }
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
-        public Fragment FindFragmentByTag(string tag) => Fragments.LastOrDefault(f => f.Tag == tag);
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -286,19 +267,7 @@ namespace Android.App
         readonly List<Action> _ops = new List<Action>();
         internal FragmentTransaction(FragmentManager manager) { _manager = manager; }
 
-        public FragmentTransaction Add(Fragment fragment, string tag)
-        {
-            _ops.Add(() => (fragment as DialogFragment)?.Attach(_manager.Activity, tag));
-            return this;
-        }
-
-        public FragmentTransaction Remove(Fragment fragment)
-        {
-            _ops.Add(() => (fragment as DialogFragment)?.Dismiss());
-            return this;
-        }
-
-        public FragmentTransaction AddToBackStack(string name) => this;
+        internal void Add(DialogFragment fragment) => _ops.Add(() => fragment.Attach(_manager.Activity));
 
         /// <summary>Runs the transaction on the UI thread after the current message, as Android does.</summary>
         public int Commit()

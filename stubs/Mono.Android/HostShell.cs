@@ -52,7 +52,7 @@ namespace Android.Runtime
                 }
                 else if (top is Menu m)
                 {
-                    sb.AppendLine("== menu: " + m.Title);
+                    sb.AppendLine("== menu");
                     var items = m.Visible;
                     for (int i = 0; i < items.Count; i++) sb.AppendLine($"  {i}: {items[i].TitleFormatted}");
                 }

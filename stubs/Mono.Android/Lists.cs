@@ -42,8 +42,6 @@ namespace Android.Widget
         readonly int _resource;
         readonly List<T> _objects;
 
-        public ArrayAdapter(Context context, int textViewResourceId) : this(context, textViewResourceId, new List<T>()) { }
-        public ArrayAdapter(Context context, int textViewResourceId, T[] objects) : this(context, textViewResourceId, objects.ToList()) { }
         public ArrayAdapter(Context context, int textViewResourceId, IList<T> objects)
         {
             _context = context;
@@ -53,12 +51,7 @@ namespace Android.Widget
 
         public override int Count => _objects.Count;
         public override T this[int position] => _objects[position];
-        public new T GetItem(int position) => _objects[position];
-        public int GetPosition(T item) => _objects.IndexOf(item);
         public override long GetItemId(int position) => position;
-        public void Add(T item) { _objects.Add(item); NotifyDataSetChanged(); }
-        public void Clear() { _objects.Clear(); NotifyDataSetChanged(); }
-        public void SetDropDownViewResource(int resource) { }
 
         public override View GetView(int position, View convertView, ViewGroup parent)
         {
@@ -78,7 +71,6 @@ namespace Android.Widget
         public event EventHandler<ItemClickEventArgs> ItemClick;
         public event EventHandler<ItemLongClickEventArgs> ItemLongClick;
         public event EventHandler<ItemSelectedEventArgs> ItemSelected;
-        public event EventHandler<NothingSelectedEventArgs> NothingSelected;
 
         public class ItemClickEventArgs : EventArgs
         {
@@ -99,8 +91,6 @@ namespace Android.Widget
         {
             public ItemSelectedEventArgs(AdapterView parent, View view, int position, long id) : base(parent, view, position, id) { }
         }
-
-        public class NothingSelectedEventArgs : EventArgs { }
 
         public class AdapterContextMenuInfo : Java.Lang.Object, IContextMenuContextMenuInfo
         {
@@ -142,7 +132,6 @@ namespace Android.Widget
         internal void RaiseSelected(int position)
         {
             if (position >= 0) ItemSelected?.Invoke(this, new ItemSelectedEventArgs(this, Row(position), position, Rows.GetItemId(position)));
-            else NothingSelected?.Invoke(this, new NothingSelectedEventArgs());
         }
     }
 
@@ -193,7 +182,6 @@ namespace Android.Widget
         public ListView(Context context) : base(context) { }
         public ChoiceMode ChoiceMode { get; set; }
         public SparseBooleanArray CheckedItemPositions => ChoiceMode != ChoiceMode.None ? _checked : null;
-        public int CheckedItemPosition => ChoiceMode == ChoiceMode.Single ? _checked.Keys.FirstOrDefault(k => _checked.Get(k), -1) : -1;
         public bool IsItemChecked(int position) => _checked.Get(position);
         public void SetSelection(int position) { }
 
@@ -225,7 +213,6 @@ namespace Android.Widget
         public int SelectedItemPosition => _selected;
         public long SelectedItemId => _selected < 0 ? long.MinValue : Rows.GetItemId(_selected);
         public void SetSelection(int position) => Select(position);
-        public void SetSelection(int position, bool animate) => Select(position);
 
         /// <summary>A new adapter starts at its first item and is announced again; new data keeps the selection.</summary>
         internal override void DataChanged(bool newAdapter)
@@ -256,12 +243,7 @@ namespace Android.Util
     public class SparseBooleanArray : Java.Lang.Object
     {
         readonly SortedDictionary<int, bool> _values = new SortedDictionary<int, bool>();
-        internal IEnumerable<int> Keys => _values.Keys;
-        public int Size() => _values.Count;
         public bool Get(int key) => _values.TryGetValue(key, out var v) && v;
-        public bool Get(int key, bool valueIfKeyNotFound) => _values.TryGetValue(key, out var v) ? v : valueIfKeyNotFound;
         public void Put(int key, bool value) => _values[key] = value;
-        public int KeyAt(int index) => _values.Keys.ElementAt(index);
-        public bool ValueAt(int index) => _values.Values.ElementAt(index);
     }
 }

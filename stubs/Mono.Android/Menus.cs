@@ -33,16 +33,10 @@ namespace Android.Views
     public interface IMenu
     {
         IMenuItem Add(int groupId, int itemId, int order, string title);
-        IMenuItem Add(string title);
         IMenuItem FindItem(int id);
-        IMenuItem GetItem(int index);
-        int Size();
     }
 
-    public interface IContextMenu : IMenu
-    {
-        IContextMenu SetHeaderTitle(string title);
-    }
+    public interface IContextMenu : IMenu { }
 
     public interface IContextMenuContextMenuInfo { }
 
@@ -59,7 +53,6 @@ namespace Android.Views
         }
 
         internal readonly List<Item> Items = new List<Item>();
-        internal string Title;
         internal Action<IMenuItem> Selected;
         public Activity Owner { get; internal set; }
 
@@ -70,11 +63,7 @@ namespace Android.Views
             return item;
         }
 
-        public IMenuItem Add(string title) => Add(0, 0, 0, title);
         public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
-        public IContextMenu SetHeaderTitle(string title) { Title = title; return this; }
         internal List<Item> Visible => Items.Where(i => i.IsVisible).ToList();
 
         /// <summary>Item N of the shown menu is touched: the menu closes and its owner hears of the choice.</summary>
@@ -113,10 +102,9 @@ namespace Android.Views
 
     public class Window : Java.Lang.Object
     {
-        public WindowManagerFlags Flags { get; private set; }
+        internal WindowManagerFlags Flags;
         public bool RequestFeature(WindowFeatures featureId) => true;
         public void SetFlags(WindowManagerFlags flags, WindowManagerFlags mask) => Flags = (Flags & ~mask) | (flags & mask);
-        public void AddFlags(WindowManagerFlags flags) => Flags |= flags;
     }
 
     public class ContextThemeWrapper : ContextWrapper

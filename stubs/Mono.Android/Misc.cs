@@ -1,6 +1,6 @@
 // Stand-in for smaller parts of Mono.Android the app calls: Android.Graphics colours, Android.Util.Log,
 // Android.Text events, Android.Net.Uri, external storage, the system settings action, MediaPlayer (no
-// sound on this host), the package manager, the input method manager, raw JNI (no status bar here) and
+// sound on this host), the package manager, raw JNI (no status bar here) and
 // the Java.Lang pieces: exceptions and Runtime.Exec, which runs cp/rm/chmod inside the data folder only.
 using System;
 using System.Collections.Generic;
@@ -17,8 +17,6 @@ namespace Android.Graphics
         public Color(int r, int g, int b) : this(r, g, b, 255) { }
         public Color(int r, int g, int b, int a) { _argb = (uint)(a << 24 | r << 16 | g << 8 | b); }
         public static Color Black => new Color(0, 0, 0);
-        public static Color White => new Color(255, 255, 255);
-        public static Color Red => new Color(255, 0, 0);
         public static Color Green => new Color(0, 128, 0);
         public static Color Yellow => new Color(255, 255, 0);
         public static Color Orange => new Color(255, 165, 0);
@@ -124,17 +122,6 @@ namespace Android.Content.PM
     }
 }
 
-namespace Android.Views.InputMethods
-{
-    [Flags] public enum HideSoftInputFlags { None = 0 }
-
-    /// <summary>The soft keyboard; this host types through the console.</summary>
-    public class InputMethodManager : Java.Lang.Object
-    {
-        public bool HideSoftInputFromWindow(Android.OS.IBinder windowToken, HideSoftInputFlags flags) => true;
-    }
-}
-
 namespace Android.Runtime
 {
     public struct JValue
@@ -211,7 +198,6 @@ namespace Java.Lang
         public Stream InputStream { get; } = new MemoryStream();
         public Stream OutputStream { get; } = new MemoryStream();
         public Stream ErrorStream { get; }
-        public int WaitFor() => 0;
     }
 }
 
@@ -253,7 +239,6 @@ namespace Java.Net
     {
         readonly System.Net.IPAddress _address;
         internal InetAddress(System.Net.IPAddress address) { _address = address; }
-        public string HostAddress => _address.ToString();
         public override string ToString() => "/" + _address;
     }
 }

@@ -221,7 +221,6 @@ namespace Android.Widget
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
         public string Hint { get; set; }
         public void SetText(string text, BufferType type) => Text = text;
-        public void Append(string text) => Text += text;
         public void SetTextColor(Android.Graphics.Color color) { }
         internal override string Shown => Text;
     }
@@ -267,7 +266,6 @@ namespace Android.Widget
     {
         public SeekBar(Context context) : base(context) { }
         public int Progress { get; set; }
-        public int Max { get; set; } = 100;
         internal override string Shown => Progress.ToString();
     }
 

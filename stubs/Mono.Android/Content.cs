@@ -137,7 +137,7 @@ namespace Android.Content
         public bool HasExtra(string name) => _extras.ContainsKey(name);
     }
 
-    [Flags] public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864 }
+    [Flags] public enum ActivityFlags { NewTask = 268435456 }
 
     public class ActivityNotFoundException : Java.Lang.Exception
     {

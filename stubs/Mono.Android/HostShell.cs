@@ -72,7 +72,12 @@ namespace Android.Runtime
             return sb.ToString();
         }
 
-        static string IdName(int id) => id == DatePicker.PickerId ? "picker" : AndroidHost.ResourceName("Id", id);
+        static string IdName(int id)
+        {
+            if (id == DatePicker.PickerId) return "picker";
+            try { return AndroidHost.ResourceName("Id", id); }
+            catch (Content.Res.Resources.NotFoundException) { return id.ToString(); }
+        }
 
         static void Views(View root, StringBuilder sb)
         {

@@ -130,7 +130,8 @@ namespace Android.Runtime
                 case "row": AndroidHost.Invoke(() => ((ListView)Find(Arg(1))).ClickRow(Num(2))); break;
                 case "longrow": AndroidHost.Invoke(() => ((AdapterView)Find(Arg(1))).LongClickRow(Num(2))); break;
                 case "pick": AndroidHost.Invoke(() => ((Spinner)Find(Arg(1))).ClickRow(Num(2))); break;
-                case "menu": AndroidHost.Invoke(() => Top<Activity>().SelectOption(Arg(1) == "home" ? Android.Resource.Id.Home : AndroidHost.ResourceId("Id", Arg(1)))); break;
+                case "menu": AndroidHost.Invoke(() => Top<Activity>().SelectOption(Arg(1) == "home" ? Android.Resource.Id.Home
+                    : int.TryParse(Arg(1), out var n) ? n : AndroidHost.ResourceId("Id", Arg(1)))); break;
                 case "ctx": AndroidHost.Invoke(() => Top<Menu>().Choose(Num(1))); break;
                 case "dialog":
                     AndroidHost.Invoke(() =>

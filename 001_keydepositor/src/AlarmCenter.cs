@@ -9,9 +9,7 @@ using Android.Util;
 using Android.OS;
 using Android.Runtime;
 using Android.Views;
-using Android.Views.InputMethods;
 using Android.Widget;
-using Android.Graphics.Drawables;
 using System.Threading;
 using Android.Provider;
 

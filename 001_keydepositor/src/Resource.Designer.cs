@@ -46,6 +46,19 @@ namespace keydepositor {
             
             private Array() {
             }
+            public const int RightsMenu = 2139000000;
+            
+            public const int cabinet_service_context_menu = 2139000001;
+            
+            public const int listContextMenu = 2139000002;
+            
+            public const int menu1 = 2139000003;
+            
+            public const int menu_array = 2139000004;
+            
+            public const int popup_menu = 2139000005;
+            
+            public const int serviceslotlist = 2139000006;
         }
         
         public class Attribute {
@@ -360,6 +373,9 @@ namespace keydepositor {
             
             private Color() {
             }
+            public const int DarkGrey = 2139000007;
+            
+            public const int rmblue = 2139000008;
         }
         
         public class Drawable {
@@ -544,6 +560,45 @@ namespace keydepositor {
             
             private Drawable() {
             }
+            public const int NoImage = 2139000009;
+            
+            public const int SnackBarShape = 2139000010;
+            
+            public const int ToastDisplayRed = 2139000011;
+            
+            public const int YesImage = 2139000012;
+            
+            public const int bg_zuul = 2139000013;
+            
+            public const int custom_toast_background = 2139000014;
+            
+            public const int custom_toast_bg = 2139000015;
+            
+            public const int greentoast = 2139000016;
+            
+            public const int ic_portrait_closed = 2139000017;
+            
+            public const int ic_portrait_open = 2139000018;
+            
+            public const int roundtoast = 2139000019;
+            
+            public const int sym_blue_toast = 2139000020;
+            
+            public const int toast = 2139000021;
+            
+            public const int toastBackground = 2139000022;
+            
+            public const int toastErrorFrame = 2139000023;
+            
+            public const int toast_background = 2139000024;
+            
+            public const int toast_bg = 2139000025;
+            
+            public const int toast_custom_background = 2139000026;
+            
+            public const int toast_print = 2139000027;
+            
+            public const int toastradiuswarning = 2139000028;
         }
         
         public class Id {
@@ -1474,6 +1529,649 @@ namespace keydepositor {
             
             private Id() {
             }
+            public const int AnyCheckBox = 2139000029;
+            
+            public const int BlueButton5 = 2139000030;
+            
+            public const int BoxID = 2139000031;
+            
+            public const int BoxName = 2139000032;
+            
+            public const int ButtonAddRange = 2139000033;
+            
+            public const int ButtonFilter = 2139000034;
+            
+            public const int CREDENTIAL_EXTERNAL_ALLOW = 2139000035;
+            
+            public const int CloseButton2 = 2139000036;
+            
+            public const int CommState = 2139000037;
+            
+            public const int Discard = 2139000038;
+            
+            public const int EPSOprotolog = 2139000039;
+            
+            public const int EditTextFrom = 2139000040;
+            
+            public const int EditTextTo = 2139000041;
+            
+            public const int FixedCheckBox = 2139000042;
+            
+            public const int GreenButton4 = 2139000043;
+            
+            public const int Home = 2139000044;
+            
+            public const int KeyFobCheckBoxAccompaniment = 2139000045;
+            
+            public const int KeyFobCheckBoxAuthMode = 2139000046;
+            
+            public const int KeyFobCheckBoxExternalAuth = 2139000047;
+            
+            public const int KeyFobCheckBoxHour = 2139000048;
+            
+            public const int KeyFobCheckBoxZone = 2139000049;
+            
+            public const int KeyFobComment = 2139000050;
+            
+            public const int KeyFobIdEdit = 2139000051;
+            
+            public const int KeyFobIdSpinner = 2139000052;
+            
+            public const int KeyFobLaySpecific = 2139000053;
+            
+            public const int KeyFobList = 2139000054;
+            
+            public const int KeyFobNameEdit = 2139000055;
+            
+            public const int KeyFobSettingsButtonCancel = 2139000056;
+            
+            public const int KeyFobSettingsButtonOK = 2139000057;
+            
+            public const int KeyFobValue = 2139000058;
+            
+            public const int KeyGroupSpinner = 2139000059;
+            
+            public const int Led = 2139000060;
+            
+            public const int LinearLayoutReportBase = 2139000061;
+            
+            public const int LinearLayoutReportStatistic = 2139000062;
+            
+            public const int ListSetAdd = 2139000063;
+            
+            public const int LogText = 2139000064;
+            
+            public const int OpenButton1 = 2139000065;
+            
+            public const int OrangeButton6 = 2139000066;
+            
+            public const int RKDgeneralpurpose = 2139000067;
+            
+            public const int RKDnodoor = 2139000068;
+            
+            public const int RedButton3 = 2139000069;
+            
+            public const int RelativeLayout1 = 2139000070;
+            
+            public const int RightCheckAudit = 2139000071;
+            
+            public const int RightCheckMaster = 2139000072;
+            
+            public const int RightCheckResv = 2139000073;
+            
+            public const int RightCheckSett = 2139000074;
+            
+            public const int RightCheckStat = 2139000075;
+            
+            public const int RightSetChangeName = 2139000076;
+            
+            public const int RightSetReadOnlyId = 2139000077;
+            
+            public const int RightSetRules = 2139000078;
+            
+            public const int RightSetSchedule = 2139000079;
+            
+            public const int Save = 2139000080;
+            
+            public const int ScheduleIdEdit = 2139000081;
+            
+            public const int ScheduleNameEdit = 2139000082;
+            
+            public const int ScheduleSettingsButtonCancel = 2139000083;
+            
+            public const int ScheduleSettingsButtonOK = 2139000084;
+            
+            public const int StateButton7 = 2139000085;
+            
+            public const int USER_FAST_GETe = 2139000086;
+            
+            public const int USER_FOB_LIMITe = 2139000087;
+            
+            public const int USER_MASTER = 2139000088;
+            
+            public const int action_SelfTest = 2139000089;
+            
+            public const int action_Statistics = 2139000090;
+            
+            public const int action_about = 2139000091;
+            
+            public const int action_add = 2139000092;
+            
+            public const int action_license = 2139000093;
+            
+            public const int action_license_file = 2139000094;
+            
+            public const int action_sendhtmlServiceSlot = 2139000095;
+            
+            public const int action_serviceCabinet = 2139000096;
+            
+            public const int action_serviceSettings = 2139000097;
+            
+            public const int action_set_delete = 2139000098;
+            
+            public const int action_set_edit = 2139000099;
+            
+            public const int action_user_plus = 2139000100;
+            
+            public const int base_listView1 = 2139000101;
+            
+            public const int boxNameEdit = 2139000102;
+            
+            public const int box_edit = 2139000103;
+            
+            public const int btnCommand = 2139000104;
+            
+            public const int btnCommandNegative = 2139000105;
+            
+            public const int btnConfirmAll = 2139000106;
+            
+            public const int btnFilter = 2139000107;
+            
+            public const int btnUsersAdd = 2139000108;
+            
+            public const int btn_negative = 2139000109;
+            
+            public const int btn_positive = 2139000110;
+            
+            public const int btndialog1 = 2139000111;
+            
+            public const int btndialog2 = 2139000112;
+            
+            public const int button1 = 2139000113;
+            
+            public const int button2 = 2139000114;
+            
+            public const int buttonCancel = 2139000115;
+            
+            public const int buttonDELETE = 2139000116;
+            
+            public const int buttonDialogKeyReservationCancel = 2139000117;
+            
+            public const int buttonDialogKeyReservationOk = 2139000118;
+            
+            public const int buttonGeneralDialogNegative = 2139000119;
+            
+            public const int buttonGeneralDialogOk = 2139000120;
+            
+            public const int buttonNrr = 2139000121;
+            
+            public const int buttonOK = 2139000122;
+            
+            public const int buttonPasteNumber = 2139000123;
+            
+            public const int buttonPasteNumberCancel = 2139000124;
+            
+            public const int buttonResEditNegative = 2139000125;
+            
+            public const int buttonResEditOk = 2139000126;
+            
+            public const int button_cancel = 2139000127;
+            
+            public const int button_dialog_add_user_cancel = 2139000128;
+            
+            public const int button_dialog_add_user_ok = 2139000129;
+            
+            public const int button_save = 2139000130;
+            
+            public const int buttonr = 2139000131;
+            
+            public const int cancelButton = 2139000132;
+            
+            public const int cbLockLevel = 2139000133;
+            
+            public const int cb_factor_single_use = 2139000134;
+            
+            public const int checkBoxConfirmed = 2139000135;
+            
+            public const int checkBoxDialogKeyReservationLv2 = 2139000136;
+            
+            public const int checkboxIsUserMaster = 2139000137;
+            
+            public const int checkboxResEditPriveleged = 2139000138;
+            
+            public const int checkbox_accompaniment = 2139000139;
+            
+            public const int checkbox_authmode = 2139000140;
+            
+            public const int checkbox_externalauth = 2139000141;
+            
+            public const int checkbox_hour = 2139000142;
+            
+            public const int checkbox_zones = 2139000143;
+            
+            public const int confirmAllToUpload = 2139000144;
+            
+            public const int credential = 2139000145;
+            
+            public const int credential_box_size = 2139000146;
+            
+            public const int credential_box_spinner = 2139000147;
+            
+            public const int credential_id_edit = 2139000148;
+            
+            public const int credserialidnumber = 2139000149;
+            
+            public const int credthdialogbutton = 2139000150;
+            
+            public const int credthdialogbuttonCancel = 2139000151;
+            
+            public const int credthdialogfactorsnumber = 2139000152;
+            
+            public const int credthdialogrightsnumber = 2139000153;
+            
+            public const int credthdialoguser = 2139000154;
+            
+            public const int dialogListOkBtn = 2139000155;
+            
+            public const int dialog_add_user_comment = 2139000156;
+            
+            public const int dialog_add_user_lastname = 2139000157;
+            
+            public const int dialog_add_user_login = 2139000158;
+            
+            public const int dialog_add_user_name = 2139000159;
+            
+            public const int dialog_listview1 = 2139000160;
+            
+            public const int editRuleCancel = 2139000161;
+            
+            public const int editRuleID = 2139000162;
+            
+            public const int editRuleLocation = 2139000163;
+            
+            public const int editRuleName = 2139000164;
+            
+            public const int editRuleOK = 2139000165;
+            
+            public const int editRuleSchedule = 2139000166;
+            
+            public const int editTextDialogKeyReservationFrom = 2139000167;
+            
+            public const int editTextDialogKeyReservationTo = 2139000168;
+            
+            public const int editTextDialogKeyStatusKeyReservation = 2139000169;
+            
+            public const int editTextDialogKeyStatusStatusResult = 2139000170;
+            
+            public const int editTextResRangeFrom = 2139000171;
+            
+            public const int editTextResRangeTo = 2139000172;
+            
+            public const int edit_credential_size = 2139000173;
+            
+            public const int et_cred_id = 2139000174;
+            
+            public const int et_factor_add_value = 2139000175;
+            
+            public const int et_factor_id = 2139000176;
+            
+            public const int et_factor_name = 2139000177;
+            
+            public const int et_factor_type = 2139000178;
+            
+            public const int et_factor_value = 2139000179;
+            
+            public const int et_factors = 2139000180;
+            
+            public const int et_name = 2139000181;
+            
+            public const int et_right = 2139000182;
+            
+            public const int exportevent = 2139000183;
+            
+            public const int factor_edit = 2139000184;
+            
+            public const int factors = 2139000185;
+            
+            public const int factorsNameEdit = 2139000186;
+            
+            public const int fast_get = 2139000187;
+            
+            public const int flist = 2139000188;
+            
+            public const int generaldailogbutton = 2139000189;
+            
+            public const int group = 2139000190;
+            
+            public const int group_credentials_edit = 2139000191;
+            
+            public const int group_id_edit = 2139000192;
+            
+            public const int group_name_edit = 2139000193;
+            
+            public const int idEdit = 2139000194;
+            
+            public const int id_edit = 2139000195;
+            
+            public const int imageOfficeMode = 2139000196;
+            
+            public const int importevent = 2139000197;
+            
+            public const int keyvalueedit = 2139000198;
+            
+            public const int lay_specific_hour = 2139000199;
+            
+            public const int layoutAbout = 2139000200;
+            
+            public const int layoutAccessDoorKeyFobSettings = 2139000201;
+            
+            public const int layoutBoxGroupsPersonal = 2139000202;
+            
+            public const int layoutCBoxServicePersonal = 2139000203;
+            
+            public const int layoutCredentialUserSettings = 2139000204;
+            
+            public const int layoutFoctorySettings = 2139000205;
+            
+            public const int layoutGeneralSettings = 2139000206;
+            
+            public const int layoutOfficeMode = 2139000207;
+            
+            public const int layoutReport = 2139000208;
+            
+            public const int layoutRightAccessRuleSettings = 2139000209;
+            
+            public const int layoutScheduleSettings = 2139000210;
+            
+            public const int linearLayoutGeneralBackground = 2139000211;
+            
+            public const int linearLayoutGeneralDialogScrollDialog = 2139000212;
+            
+            public const int linearLayoutReportBox = 2139000213;
+            
+            public const int linearLayoutReportEvent = 2139000214;
+            
+            public const int linearLayoutReportUser = 2139000215;
+            
+            public const int linearLayoutteporKey = 2139000216;
+            
+            public const int list = 2139000217;
+            
+            public const int listView1 = 2139000218;
+            
+            public const int listViewUsers = 2139000219;
+            
+            public const int list_time = 2139000220;
+            
+            public const int lstView = 2139000221;
+            
+            public const int mAccessRulesId = 2139000222;
+            
+            public const int mAccessRulesName = 2139000223;
+            
+            public const int mAdd = 2139000224;
+            
+            public const int mButton = 2139000225;
+            
+            public const int mButtonAddRange = 2139000226;
+            
+            public const int mButtonNegative = 2139000227;
+            
+            public const int mEventsLog = 2139000228;
+            
+            public const int mKeyReport = 2139000229;
+            
+            public const int mKeyStatusContainer = 2139000230;
+            
+            public const int mLaySpecific = 2139000231;
+            
+            public const int mListDialogButton = 2139000232;
+            
+            public const int mListView = 2139000233;
+            
+            public const int mReservations = 2139000234;
+            
+            public const int mRightFunEvent = 2139000235;
+            
+            public const int mRightFunKeyStat = 2139000236;
+            
+            public const int mRightFunMaster = 2139000237;
+            
+            public const int mRightFunReservation = 2139000238;
+            
+            public const int mRightFunSett = 2139000239;
+            
+            public const int mRightId = 2139000240;
+            
+            public const int mRightName = 2139000241;
+            
+            public const int mRightRules = 2139000242;
+            
+            public const int mRightsListView = 2139000243;
+            
+            public const int mRuleLocation = 2139000244;
+            
+            public const int mRuleSchedule = 2139000245;
+            
+            public const int mScheduleId = 2139000246;
+            
+            public const int mScheduleName = 2139000247;
+            
+            public const int mUGroupIdEdit = 2139000248;
+            
+            public const int mUGroupNameEdit = 2139000249;
+            
+            public const int mUGroupRights = 2139000250;
+            
+            public const int mainslotconfig = 2139000251;
+            
+            public const int menu_Delete = 2139000252;
+            
+            public const int menu_DeleteCredential = 2139000253;
+            
+            public const int menu_DeleteFactor = 2139000254;
+            
+            public const int menu_Edit = 2139000255;
+            
+            public const int menu_EditCredential = 2139000256;
+            
+            public const int menu_EditFactor = 2139000257;
+            
+            public const int menu_addCredential = 2139000258;
+            
+            public const int menu_addcardFactor = 2139000259;
+            
+            public const int menu_addpinFactor = 2139000260;
+            
+            public const int menu_change = 2139000261;
+            
+            public const int menu_csv_prmaster = 2139000262;
+            
+            public const int menu_delete = 2139000263;
+            
+            public const int menu_detect = 2139000264;
+            
+            public const int menu_edit_local_slot = 2139000265;
+            
+            public const int menu_edit_localslots = 2139000266;
+            
+            public const int menu_exit = 2139000267;
+            
+            public const int menu_export_database = 2139000268;
+            
+            public const int menu_export_settings = 2139000269;
+            
+            public const int menu_factory_reset = 2139000270;
+            
+            public const int menu_file_explorer = 2139000271;
+            
+            public const int menu_file_open = 2139000272;
+            
+            public const int menu_import_database = 2139000273;
+            
+            public const int menu_import_settings = 2139000274;
+            
+            public const int menu_install_update = 2139000275;
+            
+            public const int menu_md70_settings = 2139000276;
+            
+            public const int menu_schedule = 2139000277;
+            
+            public const int menu_system_settings = 2139000278;
+            
+            public const int menu_teamviewer = 2139000279;
+            
+            public const int menu_update = 2139000280;
+            
+            public const int moveTest = 2139000281;
+            
+            public const int mqttmessagelog = 2139000282;
+            
+            public const int myListView = 2139000283;
+            
+            public const int nameEdit = 2139000284;
+            
+            public const int name_edit = 2139000285;
+            
+            public const int pdfview = 2139000286;
+            
+            public const int programbutton = 2139000287;
+            
+            public const int radioMail = 2139000288;
+            
+            public const int radioPDFr = 2139000289;
+            
+            public const int radioUsb = 2139000290;
+            
+            public const int radiorExcel = 2139000291;
+            
+            public const int radiorlocal = 2139000292;
+            
+            public const int reconnectMQTT = 2139000293;
+            
+            public const int right = 2139000294;
+            
+            public const int rightFunCBox1 = 2139000295;
+            
+            public const int rightFunCBox2 = 2139000296;
+            
+            public const int rightFunCBox3 = 2139000297;
+            
+            public const int rightFunCBoxResId = 2139000298;
+            
+            public const int rightFunMaster = 2139000299;
+            
+            public const int rightIdEdit = 2139000300;
+            
+            public const int rightLocationList = 2139000301;
+            
+            public const int rightNameEdit = 2139000302;
+            
+            public const int rightScheduleSpinner = 2139000303;
+            
+            public const int sSetting_form = 2139000304;
+            
+            public const int s_tact_fromdate = 2139000305;
+            
+            public const int s_tact_todate = 2139000306;
+            
+            public const int saveBtn = 2139000307;
+            
+            public const int serviceKeyStatRecyclerView = 2139000308;
+            
+            public const int serviceMQTT = 2139000309;
+            
+            public const int service_cabinetRecyclerView = 2139000310;
+            
+            public const int service_deviceColSpinner = 2139000311;
+            
+            public const int service_deviceRowSpinner = 2139000312;
+            
+            public const int service_info = 2139000313;
+            
+            public const int service_timetotal = 2139000314;
+            
+            public const int servicelog = 2139000315;
+            
+            public const int serviceslotconfigslot = 2139000316;
+            
+            public const int serviceslotlist = 2139000317;
+            
+            public const int serviceusertouidlist = 2139000318;
+            
+            public const int simpledialogtext = 2139000319;
+            
+            public const int slot_blue = 2139000320;
+            
+            public const int slot_close = 2139000321;
+            
+            public const int slot_control_button_back = 2139000322;
+            
+            public const int slot_green = 2139000323;
+            
+            public const int slot_open = 2139000324;
+            
+            public const int slot_orange = 2139000325;
+            
+            public const int slot_red = 2139000326;
+            
+            public const int spin_dialog_add_user_id = 2139000327;
+            
+            public const int spin_dialog_add_user_id_group = 2139000328;
+            
+            public const int spinnerDialogKeyReservationKey = 2139000329;
+            
+            public const int spinnerDialogKeyStatusKey = 2139000330;
+            
+            public const int spinnerResFobId = 2139000331;
+            
+            public const int statistic_list = 2139000332;
+            
+            public const int textView8 = 2139000333;
+            
+            public const int textViewGeneralDialogMessage = 2139000334;
+            
+            public const int textViewKeys = 2139000335;
+            
+            public const int textViewLoanFrom = 2139000336;
+            
+            public const int textViewLoanTo = 2139000337;
+            
+            public const int tx = 2139000338;
+            
+            public const int txId = 2139000339;
+            
+            public const int updateAndromedaIds = 2139000340;
+            
+            public const int uperButton = 2139000341;
+            
+            public const int userSettings_listView = 2139000342;
+            
+            public const int user_admin = 2139000343;
+            
+            public const int user_item_id = 2139000344;
+            
+            public const int users_create_dialog_cancel = 2139000345;
+            
+            public const int users_create_dialog_id = 2139000346;
+            
+            public const int users_create_dialog_master = 2139000347;
+            
+            public const int users_create_dialog_name = 2139000348;
+            
+            public const int users_create_dialog_ok = 2139000349;
+            
+            public const int users_create_dialog_profiles = 2139000350;
         }
         
         public class Layout {
@@ -1752,6 +2450,167 @@ namespace keydepositor {
             
             private Layout() {
             }
+            public const int AccessRuleDialog = 2139000351;
+            
+            public const int AlarmCenter = 2139000352;
+            
+            public const int AllListView = 2139000353;
+            
+            public const int BoxAddRenameAll = 2139000354;
+            
+            public const int BoxGroup = 2139000355;
+            
+            public const int BoxGroupAddDialog = 2139000356;
+            
+            public const int BoxServiceDialog = 2139000357;
+            
+            public const int CredentialSettingsEditLayout = 2139000358;
+            
+            public const int FactorSettingsAddCardLayout = 2139000359;
+            
+            public const int FactorSettingsAddPinLayout = 2139000360;
+            
+            public const int FactorSettingsEditPinLayout = 2139000361;
+            
+            public const int FactorSettingsEditRFIDLayout = 2139000362;
+            
+            public const int GeneralSettings = 2139000363;
+            
+            public const int ListItemBox = 2139000364;
+            
+            public const int ListItemCabinet = 2139000365;
+            
+            public const int ListView = 2139000366;
+            
+            public const int Log = 2139000367;
+            
+            public const int PDFLayout = 2139000368;
+            
+            public const int RightEditor = 2139000369;
+            
+            public const int RightListView = 2139000370;
+            
+            public const int RightSetDialog = 2139000371;
+            
+            public const int RightsSett = 2139000372;
+            
+            public const int ScheduleSettingsEditDialog = 2139000373;
+            
+            public const int SelfTest = 2139000374;
+            
+            public const int ServiceCabinet = 2139000375;
+            
+            public const int ServiceSlotReplace = 2139000376;
+            
+            public const int ServiceStatictic = 2139000377;
+            
+            public const int Settings = 2139000378;
+            
+            public const int SettingsPersonal = 2139000379;
+            
+            public const int SimpleListItem1 = 2139000380;
+            
+            public const int SimpleSpinnerDropDownItem = 2139000381;
+            
+            public const int SimpleSpinnerLayout = 2139000382;
+            
+            public const int SpinnerTextView = 2139000383;
+            
+            public const int StatKey = 2139000384;
+            
+            public const int StatusKeys = 2139000385;
+            
+            public const int SupportSimpleSpinnerDropDownItem = 2139000386;
+            
+            public const int UserCredentialEditDialog = 2139000387;
+            
+            public const int UserGroupsSettingsAddDialog = 2139000388;
+            
+            public const int UserList = 2139000389;
+            
+            public const int UserSettingsActivity = 2139000390;
+            
+            public const int access_rules_settings_edit = 2139000391;
+            
+            public const int credential_settings_edit_dlg = 2139000392;
+            
+            public const int credsettings = 2139000393;
+            
+            public const int creduserdialog = 2139000394;
+            
+            public const int dialog_add_keyfob = 2139000395;
+            
+            public const int dialog_add_keyfobfixed = 2139000396;
+            
+            public const int dialog_key_reservation = 2139000397;
+            
+            public const int dialog_key_status = 2139000398;
+            
+            public const int exportreportdialog = 2139000399;
+            
+            public const int factorsettings = 2139000400;
+            
+            public const int functiondialog = 2139000401;
+            
+            public const int general_info_dialog = 2139000402;
+            
+            public const int generaldialog2 = 2139000403;
+            
+            public const int keydialog2 = 2139000404;
+            
+            public const int keydialog2fixed = 2139000405;
+            
+            public const int keyspinneritem = 2139000406;
+            
+            public const int list_dialog_layout_big = 2139000407;
+            
+            public const int list_dialog_layout_new = 2139000408;
+            
+            public const int report_layout = 2139000409;
+            
+            public const int report_layout_box = 2139000410;
+            
+            public const int reservation_edit_dialog = 2139000411;
+            
+            public const int reservationadddialog = 2139000412;
+            
+            public const int scheduledialogadd = 2139000413;
+            
+            public const int serial_port_item = 2139000414;
+            
+            public const int service = 2139000415;
+            
+            public const int service_activity_slot_layout = 2139000416;
+            
+            public const int service_slot_config_activity_layout = 2139000417;
+            
+            public const int slot_config = 2139000418;
+            
+            public const int slot_control = 2139000419;
+            
+            public const int slot_statistic = 2139000420;
+            
+            public const int spinner_item = 2139000421;
+            
+            public const int support_simple_spinner_dropdown_item = 2139000422;
+            
+            public const int support_simple_spinner_dropdown_item_customlayout = 2139000423;
+            
+            public const int user_beren_add = 2139000424;
+            
+            public const int user_settings_edit_dlg = 2139000425;
+            
+            public const int userlist_row = 2139000426;
+            
+            public const int viewSimpleDialog = 2139000427;
+            
+            public const int widgetuserrccboxsettingaddix = 2139000428;
+            
+            public const int wizardadmindialog = 2139000429;
+            
+            public const int wizardworkmodedepositdialog = 2139000430;
+            
+            public const int wizardworkmoderkddialog = 2139000431;
         }
         
         public class Menu {
@@ -1828,6 +2687,35 @@ namespace keydepositor {
             
             private Menu() {
             }
+            public const int ListPopup = 2139000432;
+            
+            public const int ListSetAdd = 2139000433;
+            
+            public const int SettingsMenu = 2139000434;
+            
+            public const int addmenu = 2139000435;
+            
+            public const int generalsettings = 2139000436;
+            
+            public const int generalsettings_bhp = 2139000437;
+            
+            public const int listcontext_menu = 2139000438;
+            
+            public const int menu_addusers = 2139000439;
+            
+            public const int menu_credentialsettings = 2139000440;
+            
+            public const int menu_factorsettings = 2139000441;
+            
+            public const int menu_useraction = 2139000442;
+            
+            public const int popupcredential = 2139000443;
+            
+            public const int popupmenu = 2139000444;
+            
+            public const int serviceslotactivitymenu = 2139000445;
+            
+            public const int userlayoutmenu = 2139000446;
         }
         
         public class Mipmap {
@@ -1876,6 +2764,11 @@ namespace keydepositor {
             
             private Raw() {
             }
+            public const int beep = 2139000447;
+            
+            public const int reader_pip = 2139000448;
+            
+            public const int registered = 2139000449;
         }
         
         public class String {
@@ -3680,6 +4573,879 @@ namespace keydepositor {
             
             private String() {
             }
+            public const int BoxCredentialName = 2139000450;
+            
+            public const int Cancel = 2139000451;
+            
+            public const int CardID = 2139000452;
+            
+            public const int CheckedNonIsEmpty = 2139000453;
+            
+            public const int CredentialFastGetLabel = 2139000454;
+            
+            public const int CredentialMasterLabel = 2139000455;
+            
+            public const int CredentialUserSettingsTitle = 2139000456;
+            
+            public const int Database_FactorNone = 2139000457;
+            
+            public const int Deletegroup = 2139000458;
+            
+            public const int DialogCRAddHHcRightFail = 2139000459;
+            
+            public const int DialogCRDelRight = 2139000460;
+            
+            public const int DialogCRDelRightAskFurther = 2139000461;
+            
+            public const int DialogCRDelRightUsedBy = 2139000462;
+            
+            public const int DialogCRNoScheduleToAssign = 2139000463;
+            
+            public const int DialogCRRightInfoLocationList = 2139000464;
+            
+            public const int DialogCRRightInfoRightID = 2139000465;
+            
+            public const int DialogCRRightInfoRightName = 2139000466;
+            
+            public const int DialogCredentialFunction = 2139000467;
+            
+            public const int Eventsandreports = 2139000468;
+            
+            public const int Fri = 2139000469;
+            
+            public const int Friday = 2139000470;
+            
+            public const int Group0 = 2139000471;
+            
+            public const int Group1 = 2139000472;
+            
+            public const int Group2 = 2139000473;
+            
+            public const int Group3 = 2139000474;
+            
+            public const int Group4 = 2139000475;
+            
+            public const int Group5 = 2139000476;
+            
+            public const int Group6 = 2139000477;
+            
+            public const int Group7 = 2139000478;
+            
+            public const int Group8 = 2139000479;
+            
+            public const int Group9 = 2139000480;
+            
+            public const int Id = 2139000481;
+            
+            public const int KYFB_FORMATERROR = 2139000482;
+            
+            public const int Keygroup = 2139000483;
+            
+            public const int Keygroupspermissions = 2139000484;
+            
+            public const int ListRightFunEvent = 2139000485;
+            
+            public const int ListRightFunKey = 2139000486;
+            
+            public const int ListRightFunMaster = 2139000487;
+            
+            public const int ListRightFunReservation = 2139000488;
+            
+            public const int ListRightFunSetting = 2139000489;
+            
+            public const int ListScheduleTitle = 2139000490;
+            
+            public const int Missingentryfields = 2139000491;
+            
+            public const int Mon = 2139000492;
+            
+            public const int Monday = 2139000493;
+            
+            public const int Name = 2139000494;
+            
+            public const int NoSchedules = 2139000495;
+            
+            public const int No_rules = 2139000496;
+            
+            public const int Norightsfound = 2139000497;
+            
+            public const int Permissions = 2139000498;
+            
+            public const int PleaseWait = 2139000499;
+            
+            public const int ProcessingRequest = 2139000500;
+            
+            public const int ProgressDialogDBMessage = 2139000501;
+            
+            public const int ProgressDialogDBTitle = 2139000502;
+            
+            public const int ProgressDialog_Busy_message = 2139000503;
+            
+            public const int ProgressDialog_Busy_title = 2139000504;
+            
+            public const int QuestionCancel = 2139000505;
+            
+            public const int QuestionDeleteUser = 2139000506;
+            
+            public const int RACS_EmptyRes = 2139000507;
+            
+            public const int RACS_ErrorInMaxTimeRange = 2139000508;
+            
+            public const int RACS_ErrorInMaxTimeRangeHours = 2139000509;
+            
+            public const int RACS_ErrorInReservation = 2139000510;
+            
+            public const int RACS_ErrorInTimeRange = 2139000511;
+            
+            public const int RACS_Generalpurpose = 2139000512;
+            
+            public const int RACS_RangeEndWrong = 2139000513;
+            
+            public const int RACS_RangeStartInFuture = 2139000514;
+            
+            public const int RACS_RangeStartWrong = 2139000515;
+            
+            public const int RightLabel = 2139000516;
+            
+            public const int RightSelectLabel = 2139000517;
+            
+            public const int Sa = 2139000518;
+            
+            public const int Saturday = 2139000519;
+            
+            public const int SettingOff = 2139000520;
+            
+            public const int SettingOn = 2139000521;
+            
+            public const int Sun = 2139000522;
+            
+            public const int Sunday = 2139000523;
+            
+            public const int Thu = 2139000524;
+            
+            public const int Thursday = 2139000525;
+            
+            public const int Tue = 2139000526;
+            
+            public const int Tuesday = 2139000527;
+            
+            public const int USR_GROUP0 = 2139000528;
+            
+            public const int USR_GROUP1 = 2139000529;
+            
+            public const int USR_GROUP2 = 2139000530;
+            
+            public const int USR_GROUP3 = 2139000531;
+            
+            public const int USR_GROUP4 = 2139000532;
+            
+            public const int USR_GROUP5 = 2139000533;
+            
+            public const int USR_GROUP6 = 2139000534;
+            
+            public const int USR_GROUP7 = 2139000535;
+            
+            public const int USR_GROUP8 = 2139000536;
+            
+            public const int USR_GROUP9 = 2139000537;
+            
+            public const int USR_SAME_IDERROR = 2139000538;
+            
+            public const int USR_SAME_IDPRESENTERROR = 2139000539;
+            
+            public const int USR_SAME_NAME = 2139000540;
+            
+            public const int Wed = 2139000541;
+            
+            public const int Wednesday = 2139000542;
+            
+            public const int add_date_format = 2139000543;
+            
+            public const int agtUserSettings = 2139000544;
+            
+            public const int alarms_report_title = 2139000545;
+            
+            public const int askUserDel = 2139000546;
+            
+            public const int btnCancel = 2139000547;
+            
+            public const int cabinet = 2139000548;
+            
+            public const int cabinet_with_parameters = 2139000549;
+            
+            public const int close = 2139000550;
+            
+            public const int credential = 2139000551;
+            
+            public const int cur_date_format = 2139000552;
+            
+            public const int db_1CardEncoding = 2139000553;
+            
+            public const int db_4PinEncoding = 2139000554;
+            
+            public const int db_AssignedCredentialError = 2139000555;
+            
+            public const int db_CredentialTitle = 2139000556;
+            
+            public const int db_FactorRemoveOkQuestion = 2139000557;
+            
+            public const int db_NeedRemoveError = 2139000558;
+            
+            public const int db_RemoveCancelResponse = 2139000559;
+            
+            public const int db_RemoveOkQuestion = 2139000560;
+            
+            public const int dialogCancel = 2139000561;
+            
+            public const int dialogMessage = 2139000562;
+            
+            public const int dialogQuestionGroupDel = 2139000563;
+            
+            public const int dialog_key_status_key = 2139000564;
+            
+            public const int dlgWaitToComplete = 2139000565;
+            
+            public const int emptyfactorlist__ededitdialog2 = 2139000566;
+            
+            public const int event_type_1 = 2139000567;
+            
+            public const int event_type_10 = 2139000568;
+            
+            public const int event_type_100 = 2139000569;
+            
+            public const int event_type_101 = 2139000570;
+            
+            public const int event_type_102 = 2139000571;
+            
+            public const int event_type_103 = 2139000572;
+            
+            public const int event_type_104 = 2139000573;
+            
+            public const int event_type_105 = 2139000574;
+            
+            public const int event_type_106 = 2139000575;
+            
+            public const int event_type_107 = 2139000576;
+            
+            public const int event_type_108 = 2139000577;
+            
+            public const int event_type_109 = 2139000578;
+            
+            public const int event_type_11 = 2139000579;
+            
+            public const int event_type_110 = 2139000580;
+            
+            public const int event_type_111 = 2139000581;
+            
+            public const int event_type_112 = 2139000582;
+            
+            public const int event_type_113 = 2139000583;
+            
+            public const int event_type_114 = 2139000584;
+            
+            public const int event_type_115 = 2139000585;
+            
+            public const int event_type_116 = 2139000586;
+            
+            public const int event_type_117 = 2139000587;
+            
+            public const int event_type_118 = 2139000588;
+            
+            public const int event_type_119 = 2139000589;
+            
+            public const int event_type_12 = 2139000590;
+            
+            public const int event_type_120 = 2139000591;
+            
+            public const int event_type_121 = 2139000592;
+            
+            public const int event_type_122 = 2139000593;
+            
+            public const int event_type_123 = 2139000594;
+            
+            public const int event_type_124 = 2139000595;
+            
+            public const int event_type_125 = 2139000596;
+            
+            public const int event_type_126 = 2139000597;
+            
+            public const int event_type_13 = 2139000598;
+            
+            public const int event_type_14 = 2139000599;
+            
+            public const int event_type_15 = 2139000600;
+            
+            public const int event_type_16 = 2139000601;
+            
+            public const int event_type_17 = 2139000602;
+            
+            public const int event_type_17_general = 2139000603;
+            
+            public const int event_type_18 = 2139000604;
+            
+            public const int event_type_18_general = 2139000605;
+            
+            public const int event_type_19 = 2139000606;
+            
+            public const int event_type_19_general = 2139000607;
+            
+            public const int event_type_2 = 2139000608;
+            
+            public const int event_type_20 = 2139000609;
+            
+            public const int event_type_20_general = 2139000610;
+            
+            public const int event_type_21 = 2139000611;
+            
+            public const int event_type_21_general = 2139000612;
+            
+            public const int event_type_22 = 2139000613;
+            
+            public const int event_type_22_general = 2139000614;
+            
+            public const int event_type_23 = 2139000615;
+            
+            public const int event_type_24 = 2139000616;
+            
+            public const int event_type_25 = 2139000617;
+            
+            public const int event_type_26 = 2139000618;
+            
+            public const int event_type_27 = 2139000619;
+            
+            public const int event_type_27_general = 2139000620;
+            
+            public const int event_type_28 = 2139000621;
+            
+            public const int event_type_28_general = 2139000622;
+            
+            public const int event_type_29 = 2139000623;
+            
+            public const int event_type_29_general = 2139000624;
+            
+            public const int event_type_3 = 2139000625;
+            
+            public const int event_type_30 = 2139000626;
+            
+            public const int event_type_30_general = 2139000627;
+            
+            public const int event_type_31 = 2139000628;
+            
+            public const int event_type_32 = 2139000629;
+            
+            public const int event_type_33 = 2139000630;
+            
+            public const int event_type_34 = 2139000631;
+            
+            public const int event_type_35 = 2139000632;
+            
+            public const int event_type_36 = 2139000633;
+            
+            public const int event_type_37 = 2139000634;
+            
+            public const int event_type_38 = 2139000635;
+            
+            public const int event_type_39 = 2139000636;
+            
+            public const int event_type_39_general = 2139000637;
+            
+            public const int event_type_4 = 2139000638;
+            
+            public const int event_type_40 = 2139000639;
+            
+            public const int event_type_40_general = 2139000640;
+            
+            public const int event_type_41 = 2139000641;
+            
+            public const int event_type_41_general = 2139000642;
+            
+            public const int event_type_42 = 2139000643;
+            
+            public const int event_type_43 = 2139000644;
+            
+            public const int event_type_43_general = 2139000645;
+            
+            public const int event_type_44 = 2139000646;
+            
+            public const int event_type_44_general = 2139000647;
+            
+            public const int event_type_45 = 2139000648;
+            
+            public const int event_type_46 = 2139000649;
+            
+            public const int event_type_47 = 2139000650;
+            
+            public const int event_type_48 = 2139000651;
+            
+            public const int event_type_49 = 2139000652;
+            
+            public const int event_type_5 = 2139000653;
+            
+            public const int event_type_50 = 2139000654;
+            
+            public const int event_type_51 = 2139000655;
+            
+            public const int event_type_52 = 2139000656;
+            
+            public const int event_type_53 = 2139000657;
+            
+            public const int event_type_54 = 2139000658;
+            
+            public const int event_type_55 = 2139000659;
+            
+            public const int event_type_56 = 2139000660;
+            
+            public const int event_type_57 = 2139000661;
+            
+            public const int event_type_58 = 2139000662;
+            
+            public const int event_type_59 = 2139000663;
+            
+            public const int event_type_6 = 2139000664;
+            
+            public const int event_type_60 = 2139000665;
+            
+            public const int event_type_61 = 2139000666;
+            
+            public const int event_type_62 = 2139000667;
+            
+            public const int event_type_63 = 2139000668;
+            
+            public const int event_type_64 = 2139000669;
+            
+            public const int event_type_64_general = 2139000670;
+            
+            public const int event_type_65 = 2139000671;
+            
+            public const int event_type_65_general = 2139000672;
+            
+            public const int event_type_66 = 2139000673;
+            
+            public const int event_type_67 = 2139000674;
+            
+            public const int event_type_68 = 2139000675;
+            
+            public const int event_type_69 = 2139000676;
+            
+            public const int event_type_69_general = 2139000677;
+            
+            public const int event_type_7 = 2139000678;
+            
+            public const int event_type_70 = 2139000679;
+            
+            public const int event_type_71 = 2139000680;
+            
+            public const int event_type_72 = 2139000681;
+            
+            public const int event_type_73 = 2139000682;
+            
+            public const int event_type_74 = 2139000683;
+            
+            public const int event_type_75 = 2139000684;
+            
+            public const int event_type_76 = 2139000685;
+            
+            public const int event_type_77 = 2139000686;
+            
+            public const int event_type_78 = 2139000687;
+            
+            public const int event_type_79 = 2139000688;
+            
+            public const int event_type_8 = 2139000689;
+            
+            public const int event_type_80 = 2139000690;
+            
+            public const int event_type_81 = 2139000691;
+            
+            public const int event_type_82 = 2139000692;
+            
+            public const int event_type_83 = 2139000693;
+            
+            public const int event_type_84 = 2139000694;
+            
+            public const int event_type_85 = 2139000695;
+            
+            public const int event_type_86 = 2139000696;
+            
+            public const int event_type_87 = 2139000697;
+            
+            public const int event_type_88 = 2139000698;
+            
+            public const int event_type_89 = 2139000699;
+            
+            public const int event_type_8_general = 2139000700;
+            
+            public const int event_type_9 = 2139000701;
+            
+            public const int event_type_90 = 2139000702;
+            
+            public const int event_type_91 = 2139000703;
+            
+            public const int event_type_92 = 2139000704;
+            
+            public const int event_type_93 = 2139000705;
+            
+            public const int event_type_94 = 2139000706;
+            
+            public const int event_type_95 = 2139000707;
+            
+            public const int event_type_96 = 2139000708;
+            
+            public const int event_type_97 = 2139000709;
+            
+            public const int event_type_98 = 2139000710;
+            
+            public const int event_type_99 = 2139000711;
+            
+            public const int event_type_9_general = 2139000712;
+            
+            public const int event_type_unknown = 2139000713;
+            
+            public const int exportedevent = 2139000714;
+            
+            public const int exportedevent2 = 2139000715;
+            
+            public const int exportfailed = 2139000716;
+            
+            public const int fob_edit = 2139000717;
+            
+            public const int fsdd = 2139000718;
+            
+            public const int fskd = 2139000719;
+            
+            public const int fun_close = 2139000720;
+            
+            public const int fun_deposit = 2139000721;
+            
+            public const int fun_enrol = 2139000722;
+            
+            public const int fun_open = 2139000723;
+            
+            public const int fun_withdrawal = 2139000724;
+            
+            public const int help1keyisnothere = 2139000725;
+            
+            public const int helpkeyreservationlist = 2139000726;
+            
+            public const int helpstatus = 2139000727;
+            
+            public const int helpstatusinslot = 2139000728;
+            
+            public const int helpstatusoutsideabs = 2139000729;
+            
+            public const int hours = 2139000730;
+            
+            public const int importedevent = 2139000731;
+            
+            public const int importedevent2 = 2139000732;
+            
+            public const int key_table_header_name_key = 2139000733;
+            
+            public const int labelrestart = 2139000734;
+            
+            public const int language = 2139000735;
+            
+            public const int language1 = 2139000736;
+            
+            public const int lb_ProcessingFrame = 2139000737;
+            
+            public const int lb_Sending = 2139000738;
+            
+            public const int lblFastget = 2139000739;
+            
+            public const int lblName = 2139000740;
+            
+            public const int lblNo = 2139000741;
+            
+            public const int lblUserCredential = 2139000742;
+            
+            public const int lblUserGroup = 2139000743;
+            
+            public const int lblUserId = 2139000744;
+            
+            public const int lblYes = 2139000745;
+            
+            public const int mDaysanddateRangemustbesetp = 2139000746;
+            
+            public const int mRightTitle = 2139000747;
+            
+            public const int main_factory_reset = 2139000748;
+            
+            public const int main_factory_reset_date = 2139000749;
+            
+            public const int manual_title = 2139000750;
+            
+            public const int mdCRERights = 2139000751;
+            
+            public const int mdCredentials = 2139000752;
+            
+            public const int mdCredentialsTitle = 2139000753;
+            
+            public const int mdEncoding = 2139000754;
+            
+            public const int mdFactorTitle = 2139000755;
+            
+            public const int mdFactors = 2139000756;
+            
+            public const int mdIDTitle = 2139000757;
+            
+            public const int mdNameTitle = 2139000758;
+            
+            public const int mdSingleAvailable = 2139000759;
+            
+            public const int mdSingleUseTitle = 2139000760;
+            
+            public const int mdStatusTitle = 2139000761;
+            
+            public const int mdUserIDTitle = 2139000762;
+            
+            public const int mdValueTitle = 2139000763;
+            
+            public const int menuREADERS = 2139000764;
+            
+            public const int menualarmtimeline = 2139000765;
+            
+            public const int menuallkeys = 2139000766;
+            
+            public const int menuboxgroup = 2139000767;
+            
+            public const int message_wait = 2139000768;
+            
+            public const int message_waitpower = 2139000769;
+            
+            public const int msgAccessDoorIdFobNameExists = 2139000770;
+            
+            public const int msgBadFobValue = 2139000771;
+            
+            public const int msgBadFobValue0 = 2139000772;
+            
+            public const int msgScheduleDayMissing = 2139000773;
+            
+            public const int msgUsedFobValue = 2139000774;
+            
+            public const int msg_about_licence_type = 2139000775;
+            
+            public const int msg_database_export_error0 = 2139000776;
+            
+            public const int msg_database_export_ok = 2139000777;
+            
+            public const int msg_database_export_ok1 = 2139000778;
+            
+            public const int msg_database_import_alert = 2139000779;
+            
+            public const int msg_database_import_error0 = 2139000780;
+            
+            public const int msg_database_import_ok = 2139000781;
+            
+            public const int msg_database_import_ok1 = 2139000782;
+            
+            public const int msg_error_access_rights = 2139000783;
+            
+            public const int msg_error_login_administartor = 2139000784;
+            
+            public const int msg_fob_cabinet_mode = 2139000785;
+            
+            public const int msg_licence_file_title = 2139000786;
+            
+            public const int msg_modules_licence_type = 2139000787;
+            
+            public const int msg_no = 2139000788;
+            
+            public const int msg_pool_mode_RCC512_0 = 2139000789;
+            
+            public const int msg_pool_mode_RCC512_1 = 2139000790;
+            
+            public const int msg_pool_mode_RCC512_2 = 2139000791;
+            
+            public const int msg_pool_mode_RCC512_3 = 2139000792;
+            
+            public const int msg_pool_mode_RCC512_4_0 = 2139000793;
+            
+            public const int msg_pool_mode_RCC512_4_1 = 2139000794;
+            
+            public const int msg_pool_negative_mode_RCC512_0 = 2139000795;
+            
+            public const int msg_restart_confirm_body = 2139000796;
+            
+            public const int msg_restart_confirm_title = 2139000797;
+            
+            public const int msg_yes = 2139000798;
+            
+            public const int no_credential_group = 2139000799;
+            
+            public const int no_location = 2139000800;
+            
+            public const int noeventandromeda = 2139000801;
+            
+            public const int nofile = 2139000802;
+            
+            public const int none = 2139000803;
+            
+            public const int paczkomaty_blocked = 2139000804;
+            
+            public const int paczkomaty_out = 2139000805;
+            
+            public const int paczkomaty_system = 2139000806;
+            
+            public const int please_wait = 2139000807;
+            
+            public const int pleasewait = 2139000808;
+            
+            public const int pref_key_CabinetLockPolar = 2139000809;
+            
+            public const int pref_key_CabinetLockTime = 2139000810;
+            
+            public const int pref_key_FixedFobPosition = 2139000811;
+            
+            public const int pref_key_LicenseAccepted = 2139000812;
+            
+            public const int pref_key_adminpass = 2139000813;
+            
+            public const int pref_key_autoreportdeposittime = 2139000814;
+            
+            public const int pref_key_emailpass = 2139000815;
+            
+            public const int pref_key_racspass = 2139000816;
+            
+            public const int pref_key_serialnumber = 2139000817;
+            
+            public const int pref_key_textlogincolor = 2139000818;
+            
+            public const int rangefrom_bigger_than_rangeto = 2139000819;
+            
+            public const int report_name_box = 2139000820;
+            
+            public const int report_name_credential = 2139000821;
+            
+            public const int report_name_key = 2139000822;
+            
+            public const int report_name_key_gp = 2139000823;
+            
+            public const int report_sent_email_body = 2139000824;
+            
+            public const int report_title = 2139000825;
+            
+            public const int reservation_already_exist = 2139000826;
+            
+            public const int reservation_time_error = 2139000827;
+            
+            public const int rightname_vorhanden = 2139000828;
+            
+            public const int rs_general_settings = 2139000829;
+            
+            public const int rule0String = 2139000830;
+            
+            public const int rule1String = 2139000831;
+            
+            public const int rule2String = 2139000832;
+            
+            public const int rule3String = 2139000833;
+            
+            public const int rule4String = 2139000834;
+            
+            public const int rule5String = 2139000835;
+            
+            public const int rule6String = 2139000836;
+            
+            public const int rule7String = 2139000837;
+            
+            public const int rule8String = 2139000838;
+            
+            public const int rule9String = 2139000839;
+            
+            public const int sAddressExist = 2139000840;
+            
+            public const int sComplite = 2139000841;
+            
+            public const int sDownload = 2139000842;
+            
+            public const int sErrorDetect90 = 2139000843;
+            
+            public const int sIpConflict = 2139000844;
+            
+            public const int sLoading = 2139000845;
+            
+            public const int sPool = 2139000846;
+            
+            public const int sPoolIn = 2139000847;
+            
+            public const int sRemote = 2139000848;
+            
+            public const int sReuplink = 2139000849;
+            
+            public const int sSaturdayClosed = 2139000850;
+            
+            public const int sTitleLock1f2 = 2139000851;
+            
+            public const int sTitleLockStat = 2139000852;
+            
+            public const int sTitleLockStat2 = 2139000853;
+            
+            public const int sWait = 2139000854;
+            
+            public const int sZero = 2139000855;
+            
+            public const int servicelog = 2139000856;
+            
+            public const int session_expired_longer_than_x_min = 2139000857;
+            
+            public const int settings_activity_title = 2139000858;
+            
+            public const int slot_settings = 2139000859;
+            
+            public const int strfastgetdesc = 2139000860;
+            
+            public const int strnodefineright = 2139000861;
+            
+            public const int strusernameisindb = 2139000862;
+            
+            public const int tabNoBtn = 2139000863;
+            
+            public const int text_isinslot = 2139000864;
+            
+            public const int text_isnotinslot = 2139000865;
+            
+            public const int text_name = 2139000866;
+            
+            public const int text_reservation = 2139000867;
+            
+            public const int timemax = 2139000868;
+            
+            public const int title_factor_val_card = 2139000869;
+            
+            public const int title_factor_val_pin = 2139000870;
+            
+            public const int toastAccesChanged = 2139000871;
+            
+            public const int toastGroupIncompatible = 2139000872;
+            
+            public const int toast_message_incorrect_factors = 2139000873;
+            
+            public const int toast_message_invalid_factor_assigned_to = 2139000874;
+            
+            public const int toast_message_invalid_factorname = 2139000875;
+            
+            public const int toast_message_invalid_factorvalue = 2139000876;
+            
+            public const int toast_message_invalid_factorvalue1char = 2139000877;
+            
+            public const int toast_message_invalid_factorvalue_blank = 2139000878;
+            
+            public const int toast_message_invalid_read1 = 2139000879;
+            
+            public const int toast_no_schedules = 2139000880;
+            
+            public const int txt_access_point = 2139000881;
+            
+            public const int user_name = 2139000882;
+            
+            public const int users = 2139000883;
+            
+            public const int value = 2139000884;
+            
+            public const int waitfordatabase = 2139000885;
+            
+            public const int working = 2139000886;
         }
         
         public class Style {
@@ -3700,6 +5466,7 @@ namespace keydepositor {
             
             private Style() {
             }
+            public const int ThemeHoloNoActionBarFullscreen = 2139000887;
         }
         
         public class Xml {
@@ -3722,6 +5489,15 @@ namespace keydepositor {
             
             private Xml() {
             }
+            public const int pref_general = 2139000888;
+            
+            public const int pref_general_bhp = 2139000889;
+            
+            public const int pref_general_bhp2 = 2139000890;
+            
+            public const int pref_general_gp = 2139000891;
+            
+            public const int preferences = 2139000892;
         }
     }
 }

@@ -1,0 +1,64 @@
+// Shared part, repeated in each page's script: the server inlines one script per page.
+function post(url, data, done) {
+    $.ajax({ url: url, type: 'POST', data: data || {}, dataType: 'json', headers: { 'X-CSRF-TOKEN': csrfToken } })
+        .done(function (r) {
+            if (r && r.Text && r.Text.Message) { alert(r.Text.Message); location.href = '/'; return; }
+            for (var k in r) if (r[k] === 'LOGOUT' || (r[k] && r[k].Error === 'LOGOUT')) { location.href = '/'; return; }
+            done(r);
+        })
+        .fail(function (x) { $('#msg').text(url + ': ' + x.status + ' ' + x.statusText); });
+}
+function show(r) { $('#msg').text(typeof r === 'string' ? r : JSON.stringify(r)); }
+function parse(s) { return typeof s === 'string' ? JSON.parse(s) : s; }
+function table(id, rows, buttons) {
+    var t = $('#' + id).empty();
+    if (!rows || !rows.length) return;
+    var cols = Object.keys(rows[0]), tr = $('<tr>');
+    cols.forEach(function (c) { tr.append($('<th>').text(c)); });
+    t.append(tr);
+    rows.forEach(function (row) {
+        tr = $('<tr>');
+        cols.forEach(function (c) {
+            var v = row[c], td = $('<td>');
+            if (typeof v === 'string' && v.indexOf('<img') === 0) td.html(v);
+            else td.text(v !== null && typeof v === 'object' ? JSON.stringify(v) : v);
+            tr.append(td);
+        });
+        $.each(buttons || {}, function (label, fn) {
+            tr.append($('<td>').append($('<button type="button">').text(label).click(function () { fn(row); })));
+        });
+        t.append(tr);
+    });
+}
+function fields(form) {
+    var d = {};
+    $(form).find('[name]').each(function () { d[this.name] = this.type === 'checkbox' ? this.checked : $(this).val(); });
+    return d;
+}
+function fill(form, values) {
+    $(form).find('[name]').each(function () {
+        if (values[this.name] === undefined) return;
+        if (this.type === 'checkbox') this.checked = !!values[this.name]; else $(this).val(values[this.name]);
+    });
+}
+function today() {
+    var d = new Date(), p = function (n) { return (n < 10 ? '0' : '') + n; };
+    return d.getFullYear() + '.' + p(d.getMonth() + 1) + '.' + p(d.getDate());
+}
+function navigateToHref(page) { location.href = '/' + page + '/'; }
+function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
+function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
+// Alarms page: GetAlarms reads search, day, include processed; ConfirmAlarm reads one alarm (JSON),
+// ConfirmAll the listed alarms (JSON).
+var officeRoute = '/ToggleOfficeModeAlarms';
+var alarms = [];
+function load() {
+    post('/GetAlarms', fields('#filter'), function (r) {
+        alarms = parse(r.stringJSON);
+        table('list', alarms, { '<#>web_alarm_confirm<#>': confirmAlarm });
+        $('#office').text(r.officeMode);
+    });
+}
+function confirmAlarm(a) { post('/ConfirmAlarm', { alarm: JSON.stringify(a) }, function (r) { show(r); load(); }); }
+function confirmAll() { post('/ConfirmAll', { alarms: JSON.stringify(alarms) }, function (r) { show(r); load(); }); }
+$(load);

@@ -1,0 +1,82 @@
+// Shared part, repeated in each page's script: the server inlines one script per page.
+function post(url, data, done) {
+    $.ajax({ url: url, type: 'POST', data: data || {}, dataType: 'json', headers: { 'X-CSRF-TOKEN': csrfToken } })
+        .done(function (r) {
+            if (r && r.Text && r.Text.Message) { alert(r.Text.Message); location.href = '/'; return; }
+            for (var k in r) if (r[k] === 'LOGOUT' || (r[k] && r[k].Error === 'LOGOUT')) { location.href = '/'; return; }
+            done(r);
+        })
+        .fail(function (x) { $('#msg').text(url + ': ' + x.status + ' ' + x.statusText); });
+}
+function show(r) { $('#msg').text(typeof r === 'string' ? r : JSON.stringify(r)); }
+function parse(s) { return typeof s === 'string' ? JSON.parse(s) : s; }
+function table(id, rows, buttons) {
+    var t = $('#' + id).empty();
+    if (!rows || !rows.length) return;
+    var cols = Object.keys(rows[0]), tr = $('<tr>');
+    cols.forEach(function (c) { tr.append($('<th>').text(c)); });
+    t.append(tr);
+    rows.forEach(function (row) {
+        tr = $('<tr>');
+        cols.forEach(function (c) {
+            var v = row[c], td = $('<td>');
+            if (typeof v === 'string' && v.indexOf('<img') === 0) td.html(v);
+            else td.text(v !== null && typeof v === 'object' ? JSON.stringify(v) : v);
+            tr.append(td);
+        });
+        $.each(buttons || {}, function (label, fn) {
+            tr.append($('<td>').append($('<button type="button">').text(label).click(function () { fn(row); })));
+        });
+        t.append(tr);
+    });
+}
+function fields(form) {
+    var d = {};
+    $(form).find('[name]').each(function () { d[this.name] = this.type === 'checkbox' ? this.checked : $(this).val(); });
+    return d;
+}
+function fill(form, values) {
+    $(form).find('[name]').each(function () {
+        if (values[this.name] === undefined) return;
+        if (this.type === 'checkbox') this.checked = !!values[this.name]; else $(this).val(values[this.name]);
+    });
+}
+function today() {
+    var d = new Date(), p = function (n) { return (n < 10 ? '0' : '') + n; };
+    return d.getFullYear() + '.' + p(d.getMonth() + 1) + '.' + p(d.getDate());
+}
+function navigateToHref(page) { location.href = '/' + page + '/'; }
+function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
+function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
+// Box service page (WebBoxServiceController, written after this page): GetBoxes lists the boxes;
+// AddBox/EditBox read id, name, size; DeleteBox reads id; GetBoxNewID gives the next id.
+var officeRoute = '/ToggleOfficeModeBoxService';
+var route = { list: '/GetBoxes', add: '/AddBox', edit: '/EditBox', del: '/DeleteBox', newId: '/GetBoxNewID' };
+function loaded(r) { }
+function edit(b) { fill('#item', { id: b.ID !== undefined ? b.ID : b.Id, name: b.Name, size: b.Size }); }
+// The controller's reply shapes are not fixed yet: the list is the first list in the reply (or a
+// JSON string of one), the new id the first number.
+function rows(r) {
+    for (var k in r) {
+        var v = r[k], x;
+        if (typeof v === 'string' && v.charAt(0) === '[') return JSON.parse(v);
+        if ($.isArray(v)) return v;
+        if (v && typeof v === 'object' && (x = rows(v))) return x;
+    }
+}
+function number(r) {
+    if (typeof r === 'number') return r;
+    for (var k in r) { var x = number(r[k]); if (x !== undefined) return x; }
+}
+function load() {
+    post(route.list, {}, function (r) {
+        table('list', rows(r) || [], { '<#>web_edit<#>': edit, '<#>web_delete<#>': del });
+        loaded(r);
+    });
+}
+function newItem() {
+    post(route.newId, {}, function (r) { $('#item')[0].reset(); fill('#item', { id: number(r) }); });
+}
+function save(to) { post(to, fields('#item'), function (r) { show(r); load(); }); }
+function del(x) { post(route.del, { id: x.ID !== undefined ? x.ID : x.Id }, function (r) { show(r); load(); }); }
+$(load);

@@ -1,0 +1,81 @@
+// Shared part, repeated in each page's script: the server inlines one script per page.
+function post(url, data, done) {
+    $.ajax({ url: url, type: 'POST', data: data || {}, dataType: 'json', headers: { 'X-CSRF-TOKEN': csrfToken } })
+        .done(function (r) {
+            if (r && r.Text && r.Text.Message) { alert(r.Text.Message); location.href = '/'; return; }
+            for (var k in r) if (r[k] === 'LOGOUT' || (r[k] && r[k].Error === 'LOGOUT')) { location.href = '/'; return; }
+            done(r);
+        })
+        .fail(function (x) { $('#msg').text(url + ': ' + x.status + ' ' + x.statusText); });
+}
+function show(r) { $('#msg').text(typeof r === 'string' ? r : JSON.stringify(r)); }
+function parse(s) { return typeof s === 'string' ? JSON.parse(s) : s; }
+function table(id, rows, buttons) {
+    var t = $('#' + id).empty();
+    if (!rows || !rows.length) return;
+    var cols = Object.keys(rows[0]), tr = $('<tr>');
+    cols.forEach(function (c) { tr.append($('<th>').text(c)); });
+    t.append(tr);
+    rows.forEach(function (row) {
+        tr = $('<tr>');
+        cols.forEach(function (c) {
+            var v = row[c], td = $('<td>');
+            if (typeof v === 'string' && v.indexOf('<img') === 0) td.html(v);
+            else td.text(v !== null && typeof v === 'object' ? JSON.stringify(v) : v);
+            tr.append(td);
+        });
+        $.each(buttons || {}, function (label, fn) {
+            tr.append($('<td>').append($('<button type="button">').text(label).click(function () { fn(row); })));
+        });
+        t.append(tr);
+    });
+}
+function fields(form) {
+    var d = {};
+    $(form).find('[name]').each(function () { d[this.name] = this.type === 'checkbox' ? this.checked : $(this).val(); });
+    return d;
+}
+function fill(form, values) {
+    $(form).find('[name]').each(function () {
+        if (values[this.name] === undefined) return;
+        if (this.type === 'checkbox') this.checked = !!values[this.name]; else $(this).val(values[this.name]);
+    });
+}
+function today() {
+    var d = new Date(), p = function (n) { return (n < 10 ? '0' : '') + n; };
+    return d.getFullYear() + '.' + p(d.getMonth() + 1) + '.' + p(d.getDate());
+}
+function navigateToHref(page) { location.href = '/' + page + '/'; }
+function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
+function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
+// Key report: GetEventsByKeyID reads key id, start, end; ExportKeysEventsReport key id, report type (1 PDF, 2 Excel), file type (99 file, 3 e-mail), start, end.
+var officeRoute = '/ToggleOfficeModeReportKey';
+var events = [];
+function load() {
+    post('/GetKeysFobsInReport', {}, function (r) {
+        var v = r.Data;
+        if (typeof v === 'string') return show(v);
+        $('#item').empty();
+        parse(v.Item1).forEach(function (x) { $('#item').append($('<option>').val(x.ID).text(x.Name)); });
+        $('#office').text(v.Item4);
+    });
+}
+function find() {
+    var d = range();
+    post('/GetEventsByKeyID', { id: $('#item').val(), start: d.start, end: d.end }, function (r) { listed(r.Data.Item1 !== undefined ? r.Data.Item1 : r.Data); });
+}
+function exportReport(type, file) {
+    var d = range();
+    post('/ExportKeysEventsReport', { id: $('#item').val(), type: type, file: file, start: d.start, end: d.end }, exported);
+}
+function range() { return { start: $('#start').val(), end: $('#end').val() }; }
+function listed(data) {
+    if (typeof data === 'string' && data.charAt(0) !== '[') return show(data);
+    events = parse(data);
+    table('list', events);
+}
+function exported(r) {
+    show(r.Text);
+    if (r.Data) $('#file').attr({ href: 'data:application/octet-stream;base64,' + r.Data, download: r.Name }).text(r.Name);
+}
+$(function () { $('#start, #end').val(today()); load(); });

@@ -1,0 +1,74 @@
+// Shared part, repeated in each page's script: the server inlines one script per page.
+function post(url, data, done) {
+    $.ajax({ url: url, type: 'POST', data: data || {}, dataType: 'json', headers: { 'X-CSRF-TOKEN': csrfToken } })
+        .done(function (r) {
+            if (r && r.Text && r.Text.Message) { alert(r.Text.Message); location.href = '/'; return; }
+            for (var k in r) if (r[k] === 'LOGOUT' || (r[k] && r[k].Error === 'LOGOUT')) { location.href = '/'; return; }
+            done(r);
+        })
+        .fail(function (x) { $('#msg').text(url + ': ' + x.status + ' ' + x.statusText); });
+}
+function show(r) { $('#msg').text(typeof r === 'string' ? r : JSON.stringify(r)); }
+function parse(s) { return typeof s === 'string' ? JSON.parse(s) : s; }
+function table(id, rows, buttons) {
+    var t = $('#' + id).empty();
+    if (!rows || !rows.length) return;
+    var cols = Object.keys(rows[0]), tr = $('<tr>');
+    cols.forEach(function (c) { tr.append($('<th>').text(c)); });
+    t.append(tr);
+    rows.forEach(function (row) {
+        tr = $('<tr>');
+        cols.forEach(function (c) {
+            var v = row[c], td = $('<td>');
+            if (typeof v === 'string' && v.indexOf('<img') === 0) td.html(v);
+            else td.text(v !== null && typeof v === 'object' ? JSON.stringify(v) : v);
+            tr.append(td);
+        });
+        $.each(buttons || {}, function (label, fn) {
+            tr.append($('<td>').append($('<button type="button">').text(label).click(function () { fn(row); })));
+        });
+        t.append(tr);
+    });
+}
+function fields(form) {
+    var d = {};
+    $(form).find('[name]').each(function () { d[this.name] = this.type === 'checkbox' ? this.checked : $(this).val(); });
+    return d;
+}
+function fill(form, values) {
+    $(form).find('[name]').each(function () {
+        if (values[this.name] === undefined) return;
+        if (this.type === 'checkbox') this.checked = !!values[this.name]; else $(this).val(values[this.name]);
+    });
+}
+function today() {
+    var d = new Date(), p = function (n) { return (n < 10 ? '0' : '') + n; };
+    return d.getFullYear() + '.' + p(d.getMonth() + 1) + '.' + p(d.getDate());
+}
+function navigateToHref(page) { location.href = '/' + page + '/'; }
+function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
+function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
+// Reservations page: AddReservation/EditReservation read id, fob id, user id, from, to
+// (yyyy.MM.dd HH:mm), level; DeleteReservation reads id; GetReservationsNewID gives the next id.
+var officeRoute = '/ToggleOfficeModeReservations';
+function options(id, list) {
+    $(id).empty();
+    (list || []).forEach(function (x) { $(id).append($('<option>').val(x.ID).text(x.Name)); });
+}
+function load() {
+    post('/GetReservations', {}, function (r) {
+        table('list', parse(r.stringJSON), { '<#>web_edit<#>': edit, '<#>web_delete<#>': del });
+        options('#fobs', r.stringFOB);
+        options('#users', r.stringJSONusers);
+        $('#office').text(r.officeMode);
+    });
+}
+function newReservation() {
+    post('/GetReservationsNewID', {}, function (r) { fill('#reservation', { id: r.id, from: today() + ' 08:00', to: today() + ' 16:00' }); });
+}
+function edit(x) {
+    fill('#reservation', { id: x.ReservationID, fob: x.FobID, user: x.UserID, from: x.RangeFrom, to: x.RangeTo, level: x.Level === 1 });
+}
+function save(route) { post(route, fields('#reservation'), function (r) { show(r); load(); }); }
+function del(x) { post('/DeleteReservation', { id: x.ReservationID }, function (r) { show(r); load(); }); }
+$(load);

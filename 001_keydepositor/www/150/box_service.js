@@ -57,6 +57,7 @@ function edit(b) { fill('#item', { id: b.ID !== undefined ? b.ID : b.Id, name: b
 // The controller's reply shapes are not fixed yet: the list is the first list in the reply (or a
 // JSON string of one), the new id the first number.
 function rows(r) {
+    if ($.isArray(r)) return r;
     for (var k in r) {
         var v = r[k], x;
         if (typeof v === 'string' && v.charAt(0) === '[') return JSON.parse(v);

@@ -13,10 +13,8 @@ using Android.Widget;
 using System.Threading;
 using Android.Provider;
 
-using zxing;
 using keydepositor;
 using System.Security.Cryptography.X509Certificates;
-using Xamarin.Dialogs.QR;
 using keydepositor.Config;
 using keydepositor.Controller;
 using Dratara;

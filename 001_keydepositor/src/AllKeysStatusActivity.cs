@@ -17,7 +17,6 @@ using Dratara;
 using Thread = System.Threading.Thread;
 
 using keydepositor;
-using zxing;
 
 
 namespace keydepositor

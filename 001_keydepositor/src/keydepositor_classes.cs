@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using ZXing;
 
 namespace keydepositor
 {
@@ -345,8 +344,7 @@ namespace keydepositor
             // time.
             StopCriticalTimer();
             _criticalOperationTimer.Dispose();
-            // A handler must be subscribed before the Ok button is pressed.
-            mKeyStatusDialogClose(this, new KeyStatusDialogClose(true));
+            mKeyStatusDialogClose?.Invoke(this, new KeyStatusDialogClose(true));
             
             Dismiss();
         }
@@ -489,7 +487,7 @@ namespace keydepositor
                     return;
                 }
                 // Runs on a thread-pool thread, not the UI thread.
-                mKeyStatusDialogClose(this, new KeyStatusDialogClose(true));
+                mKeyStatusDialogClose?.Invoke(this, new KeyStatusDialogClose(true));
                 try
                 {                    
                     Dismiss();

@@ -42,7 +42,7 @@ namespace keydepositor.Tests
         }
 
         [Fact]
-        public void TheEventsLogListsTheRangeRefusesAnEndBeforeItsStartAndExportsAPdf()
+        public void TheEventsLogListsTheRangeRefusesABadDateOrAnEndBeforeItsStartAndExportsAPdf()
         {
             string data = Seed();
             Device.Run("start ReportActivity");
@@ -55,6 +55,8 @@ namespace keydepositor.Tests
             screen = Device.Run("tap buttonFilter");
             Assert.Contains("toast: Rangefrom bigger than rangeto", screen);
             Assert.Contains("Event type 9", screen);
+            Device.Run("type editTextTo 14.12");
+            Assert.Contains("toast: Value format error", Device.Run("tap buttonFilter"));
 
             Device.Run("tap ReportPdfChoose");
             Until("tap buttonr", "toast: Export report to sd succesfull EventReport");

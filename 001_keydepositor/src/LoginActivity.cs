@@ -19,6 +19,7 @@ namespace keydepositor
     {
         public static Context apcontext;
         public static CustomPreferences _customPreferences;
+        public static RACSDataBase _database;
 
         // The web panel's one session.
         public static bool webServerLogin;
@@ -35,6 +36,10 @@ namespace keydepositor
             base.OnCreate(savedInstanceState);
             apcontext = this;
             SplashActivity.apcontexts = this;
+            // Opens the databases in FilesDir, creating or upgrading them.
+            _database = new RACSDataBase(this);
+            _database.CreateGeneralBase(this);
+            _ = Config.AlarmDataBase.Instance;
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
             SetContentView(Resource.Layout.LoginActivityLayout);

@@ -1940,6 +1940,10 @@ namespace keydepositor {
             
             public const int CheckUpdate = 2131165683;
             
+            public const int CkForScheduleAllways = 2140200000;
+            
+            public const int CkForScheduleNegotShedule = 2140200001;
+            
             public const int CommentKeyActivity = 2131165289;
             
             public const int ConfigSend = 2131165293;

@@ -1,8 +1,5 @@
 using System;
-using System.Net.Sockets;
-using System.Threading;
 using Android.Content;
-using Android.Media;
 using Android.Util;
 using Dratara.Ma.Core.Credential;
 

@@ -1,7 +1,6 @@
 using System;
 using Android.Content;
 using Android.Media;
-using Android.Net;
 using Java.IO;
 
 namespace keydepositor

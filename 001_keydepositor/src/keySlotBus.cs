@@ -1,7 +1,3 @@
-using Android.Content.Res;
-using Android.Views;
-using Android.Widget;
-using Android.OS;
 using System;
 using System.Collections.Generic;
 using System.Globalization;

@@ -21,6 +21,7 @@ namespace keydepositor.Controller
         public List<DepoBox> _DepoBox = new List<DepoBox>();
         public List<BoxUser> _BoxUser = new List<BoxUser>();
         public int BoxCount;
+        public List<RKDobject> ExternalObjects = new List<RKDobject>();
         public long InstantId;
 
         // Shown only. Nothing here grants a licence.

@@ -42,6 +42,14 @@ namespace keydepositor
             _ = Config.AlarmDataBase.Instance;
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
+            // KEYDEPOSITOR_TTY names the RS485 bus's serial port (in runs here the device
+            // stand-in's terminal); without it neither the bus nor the card reader is opened.
+            string tty = System.Environment.GetEnvironmentVariable("KEYDEPOSITOR_TTY");
+            if (!string.IsNullOrEmpty(tty))
+            {
+                Utils.ttydevice = tty;
+                ControllerStates.Instance.StartBus(_customPreferences.LockedSlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList());
+            }
             SetContentView(Resource.Layout.LoginActivityLayout);
         }
 

@@ -16,6 +16,8 @@ namespace keydepositor.Host
             AndroidHost.Init(data, Assembly.Load("keydepositor"));
             Console.WriteLine("data folder: " + AndroidHost.DataFolder);
             Console.WriteLine(HostShell.Help);
+            if (Array.IndexOf(args, "--devices") >= 0)
+                DeviceCommands.Start();
             AndroidHost.StartLauncher();
             Console.Write(HostShell.Screen());
             string line;

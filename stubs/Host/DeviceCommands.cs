@@ -1,0 +1,55 @@
+// Host example: the device stand-in (stubs/Devices) for a run with --devices, and its console
+// commands: put a key fob in a slot, take it out, open or close a cabinet door, raise a tamper,
+// silence a module, present a card.
+using System;
+using System.Linq;
+using Android.App;
+using Android.Runtime;
+using Dratara.Ma.Core.Preferences;
+using keydepositor.Devices;
+
+namespace keydepositor.Host
+{
+    public static class DeviceCommands
+    {
+        public const string Help = "device commands: fob SLOT HEX | take SLOT | door N open|close | tamper N on|off | silence ADDR on|off | card NUMBER";
+
+        /// <summary>
+        /// Before the launcher starts: the modules at the stored slotsids addresses and the cabinet
+        /// controllers 900-905 on a pseudo-terminal, which KEYDEPOSITOR_TTY hands to the app.
+        /// </summary>
+        public static void Start()
+        {
+            string slots = new CustomPreferences(new SharedPreferencesHelper(Application.Context)).SlotList;
+            var devices = new DeviceBus(slots.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(a => a / 100 != 9), 6);
+            Environment.SetEnvironmentVariable("KEYDEPOSITOR_TTY", devices.Terminal);
+            Console.WriteLine("devices on " + devices.Terminal + ": slots " + slots + ", cabinets 900-905");
+            Console.WriteLine(Help);
+            HostShell.Commands["fob"] = w => Done(w, devices.PutFob(Number(w, 1), w.Length > 2 ? w[2] : throw new ArgumentException(Help)));
+            HostShell.Commands["take"] = w => Done(w, devices.TakeFob(Number(w, 1)));
+            HostShell.Commands["door"] = w => Done(w, devices.Door(Number(w, 1), Switch(w, "open", "close")));
+            HostShell.Commands["tamper"] = w => Done(w, devices.Tamper(Number(w, 1), Switch(w, "on", "off")));
+            HostShell.Commands["silence"] = w => Done(w, devices.Silence(Number(w, 1), Switch(w, "on", "off")));
+            HostShell.Commands["card"] = w => { Number(w, 1); DeviceBus.PresentCard(w[1]); Done(w, true); };
+        }
+
+        private static int Number(string[] words, int i)
+        {
+            if (words.Length <= i || !int.TryParse(words[i], out int n))
+                throw new ArgumentException(Help);
+            return n;
+        }
+
+        private static bool Switch(string[] words, string on, string off)
+        {
+            if (words.Length > 2 && (words[2] == on || words[2] == off))
+                return words[2] == on;
+            throw new ArgumentException(Help);
+        }
+
+        private static void Done(string[] words, bool done)
+        {
+            Console.WriteLine("device: " + string.Join(" ", words) + (done ? "" : ": refused (no such module, or not in that state)"));
+        }
+    }
+}

@@ -1,5 +1,9 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
 using EPSOcomm;
+using keydepositor.Config;
 using keydepositor.Devices;
 using VALNERIO485;
 using Xunit;
@@ -62,6 +66,121 @@ namespace keydepositor.Tests
             var frame = EPSOframefactory.Instance.VALNERIODecodeAnswer(answer);
             Assert.Equal(101, frame.IdHuman);
             Assert.StartsWith("MCT", frame.Par);
+        }
+    }
+
+    /// <summary>
+    /// The change consumer, fed by the real bus loop over the device stand-in: slot modules 100
+    /// and 101 and the cabinet controller 900, set going once for all these tests.
+    /// </summary>
+    public class BusChangeTests
+    {
+        private static DeviceBus _devices;
+
+        private static DeviceBus Devices()
+        {
+            var cs = ControllerStates.Instance;
+            if (_devices == null)
+            {
+                _devices = new DeviceBus(new[] { 100, 101 }, 1);
+                Utils.ttydevice = _devices.Terminal;
+                cs.SlotList = new List<int> { 100, 101, 900 };
+                cs.NumberOfCabinet = 1;
+                KeySlotBus.Instance.mKeySlotChange += cs.HandleOnKeySlotChange;
+                cs._slots = cs.ReadSlots(new List<int>());
+                new Thread(KeySlotBus.Instance.Loop) { IsBackground = true }.Start();
+            }
+            return _devices;
+        }
+
+        private static void WaitFor(Func<bool> done)
+        {
+            bool ok = done();
+            for (int i = 0; i < 150 && !ok; i++, ok = done())
+                Thread.Sleep(20);
+            Assert.True(ok);
+        }
+
+        [Fact]
+        public void AFobPutInIsAKeyReturnAndTakenFromItsReleasedSlotAKeyTakenWithTheLoggedInCredential()
+        {
+            Device.Start();
+            var devices = Devices();
+            var cs = ControllerStates.Instance;
+            LoginActivity._database.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(3, 0, "van", "1A2B", 0, 100, 0, 0, false, false, 0, "", 0, 0, "", 0));
+            cs.LoginCredentailId = 7;
+            int before = RACSEventDataBase.Instance.EDBGetAllEvents(false).Count;
+            ControllerStatesFobCDIEvent read = null;
+            cs.mControllerStatesFobCDIEvent += (s, e) => read = e;
+
+            Assert.True(devices.PutFob(100, "1A2B"));
+            WaitFor(() => read != null);
+            Assert.Equal(("1A2B", 0x10, 100), (read.Value, read.id, read.hid));
+            Assert.True(cs._KeyUser.Single(k => k.KeyId == 3).Present);
+            // A closed slot holds its key until it is released.
+            Assert.False(devices.TakeFob(100));
+            Assert.Equal(new List<int> { 0, 1 }, cs.RemoteReleaseKey(new List<int> { 100, 555 }));
+            WaitFor(() => devices.TakeFob(100));
+            WaitFor(() => !cs._KeyUser.Single(k => k.KeyId == 3).Present);
+
+            Assert.Equal(7, cs._KeyUser.Single(k => k.KeyId == 3).UserId);
+            Assert.True(cs._slots.Single(k => k.HumanId == 100).LatchState);
+            var logged = RACSEventDataBase.Instance.EDBGetAllEvents(false).Skip(before).Select(e => (e.Type, e.Credential, e.FobId, e.Locale, e.Value));
+            Assert.Equal(new[] { (9, 7L, 3L, "100", "1A2B"), (8, 7L, 3L, "100", "1A2B") }, logged);
+        }
+
+        [Fact]
+        public void ADoorOpenedATamperAndASilentModuleRaiseTheirEventsAndTheAlarms()
+        {
+            Device.Start();
+            var devices = Devices();
+            var cs = ControllerStates.Instance;
+            cs.LoginCredentailId = 0;
+            cs.LoginState = false;
+            var doors = new List<bool>();
+            var tampers = new List<bool>();
+            var modules = new List<string>();
+            cs.mCabinetDoorChange += (s, e) => doors.Add(e.DoorState);
+            cs.mCabinetTamperChange += (s, e) => tampers.Add(e.TamperState);
+            cs.mControllerStatesGeneralEvent += (s, e) => modules.Add(e.ValueCode + " " + e.Memo);
+            int before = AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true).Count;
+
+            // Opened with nobody logged in it is forced; after a login it is only open.
+            devices.Door(0, true);
+            WaitFor(() => cs._dooropen0);
+            devices.Door(0, false);
+            WaitFor(() => !cs._dooropen0);
+            cs.LoginState = true;
+            devices.Door(0, true);
+            WaitFor(() => doors.Count == 3);
+            devices.Tamper(0, true);
+            WaitFor(() => tampers.Count == 1);
+            devices.Silence(101, true);
+            WaitFor(() => !cs._slots.Single(k => k.HumanId == 101).Communication);
+            devices.Silence(101, false);
+            WaitFor(() => cs._slots.Single(k => k.HumanId == 101).Communication);
+            devices.Door(0, false);
+            cs.LoginState = false;
+
+            Assert.Equal(new[] { true, false, true }, doors);
+            Assert.Equal(new[] { true }, tampers);
+            Assert.Equal(new[] { "10 101", "11 101" }, modules);
+            var alarms = AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true).OrderBy(a => a.ID).Skip(before);
+            Assert.Equal(new[] { ((int)AlarmCodeEnum.DoorForceOpen, "900"), ((int)AlarmCodeEnum.DoorCabinetOpen, "900"), ((int)AlarmCodeEnum.CabinetTamper, "900") },
+                alarms.Select(a => (a.Code, a.Source)));
+            Assert.True(cs.AlertListPending);
+        }
+
+        [Fact]
+        public void ACardOnTheReaderComesWithoutLeadingZerosAndHaltsTheReader()
+        {
+            Device.Start();
+            string card = null;
+            MD70CardReader.Instance.mMD70CardReaderComplete += (s, e) => card = e.Value;
+            MD70CardReader.Instance.halt = false;
+            DeviceBus.PresentCard("0001234");
+            Assert.Equal("1234", card);
+            Assert.True(MD70CardReader.Instance.halt);
         }
     }
 }

@@ -43,11 +43,11 @@ namespace keydepositor
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
             // KEYDEPOSITOR_TTY names the RS485 bus's serial port (in runs here the device
-            // stand-in's terminal); without it neither the bus nor the card reader is opened.
-            string tty = System.Environment.GetEnvironmentVariable("KEYDEPOSITOR_TTY");
-            if (!string.IsNullOrEmpty(tty))
+            // stand-in's terminal); without it no port is opened and the bus and the card reader
+            // are not started.
+            Utils.ttydevice = System.Environment.GetEnvironmentVariable("KEYDEPOSITOR_TTY") ?? "";
+            if (Utils.ttydevice != "")
             {
-                Utils.ttydevice = tty;
                 ControllerStates.Instance.StartBus(_customPreferences.LockedSlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList());
             }
             SetContentView(Resource.Layout.LoginActivityLayout);

@@ -160,9 +160,15 @@ namespace keydepositor.Tests
             devices.Silence(101, false);
             WaitFor(() => cs._slots.Single(k => k.HumanId == 101).Communication);
             devices.Door(0, false);
+            WaitFor(() => doors.Count == 4);
             cs.LoginState = false;
+            // The door lock follows SetDoor.
+            cs.SetDoor(true);
+            WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:AL");
+            cs.SetDoor(false);
+            WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:");
 
-            Assert.Equal(new[] { true, false, true }, doors);
+            Assert.Equal(new[] { true, false, true, false }, doors);
             Assert.Equal(new[] { true }, tampers);
             Assert.Equal(new[] { "10 101", "11 101" }, modules);
             var alarms = AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true).OrderBy(a => a.ID).Skip(before);

@@ -28,8 +28,7 @@ namespace Android.Content
 
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params object[] args) => Resources.GetString(resId, args);
-        public const string InputMethodService = "input_method";
-        public virtual Java.Lang.Object GetSystemService(string name) => name == InputMethodService ? new Android.Views.InputMethods.InputMethodManager() : null;
+        public virtual Java.Lang.Object GetSystemService(string name) => null;
         public PM.PackageManager PackageManager { get; } = new PM.PackageManager();
         public Res.AssetManager Assets => Res.AssetManager.Instance;
         public ISharedPreferences GetSharedPreferences(string name, FileCreationMode mode) => SharedPreferences.Open(name);
@@ -138,7 +137,7 @@ namespace Android.Content
         public bool HasExtra(string name) => _extras.ContainsKey(name);
     }
 
-    [Flags] public enum ActivityFlags { NewTask = 268435456, ClearTop = 67108864 }
+    [Flags] public enum ActivityFlags { NewTask = 268435456 }
 
     public class ActivityNotFoundException : Java.Lang.Exception
     {

@@ -52,7 +52,7 @@ namespace Android.Runtime
                 }
                 else if (top is Menu m)
                 {
-                    sb.AppendLine("== menu: " + m.Title);
+                    sb.AppendLine("== menu");
                     var items = m.Visible;
                     for (int i = 0; i < items.Count; i++) sb.AppendLine($"  {i}: {items[i].TitleFormatted}");
                 }
@@ -72,7 +72,12 @@ namespace Android.Runtime
             return sb.ToString();
         }
 
-        static string IdName(int id) => id == DatePicker.PickerId ? "picker" : AndroidHost.ResourceName("Id", id);
+        static string IdName(int id)
+        {
+            if (id == DatePicker.PickerId) return "picker";
+            try { return AndroidHost.ResourceName("Id", id); }
+            catch (Content.Res.Resources.NotFoundException) { return id.ToString(); }
+        }
 
         static void Views(View root, StringBuilder sb)
         {
@@ -90,11 +95,7 @@ namespace Android.Runtime
         static string RowText(AdapterView list, int i) =>
             string.Join(" | ", list.Row(i).Tree().Where(Shown).Select(r => r.Shown).Where(t => !string.IsNullOrEmpty(t))).Replace("\n", "\\n");
 
-        static bool Shown(View v)
-        {
-            for (; v != null; v = v.Parent) if (v.Visibility != ViewStates.Visible) return false;
-            return true;
-        }
+        static bool Shown(View v) => View.Visible(v);
 
         static View Find(string id)
         {
@@ -129,7 +130,8 @@ namespace Android.Runtime
                 case "row": AndroidHost.Invoke(() => ((ListView)Find(Arg(1))).ClickRow(Num(2))); break;
                 case "longrow": AndroidHost.Invoke(() => ((AdapterView)Find(Arg(1))).LongClickRow(Num(2))); break;
                 case "pick": AndroidHost.Invoke(() => ((Spinner)Find(Arg(1))).ClickRow(Num(2))); break;
-                case "menu": AndroidHost.Invoke(() => Top<Activity>().SelectOption(Arg(1) == "home" ? Android.Resource.Id.Home : AndroidHost.ResourceId("Id", Arg(1)))); break;
+                case "menu": AndroidHost.Invoke(() => Top<Activity>().SelectOption(Arg(1) == "home" ? Android.Resource.Id.Home
+                    : int.TryParse(Arg(1), out var n) ? n : AndroidHost.ResourceId("Id", Arg(1)))); break;
                 case "ctx": AndroidHost.Invoke(() => Top<Menu>().Choose(Num(1))); break;
                 case "dialog":
                     AndroidHost.Invoke(() =>

@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using Teltedex;
 using Android.Net;
 using Android.Text;
 using Android.Util;
@@ -199,7 +198,7 @@ namespace keydepositor
             if (rightids != null)
             {
                 int[] checkedids = rightids.ConvertAll<int>(i => (int)i).ToArray();
-                ListDialog dialog = new ListDialog(this.allrightNames, this.allrightIds, checkedids);
+                ListDialog dialog = new ListDialog(this.allrightNames, this.allrightIds, checkedids, false);
                 dialog.Show(ft, "tad");
                 dialog.mDialogListChecked += dialog_mDialogListChecked;
             }
@@ -209,7 +208,7 @@ namespace keydepositor
                 // at least one right exists. Otherwise a toast is shown and nothing opens.
                 if (this.allrightIds.Count > 0)
                 {
-                    ListDialog dialog = new ListDialog(this.allrightNames, this.allrightIds);
+                    ListDialog dialog = new ListDialog(this.allrightNames, this.allrightIds, null, false);
                     dialog.Show(ft, "tad");
                     dialog.mDialogListChecked += dialog_mDialogListChecked;
                 }
@@ -296,7 +295,7 @@ namespace keydepositor
 
                 List<long> allfactorIds = factorIds.Concat(ofactorids).ToList();
 
-                ListDialog dialog = new ListDialog(allfactorNames, allfactorIds, checkedids);
+                ListDialog dialog = new ListDialog(allfactorNames, allfactorIds, checkedids, false);
                 dialog.Show(ft, "tad");
                 dialog.mDialogListChecked += dialog2_mDialogListChecked;
 
@@ -309,7 +308,7 @@ namespace keydepositor
 
                 if (ofactorids.Count > 0)
                 {
-                    ListDialog dialog = new ListDialog(_database.DBGetUnassignedFactorsnames(), ofactorids);
+                    ListDialog dialog = new ListDialog(_database.DBGetUnassignedFactorsnames(), ofactorids, null, false);
                     dialog.Show(ft, "tad");
                     dialog.mDialogListChecked += dialog2_mDialogListChecked;
                 }

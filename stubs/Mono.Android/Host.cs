@@ -73,11 +73,18 @@ namespace Android.Runtime
 
         public static void WaitIdle(int settleMs = 50)
         {
-            do
+            for (int waited = 0; ; waited += settleMs)
             {
-                while (Volatile.Read(ref _pending) > 0) Thread.Sleep(5);
-                Thread.Sleep(settleMs);
-            } while (Volatile.Read(ref _pending) > 0);
+                do
+                {
+                    while (Volatile.Read(ref _pending) > 0) Thread.Sleep(5);
+                    Thread.Sleep(settleMs);
+                } while (Volatile.Read(ref _pending) > 0);
+                // A progress dialog stands for work on another thread that posts back when done (at most 10 s).
+                bool busy = false;
+                if (waited < 10000 && !OnUiThread) { var done = new ManualResetEventSlim(); Post(() => { busy = Windows.OfType<ProgressDialog>().Any(); done.Set(); }); done.Wait(); }
+                if (!busy) return;
+            }
         }
 
         /// <summary>The activity that Android's launcher starts: [Activity(MainLauncher = true)].</summary>

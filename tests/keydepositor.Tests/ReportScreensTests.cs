@@ -108,6 +108,16 @@ namespace keydepositor.Tests
         }
 
         [Fact]
+        public void TheUsersBaseReportShowsTheRightsOfTheUsersCredentials()
+        {
+            Seed();
+            LoginActivity._database.DBAddRight(1, "doors", true, "", "", false, false);
+            LoginActivity._database.DBAddCredential2Right(1, 1);
+            Device.Run("start BaseReportActivity");
+            Assert.Contains("Anna:\\n\\n\t\tRight: doors", Device.Run("row myListView 0"));
+        }
+
+        [Fact]
         public void TheStatisticListsEveryKey()
         {
             Seed();

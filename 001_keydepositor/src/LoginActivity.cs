@@ -15,7 +15,7 @@ namespace keydepositor
     /// and sets it up when the app starts.
     /// </summary>
     [Activity(Label = "@string/app_name", MainLauncher = true)]
-    public class LoginActivity : Activity
+    public partial class LoginActivity : Activity
     {
         public static Context apcontext;
         public static CustomPreferences _customPreferences;
@@ -44,6 +44,9 @@ namespace keydepositor
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
             SetContentView(Resource.Layout.LoginActivityLayout);
+            // No administrator yet: the first-run wizard (Activities/ActivityDepositWork.cs).
+            if (!_database.DBGetCredentials().Any(c => c.Master))
+                ShowWizard();
         }
 
         /// <summary>
@@ -114,6 +117,10 @@ namespace keydepositor
                 cs.AutoReportTime = 30;
 
             BoxControllerStates box = BoxControllerStates.Instance;
+            // A stored box mode (the wizard's WorkModeDepositDialog) makes this a personal
+            // deposit; its boxes are the bus modules of SlotList.
+            cs.PersonalDeposit = new SharedPreferencesHelper(this).GetStringPreference("PrefRCC512mode", null) != null;
+            box.LoadBoxes(cs.PersonalDeposit ? cs.SlotList.Count : 0, _database);
             box.RCC512mode = p.RCC512mode;
             box.RCC512Paczkomatmode = p.RCC512Paczkomatmode;
             box.PoolNegative = p.PrefPoolNegative;

@@ -2777,6 +2777,10 @@ namespace keydepositor {
             
             public const int AddComment = 2131165409;
             
+            public const int work_mode_box_deposit = 2141600001;
+            
+            public const int work_mode_key_cabinet = 2141600000;
+            
             public const int AdminMode = 2131165193;
             
             public const int AlarmCenterTitle = 2131165391;

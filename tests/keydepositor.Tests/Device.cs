@@ -12,7 +12,8 @@ namespace keydepositor.Tests
     /// given one as a restart does.</summary>
     public static class Device
     {
-        public static string Start(string data = null)
+        /// <param name="wizard">Leaves the first-run wizard open; otherwise back closes it.</param>
+        public static string Start(string data = null, bool wizard = false)
         {
             data = data ?? Path.Combine(Path.GetTempPath(), "kd-test-" + Guid.NewGuid().ToString("N"));
             // A start is a new process: the database singletons open the files of this data folder.
@@ -20,6 +21,8 @@ namespace keydepositor.Tests
                 t.GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             AndroidHost.Init(data, typeof(LoginActivity).Assembly);
             AndroidHost.StartLauncher();
+            if (!wizard && HostShell.Screen().StartsWith("== dialog WizardAdmin"))
+                HostShell.Execute("back");
             return data;
         }
 

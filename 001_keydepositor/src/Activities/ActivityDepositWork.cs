@@ -60,9 +60,13 @@ namespace keydepositor.Activities
         /// </summary>
         private void mButtonClick(object sender, System.EventArgs e)
         {
+            // An administrator needs a name: with the field empty nothing is written and the
+            // dialog stays.
+            if (mAdminNameEditText.Text.Length == 0)
+                return;
             RACSDataBase database = new RACSDataBase(LoginActivity.apcontext);
             // The new ID is one above the value DBGetUserGroupMaxId returns. For example, 4 gives
-            // 5. The name is taken as typed, so an empty field is stored as an empty string.
+            // 5.
             RACSUser user = new RACSUser(database.DBGetUserGroupMaxId() + 1, mAdminNameEditText.Text, false, -1, 0, 0, "");
             database.DBAddUser(user);
 

@@ -1,0 +1,126 @@
+using System.Linq;
+using Android.Runtime;
+using keydepositor.Controller;
+using Xunit;
+
+namespace keydepositor.Tests
+{
+    /// <summary>The first-run wizard and the personal deposit's box screens, through the console.</summary>
+    public class DepositTests
+    {
+        static string Run(params string[] commands)
+        {
+            foreach (var c in commands)
+                HostShell.Execute(c);
+            return HostShell.Screen();
+        }
+
+        /// <summary>A fresh start through the wizard: administrator Ann, then box mode N (its check box).</summary>
+        static string StartDeposit(string mode = null)
+        {
+            var data = Device.Start(wizard: true);
+            Run("type AdminNameEditText Ann", "type AdminPinEditText 1234", "tap buttonOK", "dialog 1");
+            if (mode != null)
+                Run("check " + mode);
+            Run("tap buttonOK");
+            return data;
+        }
+
+        [Fact]
+        public void TheWizardRefusesAnEmptyNameThenMakesTheAdministratorAndABoxDeposit()
+        {
+            var data = Device.Start(wizard: true);
+            Assert.StartsWith("== dialog WizardAdmin", Run("type AdminPinEditText 1234", "tap buttonOK"));
+            Assert.Empty(LoginActivity._database.DBGetCredentials());
+
+            Assert.Contains("Work mode box deposit", Run("type AdminNameEditText Ann", "tap buttonOK"));
+            var cred = LoginActivity._database.DBGetCredentials().Single();
+            Assert.True(cred.Master);
+            Assert.Equal("Ann", cred.Name);
+            Assert.Equal("1234", LoginActivity._database.DBGetFactor(LoginActivity._database.DBGetAssignedFactorsids(cred.ID).Single()).Value);
+
+            Run("dialog 1", "check BHPBoxModeCheckBox", "tap buttonOK");
+            Assert.Equal(1, LoginActivity._customPreferences.RCC512mode);
+            Assert.True(ControllerStates.Instance.PersonalDeposit);
+            Assert.Equal(5, BoxControllerStates.Instance._DepoBox.Count);
+
+            // The next start finds the administrator and the box mode.
+            Device.Start(data, wizard: true);
+            Assert.StartsWith("== LoginActivity", HostShell.Screen());
+            Assert.True(ControllerStates.Instance.PersonalDeposit);
+            Assert.Equal(1, BoxControllerStates.Instance.RCC512mode);
+            Assert.Equal(new long[] { 0, 1, 2, 3, 4 }, LoginActivity._database.DBGetBoxIds());
+        }
+
+        [Fact]
+        public void TheKeyCabinetModeSetsTheDoorOptionsAndNoDeposit()
+        {
+            Device.Start(wizard: true);
+            Run("type AdminNameEditText Ann", "tap buttonOK", "dialog 0", "check RKDnodoor", "check FixedCheckBox", "tap buttonOK");
+            Assert.True(ControllerStates.Instance.NDoption);
+            Assert.True(LoginActivity._customPreferences.PrefFixedFobPosition);
+            Assert.False(ControllerStates.Instance.PersonalDeposit);
+            Assert.Empty(BoxControllerStates.Instance._DepoBox);
+        }
+
+        [Fact]
+        public void ABoxGroupTakesTheChosenBoxesAndLetsThemGoWhenDeleted()
+        {
+            StartDeposit();
+            var db = LoginActivity._database;
+            Run("start BoxGroupActivity", "menu btnUsersAdd", "type group_name_edit Small", "tap group_credentials_edit",
+                "row mListView 0", "row mListView 1", "tap mListDialogButton", "back");
+            Assert.Contains("[1] Small", Run("tap button1"));
+            Assert.Equal(new[] { 1, 1, 0 }, new[] { 0, 1, 2 }.Select(b => db.DBGetBoxSize(b)));
+
+            Run("longrow listViewUsers 0", "ctx 1", "dialog positive");
+            Assert.Empty(db.DBGetBoxGroups());
+            Assert.Equal(0, db.DBGetBoxSize(0));
+        }
+
+        [Fact]
+        public void TheBoxServiceGivesABoxItsGroupAndUserAndRenamesAllBoxes()
+        {
+            StartDeposit();
+            var db = LoginActivity._database;
+            db.DBAddBoxGroup(new Config.RACSBoxGroup(1, "Small"));
+            db.DBAddUser(new RACSUser(2, "Bob", false, -1, 0, 0, ""));
+            db.DBAddCredential(new RACSCredential(2, 2, false, "Bob", 0, false, "", "", false, -1, 0));
+            Run("start BoxServiceActivity", "row listViewUsers 2", "pick credential_box_spinner 2", "tap credential_box_size",
+                "row dialog_listview1 1", "tap dialogListOkBtn", "back");
+            Assert.Contains("[3]  | Bob", Run("tap button1"));
+            Assert.Equal(1, db.DBGetBoxSize(2));
+            Assert.Equal(2, BoxControllerStates.Instance._BoxUser.Single(b => b.BoxId == 2).UserId);
+
+            // A start that is no number is refused; a number names the boxes in order.
+            Assert.Contains("toast: RACS Range Start Wrong", Run("menu boxmenu_renameall", "type group_name_edit B", "type group_id_edit x", "tap button1"));
+            Assert.Equal(new[] { "", "", "", "", "" }, db.DBGetBoxNames());
+            Assert.Contains("[5] B5", Run("menu boxmenu_renameall", "type group_name_edit B", "type group_id_edit 1", "tap button1"));
+            Assert.Equal(new[] { "B1", "B2", "B3", "B4", "B5" }, db.DBGetBoxNames());
+            Assert.Equal(1, db.DBGetBoxSize(2));
+        }
+
+        [Fact]
+        public void UsersGetABoxSizeInPoolModeAndTheirOwnBoxInTheBoxModes()
+        {
+            StartDeposit();
+            var db = LoginActivity._database;
+            Run("start UserRCCSettingsActivity", "menu btnUsersAdd", "type users_create_dialog_name Bob", "type edit_credential_size 2");
+            Assert.Contains("[2] Bob", Run("tap users_create_dialog_ok"));
+            var bob = db.DBGetCredential(2);
+            Assert.Equal(2, bob.BoxSize);
+            Assert.Equal("Bob", db.DBGetUser(bob.UserID).Name);
+
+            StartDeposit("BHPBoxModeCheckBox");
+            db = LoginActivity._database;
+            Run("start UserRCCSettingsActivity", "menu btnUsersAdd", "type name_edit Eve", "tap box_edit", "row dialog_listview1 2", "tap dialogListOkBtn");
+            Assert.Contains("[2] Eve", Run("tap button_save"));
+            Assert.Equal(1, db.DBGetUser(db.DBGetCredential(2).UserID).BoxId);
+
+            // The edit dialog gives the box up for "none".
+            Assert.Contains("nameEdit EditText \"Eve\"", Run("longrow listViewUsers 1", "ctx 0"));
+            Run("tap boxNameEdit", "row dialog_listview1 0", "tap dialogListOkBtn", "tap uperButton");
+            Assert.Equal(-1, db.DBGetUser(db.DBGetCredential(2).UserID).BoxId);
+        }
+    }
+}

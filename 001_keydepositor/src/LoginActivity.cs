@@ -121,6 +121,8 @@ namespace keydepositor
             // deposit; its boxes are the bus modules of SlotList.
             cs.PersonalDeposit = new SharedPreferencesHelper(this).GetStringPreference("PrefRCC512mode", null) != null;
             box.LoadBoxes(cs.PersonalDeposit ? cs.SlotList.Count : 0, _database);
+            // The instant modes' temporary user, credential and factor (WorkModeDepositDialog).
+            box.InstantId = 65535;
             box.RCC512mode = p.RCC512mode;
             box.RCC512Paczkomatmode = p.RCC512Paczkomatmode;
             box.PoolNegative = p.PrefPoolNegative;

@@ -6,7 +6,6 @@ using Unosquare.Labs.EmbedIO.Modules;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;
 using System.Net;
-using System.Net.Http;
 using Newtonsoft.Json;
 
 namespace keydepositor

@@ -727,6 +727,15 @@ namespace keydepositor
 
         }
 
+        /// <summary>
+        /// The address HTTPservice calls once its web server has stopped (the code named
+        /// 192.168.100.158 there); here the machine itself.
+        /// </summary>
+        public String PrefwwwCheckAddress
+        {
+            get { return (_sharedPreferenceHelper.GetStringPreference("PrefwwwCheckAddress", "127.0.0.1")); }
+        }
+
         public Int32 PrefwwwPort
         {
             get { return int.Parse(_sharedPreferenceHelper.GetStringPreference("PrefwwwPort", "8888")); }

@@ -1,6 +1,5 @@
 using System;
 using Android.App;
-using System.Text;
 using System.Threading;
 using System.Reflection;
 using System.Threading.Tasks;
@@ -9,12 +8,9 @@ using System.Net;
 using Unosquare.Labs.EmbedIO;
 using Android.Content;
 using Android.OS;
-using Android.Runtime;
 using System.Collections.Generic;
 using Unosquare.Labs.EmbedIO.Modules;
-using Newtonsoft.Json;
 using Dratara.Ma.Core.Preferences;
-using MailKit.Security;
 using System.Linq;
 using iTextSharp.text;
 using Font = iTextSharp.text.Font;
@@ -28,7 +24,6 @@ using iTextSharp.text.pdf;
 using System.Security.Cryptography.X509Certificates;
 using System.Net.Http;
 using System.Timers;
-using iTextSharp.text.pdf.draw;
 using MimeKit;
 using System.ComponentModel;
 
@@ -1368,6 +1363,87 @@ namespace keydepositor
             return stylesheet;
         }
 
+        /// <summary>
+        /// The events report as a spreadsheet, in the folder generatePDF writes to: a header row,
+        /// then one row per event (date, place, credential, key, value, event). It is e-mailed to
+        /// PrefEmailAddressTo1, or sent back as base64.
+        /// </summary>
+        public static async Task generateExcel(bool disk, bool email, List<RACSEvent> list, IHttpContext context, string report)
+        {
+            string dir = new Java.IO.File(Utils.reportsFilePath).ToString();
+            filename = (report + "Report " + DateTime.Now.ToString("yyyyMMdd HHmmss") + ".xlsx").Replace(":", string.Empty).Replace("/", string.Empty);
+            string filePath = System.IO.Path.Combine(dir, filename);
+            System.IO.Directory.CreateDirectory(dir);
+            RACSDataBase database = new RACSDataBase(LoginActivity.apcontext);
+            Func<int, string> text = id => LoginActivity.apcontext.GetString(id);
+
+            using (DocumentFormat.OpenXml.Packaging.SpreadsheetDocument document = DocumentFormat.OpenXml.Packaging.SpreadsheetDocument.Create(filePath, SpreadsheetDocumentType.Workbook))
+            {
+                var workbookPart = document.AddWorkbookPart();
+                workbookPart.Workbook = new Workbook();
+                workbookPart.AddNewPart<DocumentFormat.OpenXml.Packaging.WorkbookStylesPart>().Stylesheet = GenerateStylesheet();
+                var worksheetPart = workbookPart.AddNewPart<DocumentFormat.OpenXml.Packaging.WorksheetPart>();
+                SheetData sheetData = new SheetData();
+                worksheetPart.Worksheet = new Worksheet(sheetData);
+                workbookPart.Workbook.AppendChild(new Sheets()).AppendChild(new Sheet { Id = workbookPart.GetIdOfPart(worksheetPart), SheetId = 1, Name = report });
+
+                sheetData.AppendChild(new DocumentFormat.OpenXml.Spreadsheet.Row(new[] { Resource.String.report_column_date, Resource.String.report_column_place, Resource.String.credential,
+                    Resource.String.key_table_header_name_key, Resource.String.value, Resource.String.report_column_event }.Select(id => ConstructCell(text(id), CellValues.String, 2))));
+                foreach (RACSEvent item in list)
+                {
+                    RACSCredential credential = item.Credential > 0 ? database.DBGetCredential(item.Credential) : null;
+                    RACSAccessDoorKeyFob fob = item.FobId > 0 ? database.DBGetAccessDoorKeyFob(item.FobId) : null;
+                    sheetData.AppendChild(new DocumentFormat.OpenXml.Spreadsheet.Row(new[] { item.Date.ToString("dd.MM.yyyy HH:mm:ss"), item.Locale.Length > 0 ? getEventLocale(item) : "",
+                        credential != null ? credential.Name : "", fob != null ? fob.Name : "", item.Value, EventName.getEventDesc(item.Type, LoginActivity.apcontext) }
+                        .Select(value => ConstructCell(value, CellValues.String, 1))));
+                }
+            }
+
+            base64fileBytes = Convert.ToBase64String(System.IO.File.ReadAllBytes(filePath));
+
+            if (email)
+            {
+                MimeMessage mimeMessage = new MimeMessage();
+                mimeMessage.From.Add(new MailboxAddress(_customPreferences.PrefEmailAddress, _customPreferences.PrefEmailAddress));
+                mimeMessage.To.Add(new MailboxAddress(_customPreferences.PrefEmailAddressTo1, _customPreferences.PrefEmailAddressTo1));
+                mimeMessage.Subject = "RKD32 event report";
+                var multipart = new Multipart("mixed");
+                multipart.Add(new TextPart("plain") { Text = LoginActivity.apcontext.Resources.GetString(Resource.String.report_sent_email_body) });
+                multipart.Add(new MimePart("application", "vnd.openxmlformats-officedocument.spreadsheetml.sheet")
+                {
+                    Content = new MimeContent(new MemoryStream(System.IO.File.ReadAllBytes(filePath)), ContentEncoding.Default),
+                    ContentDisposition = new ContentDisposition(ContentDisposition.Attachment),
+                    ContentTransferEncoding = ContentEncoding.Base64,
+                    FileName = filename
+                });
+                mimeMessage.Body = multipart;
+
+                try
+                {
+                    using (var client = new MailKit.Net.Smtp.SmtpClient())
+                    {
+                        client.ServerCertificateValidationCallback = MySslCertificateValidationCallback22;
+                        client.Connect(_customPreferences.PrefEmailHost, _customPreferences.PrefEmailPort, _customPreferences.PrefEmailSSL);
+                        client.Timeout = 20000;
+                        client.Authenticate(_customPreferences.PrefEmailLogin, _customPreferences.PrefEmailPass);
+                        await client.SendAsync(mimeMessage);
+                        client.Disconnect(true);
+                    }
+                }
+                catch (Exception e)
+                {
+                    Console.WriteLine(e);
+                    await context.JsonResponseAsync(new FinalText<string>("EMAIL_ERROR"), default(CancellationToken), true);
+                    return;
+                }
+            }
+
+            if (email || disk)
+            {
+                await context.JsonResponseAsync(new FinalText<string, string, string>("EXPORT_SUCCESS", filename, base64fileBytes), default(CancellationToken), true);
+            }
+        }
+
         public static string GetSlotName(string ID)
         {
             short positionValue;
@@ -1620,6 +1696,21 @@ namespace keydepositor
             _server.Module<WebApiModule>().RegisterController<WebAlarmsController>();
             _server.Module<WebApiModule>().RegisterController<WebReservationsController>();
             _server.Module<WebApiModule>().RegisterController<WebKeyStatusController>();
+            _server.Module<WebApiModule>().RegisterController<ConfigController>();
+            _server.Module<WebApiModule>().RegisterController<ScheduleRangeController>();
+            _server.Module<WebApiModule>().RegisterController<ReservationController>();
+            _server.Module<WebApiModule>().RegisterController<EventController>();
+            _server.Module<WebApiModule>().RegisterController<LoginController>();
+            _server.Module<WebApiModule>().RegisterController<LogoutController>();
+            _server.Module<WebApiModule>().RegisterController<CommandController>();
+            _server.Module<WebApiModule>().RegisterController<UserController>();
+            _server.Module<WebApiModule>().RegisterController<RightController>();
+            _server.Module<WebApiModule>().RegisterController<FactorController>();
+            _server.Module<WebApiModule>().RegisterController<CredentialController>();
+            _server.Module<WebApiModule>().RegisterController<RuleController>();
+            _server.Module<WebApiModule>().RegisterController<ScheduleController>();
+            _server.Module<WebApiModule>().RegisterController<KeyFobController>();
+            _server.Module<WebApiModule>().RegisterController<PeopleController>();
 
             downloadHtmlFilesFromServer(htmlPathFromExtras);
 
@@ -1634,7 +1725,7 @@ namespace keydepositor
                 {
                     try
                     {
-                        client.BaseAddress = new Uri("http://192.168.100.158:8888/api/fobs/");
+                        client.BaseAddress = new Uri("http://" + _customPreferences.PrefwwwCheckAddress + ":8888/api/fobs/");
                         HttpResponseMessage response = client.GetAsync("answers?order=desc&sort=activity&site=stackoverflow").Result;
                         response.EnsureSuccessStatusCode();
 

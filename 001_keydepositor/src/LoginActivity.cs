@@ -51,6 +51,8 @@ namespace keydepositor
                 Utils.ttydevice = tty;
                 ControllerStates.Instance.StartBus(_customPreferences.LockedSlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList());
             }
+            // The web panel and the REST API; the panel's pages lie beside the app, in www/150.
+            StartService(new Intent(this, typeof(HTTPservice)).PutExtra("htmlFilePath", System.IO.Path.Combine(AppContext.BaseDirectory, "www") + "/"));
             SetContentView(Resource.Layout.LoginActivityLayout);
         }
 

@@ -5443,6 +5443,12 @@ namespace keydepositor {
             
             public const int value = 2139000884;
             
+            public const int report_column_date = 2140800000;
+            
+            public const int report_column_place = 2140800001;
+            
+            public const int report_column_event = 2140800002;
+            
             public const int waitfordatabase = 2139000885;
             
             public const int working = 2139000886;

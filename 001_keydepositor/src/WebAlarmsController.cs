@@ -1,4 +1,3 @@
-using Android.Content;
 using System.Linq;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;

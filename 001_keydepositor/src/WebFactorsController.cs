@@ -8,7 +8,6 @@ using System.Linq;
 using System;
 using System.Collections.Generic;
 using keydepositor.Controller;
-using Java.IO;
 
 namespace keydepositor
 {
@@ -344,11 +343,11 @@ namespace keydepositor
                     {
                         if (factorType == 254)
                         {
-                            factor = new RACSFactor((int)factorID, assignedOw, false, factorName, factorValue, factorType, 0);
+                            factor = new RACSFactor((int)factorID, assignedOw, false, factorName, factorValue, factorType, 0, false, false);
                         }
                         else
                         {
-                            factor = new RACSFactor((int)factorID, assignedOw, false, factorName, outValue.ToString(), factorType, 0);
+                            factor = new RACSFactor((int)factorID, assignedOw, false, factorName, outValue.ToString(), factorType, 0, false, false);
 
                         }
                         LoginActivity._database.DBEditFactor(factor.ID, factor.CredentialID, false, 

@@ -1,12 +1,8 @@
-using Android.Content;
 using Unosquare.Labs.EmbedIO;
 using Unosquare.Labs.EmbedIO.Constants;
 using Unosquare.Labs.EmbedIO.Modules;
-using System;
 using System.Net;
-using keydepositor;
 using System.Threading.Tasks;
-using Newtonsoft.Json;
 
 namespace keydepositor
 {

@@ -6,18 +6,9 @@ using Unosquare.Labs.EmbedIO.Constants;
 using Unosquare.Labs.EmbedIO.Modules;
 using System.Collections.Generic;
 using System.Linq;
-using Android.Widget;
-using System.Net.Http;
 using Newtonsoft.Json;
-using Dratara.Ma.Core.Preferences;
-using Unosquare.Labs.EmbedIO.Constants;
-using Newtonsoft.Json.Linq;
-using keydepositor.Adapters;
 
 using System.IO;
-using Unosquare.Labs.EmbedIO.Constants;
-using Newtonsoft.Json.Linq;
-using keydepositor.Adapters;
 
 namespace keydepositor
 {

@@ -1,4 +1,3 @@
-using Android.Content;
 using System.Collections.Generic;
 using System.Linq;
 using Unosquare.Labs.EmbedIO;
@@ -6,7 +5,6 @@ using Unosquare.Labs.EmbedIO.Constants;
 using Unosquare.Labs.EmbedIO.Modules;
 using System;
 using System.Net;
-using keydepositor;
 using System.Threading.Tasks;
 using Newtonsoft.Json;
 

@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using System.Linq;
 using System.Collections.Generic;
 
-using Android.Content;
 
 namespace keydepositor
 {

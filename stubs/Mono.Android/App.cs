@@ -170,7 +170,9 @@ namespace Android.OS
 
     public class Bundle : Java.Lang.Object
     {
-        readonly Dictionary<string, object> _values = new Dictionary<string, object>();
+        readonly Dictionary<string, object> _values;
+        public Bundle() { _values = new Dictionary<string, object>(); }
+        internal Bundle(Dictionary<string, object> values) { _values = new Dictionary<string, object>(values); }
         public void PutString(string key, string value) => _values[key] = value;
         public string GetString(string key) => _values.TryGetValue(key, out var v) ? v as string : null;
         public void PutInt(string key, int value) => _values[key] = value;

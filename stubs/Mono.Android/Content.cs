@@ -130,6 +130,7 @@ namespace Android.Content
         public Intent PutExtra(string name, int value) { _extras[name] = value; return this; }
         public Intent PutExtra(string name, long value) { _extras[name] = value; return this; }
         public Intent PutExtra(string name, bool value) { _extras[name] = value; return this; }
+        public Android.OS.Bundle Extras => _extras.Count > 0 ? new Android.OS.Bundle(_extras) : null;
         public string GetStringExtra(string name) => _extras.TryGetValue(name, out var v) ? v as string : null;
         public int GetIntExtra(string name, int defaultValue) => _extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
         public long GetLongExtra(string name, long defaultValue) => _extras.TryGetValue(name, out var v) && v is long i ? i : defaultValue;

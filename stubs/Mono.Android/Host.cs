@@ -96,11 +96,12 @@ namespace Android.Runtime
         }
 
         /// <summary>A path on the device: the app's /data/data/PACKAGE is the data folder; any other
-        /// absolute path (/sdcard, /storage/usbdisk, …) is the same path under the data folder.</summary>
+        /// absolute path (/sdcard, /storage/usbdisk, …) is the same path under the data folder; the
+        /// app's own folder (its files, as in its package) stays as it is.</summary>
         public static string DevicePath(string path)
         {
             var app = "/data/data/" + PackageName;
-            if (DataFolder == null || !path.StartsWith("/") || path.StartsWith(DataFolder)) return path;
+            if (DataFolder == null || !path.StartsWith("/") || path.StartsWith(DataFolder) || path.StartsWith(AppContext.BaseDirectory)) return path;
             return path.StartsWith(app) ? DataFolder + path.Substring(app.Length) : DataFolder + path;
         }
 

@@ -87,7 +87,7 @@ namespace keydepositor.Tests
             Assert.Equal("wrong", (string)web.LogIn("nimda")["type"]);
             Assert.Equal("LOGOUT", (string)web.Post("GetFobs")["data"]);
             Assert.Equal("Logged In", (string)web.LogIn()["text"]);
-            Assert.Contains("fobs.js", web.Page("fobs/") + "fobs.js");
+            Assert.Contains("/GetFobs", web.Page("fobs/"));
             Assert.Equal("[]", (string)web.Post("GetFobs")["data"]["data"]);
         }
 
@@ -112,9 +112,9 @@ namespace keydepositor.Tests
             Assert.Contains("Mornings", schedule);
             Assert.Contains("16:00", schedule);
 
-            web.Post("AddRight", "4", "Cleaners", "[]", "3", "true", "false", "true", "false", "false");
+            Assert.Equal("ADDED", (string)web.Post("AddRight", "4", "Cleaners", "[]", "3", "true", "false", "true", "false", "false")["errorMessageText"]);
             Assert.Contains("Cleaners", web.Post("GetRights").ToString());
-            web.Post("DeleteRight", "4");
+            Assert.Equal("DELETED", (string)web.Post("DeleteRight", "4")["errorMessageText"]);
             Assert.Equal("REMOVED", (string)web.Post("DeleteSchedule", "3")["result"]);
             Assert.DoesNotContain("Mornings", web.Post("GetSchedules").ToString());
         }

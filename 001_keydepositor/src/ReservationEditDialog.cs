@@ -150,7 +150,7 @@ namespace keydepositor
                 TimePickerFragment.NewInstance(delegate (string time)
                 {
                     mReservationFrom.Text += time;
-                }).Show(FragmentManager, TimePickerFragment.TAG);
+                }, null).Show(FragmentManager, TimePickerFragment.TAG);
             }).Show(FragmentManager, DatePickerFragment.TAG);
         }
 
@@ -163,7 +163,7 @@ namespace keydepositor
                 TimePickerFragment.NewInstance(delegate (string time)
                 {
                     mReservationTo.Text += time;
-                }).Show(FragmentManager, TimePickerFragment.TAG);
+                }, null).Show(FragmentManager, TimePickerFragment.TAG);
             }).Show(FragmentManager, DatePickerFragment.TAG);
         }
 

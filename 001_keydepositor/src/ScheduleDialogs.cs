@@ -7,7 +7,6 @@ using Android.Views;
 using Android.Widget;
 using Android.Content;
 using Android.Content.PM;
-using Plugin.Connectivity;
 
 using System.Linq.Expressions;
 using Android.Graphics;

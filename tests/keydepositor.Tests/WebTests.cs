@@ -79,6 +79,19 @@ namespace keydepositor.Tests
         static JArray List(JToken json) => JArray.Parse((string)json);
 
         [Fact]
+        public void TheLoginPageAndAListPageAreServedWithTheirScriptInlined()
+        {
+            foreach (var (path, script, call) in new[] { ("fobs/", "fobs.js", "function post(url, data, done)"), ("", "login.js", "function logIn()") })
+            {
+                string html = web.Page(path);
+                Assert.True(File.Exists(Path.Combine(AppContext.BaseDirectory, "www", "150", script)));
+                Assert.Contains(call, html);
+                Assert.DoesNotContain("<script src=\"" + script, html);
+                Assert.NotEqual("", web.Token);
+            }
+        }
+
+        [Fact]
         public void TheLoginNeedsTheTokenAndThePassword()
         {
             web.Page("");

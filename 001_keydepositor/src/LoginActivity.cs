@@ -15,7 +15,7 @@ namespace keydepositor
     /// and sets it up when the app starts.
     /// </summary>
     [Activity(Label = "@string/app_name", MainLauncher = true)]
-    public class LoginActivity : Activity
+    public partial class LoginActivity : Activity
     {
         public static Context apcontext;
         public static CustomPreferences _customPreferences;
@@ -51,7 +51,12 @@ namespace keydepositor
             {
                 ControllerStates.Instance.StartBus(_customPreferences.LockedSlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList());
             }
+            // The web panel and the REST API; the panel's pages lie beside the app, in www/150.
+            StartService(new Intent(this, typeof(HTTPservice)).PutExtra("htmlFilePath", System.IO.Path.Combine(AppContext.BaseDirectory, "www") + "/"));
             SetContentView(Resource.Layout.LoginActivityLayout);
+            // No administrator yet: the first-run wizard (Activities/ActivityDepositWork.cs).
+            if (!_database.DBGetCredentials().Any(c => c.Master))
+                ShowWizard();
         }
 
         /// <summary>
@@ -122,6 +127,12 @@ namespace keydepositor
                 cs.AutoReportTime = 30;
 
             BoxControllerStates box = BoxControllerStates.Instance;
+            // A stored box mode (the wizard's WorkModeDepositDialog) makes this a personal
+            // deposit; its boxes are the bus modules of SlotList.
+            cs.PersonalDeposit = new SharedPreferencesHelper(this).GetStringPreference("PrefRCC512mode", null) != null;
+            box.LoadBoxes(cs.PersonalDeposit ? cs.SlotList.Count : 0, _database);
+            // The instant modes' temporary user, credential and factor (WorkModeDepositDialog).
+            box.InstantId = 65535;
             box.RCC512mode = p.RCC512mode;
             box.RCC512Paczkomatmode = p.RCC512Paczkomatmode;
             box.PoolNegative = p.PrefPoolNegative;

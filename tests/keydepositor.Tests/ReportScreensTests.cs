@@ -108,6 +108,32 @@ namespace keydepositor.Tests
         }
 
         [Fact]
+        public void TheKeyStatusDialogShowsTheChosenKeysPlaceHolderAndReservations()
+        {
+            Seed();
+            LoginActivity._database.DBAddReservation(new RACSReservationKey(1, 1, DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 09:00"), DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 12:00"), 1, 0));
+            var states = ControllerStates.Instance;
+            states._slots.Add(new KeySlot(1, 101, false, false, "0123456789012" + "00042" + "XY", false, false, false, false, true, false, 0));
+            states._KeyUser.Add(new KeyUser { KeyId = 2, UserId = 1, Present = false });
+            try
+            {
+                Device.Run("start EventsReportsGeneralActivity");
+                string screen = Device.Run("tap mKeyStatusContainer");
+                Assert.Contains("editTextDialogKeyStatusStatusResult TextView \"Text isinslot", screen);
+                Assert.Contains("editTextDialogKeyStatusKeyReservation TextView \"" + DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 09:00") + " - ", screen);
+                screen = Device.Run("pick spinnerDialogKeyStatusKey 1");
+                Assert.Contains("editTextDialogKeyStatusStatusResult TextView \"Text isnotinslot: Anna", screen);
+                Assert.Contains("editTextDialogKeyStatusKeyReservation TextView \"Text reservation", screen);
+                Assert.StartsWith("== EventsReportsGeneralActivity", Device.Run("tap buttonDialogKeyReservationOk"));
+            }
+            finally
+            {
+                states._slots.Clear();
+                states._KeyUser.Clear();
+            }
+        }
+
+        [Fact]
         public void TheUsersBaseReportShowsTheRightsOfTheUsersCredentials()
         {
             Seed();

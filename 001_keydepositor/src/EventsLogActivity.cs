@@ -114,6 +114,7 @@ namespace keydepositor
             ThreadPool.QueueUserWorkItem(o =>
             {
                 List<RACSEvent> list = GetEvents(sfrom, sto, subject).OrderBy(x => x.Date).ToList();
+                HTTPservice.displayBoxNameInLocale(list);
                 RunOnUiThread(() =>
                 {
                     MainList = list;

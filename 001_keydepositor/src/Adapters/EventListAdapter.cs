@@ -46,15 +46,17 @@ namespace keydepositor.Adapters
         }
 
         /// <summary>
-        /// An event's date, name, place (a slot as column-row), credential name (user_name when
-        /// the credential is gone), key name and value; empty where the event has none.
+        /// An event's date, name, place (a cabinet or slot named as HTTPservice.getEventLocale names
+        /// it), credential name (user_name when the credential is gone), key name and value; empty
+        /// where the event has none.
         /// </summary>
         public static string[] Columns(Context context, RACSDataBase database, RACSEvent ev)
         {
             string place = ev.Locale ?? "";
-            short address;
-            if (!ControllerStates.Instance.PersonalDeposit && short.TryParse(ev.Locale, out address))
-                place = ControllerStates.Instance.FobSlotXY(address);
+            if (place.StartsWith("90") || place.Equals("911"))
+                place = HTTPservice.GetCabinetName2(place);
+            else if (!ControllerStates.Instance.PersonalDeposit)
+                place = HTTPservice.GetSlotName(place);
             string credential = "";
             if (ev.Credential > 0)
             {

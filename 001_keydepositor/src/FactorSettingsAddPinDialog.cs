@@ -6,7 +6,6 @@ using Android.OS;
 using Android.Views;
 using Android.Widget;
 using Java.Lang;
-using Teltedex;
 using Android.Net;
 using Android.Text;
 using Android.Util;

@@ -1,6 +1,7 @@
 // Stands in for Mono.Data.Sqlite (the ADO.NET SQLite provider of Mono/Xamarin), with the members the
 // app calls, handing on to Microsoft.Data.Sqlite. Pooling is off, because the app deletes and replaces
 // its database files. A command joins the transaction open on its connection, as Mono's provider let it.
+// Foreign keys stay off, as in Android's SQLite that Mono's provider used (e_sqlite3 turns them on).
 using System;
 using System.Data;
 using Ms = Microsoft.Data.Sqlite;
@@ -14,7 +15,7 @@ namespace Mono.Data.Sqlite
 
         public SqliteConnection(string connectionString)
         {
-            Inner = new Ms.SqliteConnection(connectionString + ";Pooling=False");
+            Inner = new Ms.SqliteConnection(connectionString + ";Pooling=False;Foreign Keys=False");
         }
 
         /// <summary>Creates an empty database file, replacing one already there.</summary>

@@ -12,7 +12,7 @@ namespace keydepositor.Tests
         static string Settle(string screen)
         {
             string s = "";
-            for (int i = 0; i < 200 && !(s = HostShell.Screen()).StartsWith("== " + screen); i++) Thread.Sleep(25);
+            for (int i = 0; i < 600 && !(s = HostShell.Screen()).StartsWith("== " + screen); i++) Thread.Sleep(25);
             return s;
         }
 

@@ -48,36 +48,21 @@ function today() {
 function navigateToHref(page) { location.href = '/' + page + '/'; }
 function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
 function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
-// Box service page (WebBoxServiceController, written after this page): GetBoxes lists the boxes;
+// Box service page (WebBoxServiceController): GetBoxes lists the boxes (Result, a JSON string);
 // AddBox/EditBox read id, name, size; DeleteBox reads id; GetBoxNewID gives the next id.
 var officeRoute = '/ToggleOfficeModeBoxService';
 var route = { list: '/GetBoxes', add: '/AddBox', edit: '/EditBox', del: '/DeleteBox', newId: '/GetBoxNewID' };
 function loaded(r) { }
-function edit(b) { fill('#item', { id: b.ID !== undefined ? b.ID : b.Id, name: b.Name, size: b.Size }); }
-// The controller's reply shapes are not fixed yet: the list is the first list in the reply (or a
-// JSON string of one), the new id the first number.
-function rows(r) {
-    if ($.isArray(r)) return r;
-    for (var k in r) {
-        var v = r[k], x;
-        if (typeof v === 'string' && v.charAt(0) === '[') return JSON.parse(v);
-        if ($.isArray(v)) return v;
-        if (v && typeof v === 'object' && (x = rows(v))) return x;
-    }
-}
-function number(r) {
-    if (typeof r === 'number') return r;
-    for (var k in r) { var x = number(r[k]); if (x !== undefined) return x; }
-}
+function edit(b) { fill('#item', { id: b.Id, name: b.Name, size: b.Size }); }
 function load() {
     post(route.list, {}, function (r) {
-        table('list', rows(r) || [], { '<#>web_edit<#>': edit, '<#>web_delete<#>': del });
+        table('list', parse(r.Result), { '<#>web_edit<#>': edit, '<#>web_delete<#>': del });
         loaded(r);
     });
 }
 function newItem() {
-    post(route.newId, {}, function (r) { $('#item')[0].reset(); fill('#item', { id: number(r) }); });
+    post(route.newId, {}, function (r) { $('#item')[0].reset(); fill('#item', { id: r.Result }); });
 }
 function save(to) { post(to, fields('#item'), function (r) { show(r); load(); }); }
-function del(x) { post(route.del, { id: x.ID !== undefined ? x.ID : x.Id }, function (r) { show(r); load(); }); }
+function del(x) { post(route.del, { id: x.Id }, function (r) { show(r); load(); }); }
 $(load);

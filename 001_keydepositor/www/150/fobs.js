@@ -49,7 +49,8 @@ function navigateToHref(page) { location.href = '/' + page + '/'; }
 function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
 function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
 // Keys page: GetFobs lists; AddFob/EditFob read id, name, uid (decimal), fastRelease, accessControl,
-// hours, audit, intExt, position, permission, owner by position; DeleteFob reads id.
+// hours, audit, intExt, position, permission, owner by position; DeleteFob reads id; GetFobHours reads
+// id, position (ValnerioId). A fob keeps fastRelease in ZoneId, intExt in AuthMode.
 var officeRoute = '/ToggleOfficeModeFobs';
 function load() {
     post('/GetFobs', {}, function (r) {
@@ -70,8 +71,9 @@ function newFob() {
     });
 }
 function edit(f) {
-    fill('#fob', { id: f.ID, name: f.Name, uid: parseInt(f.FobValue, 16), audit: f.Accompaniment, permission: f.Comment, owner: f.Group });
-    post('/GetFobHours', { id: f.ID, owner: f.Group || 0 }, function (r) {
+    fill('#fob', { id: f.ID, name: f.Name, uid: parseInt(f.FobValue, 16), fastRelease: f.ZoneId === 1, audit: f.Accompaniment,
+        intExt: f.AuthMode === 2 ? 2 : 0, permission: f.Comment, owner: f.Group });
+    post('/GetFobHours', { id: f.ID, position: f.ValnerioId }, function (r) {
         fill('#fob', { hours: r.data.length ? r.data[0] : '', accessControl: r.data.length > 0, position: r.owner_id });
         positions(r.fobIdsJSON);
     });

@@ -48,8 +48,8 @@ function today() {
 function navigateToHref(page) { location.href = '/' + page + '/'; }
 function office() { post(officeRoute, {}, function (r) { $('#office').text(r.Text); }); }
 function logout() { $.get('/logout/').always(function () { location.href = '/'; }); }
-// Users page (WebUsersController, written after this page): GetUsers lists the users with their
-// credentials; AddUser/EditUser read id, name, mail, master, rights (JSON list of right ids);
+// Users page (WebUsersController): GetUsers lists the users with their credentials (Result, a JSON
+// string); AddUser/EditUser read id, name, mail, master, rights (JSON list of right ids);
 // DeleteUser reads id; GetUserNewID gives the next id. GetRights names the rights.
 var officeRoute = '/ToggleOfficeModeUsers';
 var route = { list: '/GetUsers', add: '/AddUser', edit: '/EditUser', del: '/DeleteUser', newId: '/GetUserNewID' };
@@ -61,30 +61,15 @@ function loaded(r) {
 function edit(u) {
     fill('#item', { id: u.ID, name: u.Name, mail: u.Mail, master: u.Master, rights: JSON.stringify(u.Rights || []) });
 }
-// The controller's reply shapes are not fixed yet: the list is the first list in the reply (or a
-// JSON string of one), the new id the first number.
-function rows(r) {
-    if ($.isArray(r)) return r;
-    for (var k in r) {
-        var v = r[k], x;
-        if (typeof v === 'string' && v.charAt(0) === '[') return JSON.parse(v);
-        if ($.isArray(v)) return v;
-        if (v && typeof v === 'object' && (x = rows(v))) return x;
-    }
-}
-function number(r) {
-    if (typeof r === 'number') return r;
-    for (var k in r) { var x = number(r[k]); if (x !== undefined) return x; }
-}
 function load() {
     post(route.list, {}, function (r) {
-        table('list', rows(r) || [], { '<#>web_edit<#>': edit, '<#>web_delete<#>': del });
+        table('list', parse(r.Result), { '<#>web_edit<#>': edit, '<#>web_delete<#>': del });
         loaded(r);
     });
 }
 function newItem() {
-    post(route.newId, {}, function (r) { $('#item')[0].reset(); fill('#item', { id: number(r) }); });
+    post(route.newId, {}, function (r) { $('#item')[0].reset(); fill('#item', { id: r.Result }); });
 }
 function save(to) { post(to, fields('#item'), function (r) { show(r); load(); }); }
-function del(x) { post(route.del, { id: x.ID !== undefined ? x.ID : x.Id }, function (r) { show(r); load(); }); }
+function del(x) { post(route.del, { id: x.ID }, function (r) { show(r); load(); }); }
 $(load);

@@ -58,7 +58,10 @@ namespace keydepositor
             var data = this.RequestFormDataDictionary();
             var id = Convert.ToInt64((string)data[data.Keys.ElementAt(0)]);
             var name = (string)data[data.Keys.ElementAt(1)];
-            var size = Convert.ToInt32((string)data[data.Keys.ElementAt(2)]);
+            if (!int.TryParse((string)data[data.Keys.ElementAt(2)], out int size))
+            {
+                return this.JsonResponseAsync(new Response<string>("WRONG_RANGE"));
+            }
 
             if (add && LoginActivity._database.DBGetBoxIds().Contains(id))
             {

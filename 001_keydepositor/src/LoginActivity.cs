@@ -15,7 +15,7 @@ namespace keydepositor
     /// and sets it up when the app starts.
     /// </summary>
     [Activity(Label = "@string/app_name", MainLauncher = true)]
-    public class LoginActivity : Activity
+    public partial class LoginActivity : Activity
     {
         public static Context apcontext;
         public static CustomPreferences _customPreferences;
@@ -44,6 +44,7 @@ namespace keydepositor
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
             SetContentView(Resource.Layout.LoginActivityLayout);
+            SetUpLogin();
         }
 
         /// <summary>

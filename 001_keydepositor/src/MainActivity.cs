@@ -1,10 +1,18 @@
+using System;
+using System.Collections.Generic;
 using Android.App;
+using Android.Content;
+using Android.OS;
+using Android.Views;
+using Android.Widget;
 
 namespace keydepositor
 {
     /// <summary>
-    /// The main screen after login.
+    /// The main screen after login. It offers the functions that the logged-in credential's rights
+    /// grant and logs the credential out.
     /// </summary>
+    [Activity(Label = "MainActivity")]
     public class MainActivity : Activity
     {
         /// <summary>
@@ -19,6 +27,67 @@ namespace keydepositor
         public enum USER
         {
             ADMIN
+        }
+
+        protected override void OnCreate(Bundle savedInstanceState)
+        {
+            base.OnCreate(savedInstanceState);
+            SetContentView(Resource.Layout.MainActivityLayout);
+            Open(Resource.Id.mainmenu_settings, typeof(SettingsActivity), 1001);
+            Open(Resource.Id.eventimage, typeof(EventsReportsGeneralActivity), 1012);
+            Open(Resource.Id.AllKeysStatusimage, typeof(EventsReportsGeneralActivity), 1012);
+            Open(Resource.Id.imageViewRese, typeof(ReservationActivity), 1011);
+            FindViewById<Button>(Resource.Id.laylogout).Click += delegate { OnBackPressed(); };
+            ShowFunctions();
+        }
+
+        void Open(int id, Type screen, int requestCode)
+        {
+            FindViewById<Button>(id).Click += delegate { StartActivityForResult(new Intent(this, screen), requestCode); };
+        }
+
+        /// <summary>
+        /// Shows a function's button only when a right of the credential, its own or its user's
+        /// groups', has that function (KeyDepoFunction).
+        /// </summary>
+        void ShowFunctions()
+        {
+            RACSDataBase db = LoginActivity._database;
+            var functions = new List<long>();
+            RACSCredential credential = db.DBGetCredential(ControllerStates.Instance.LoginCredentailId);
+            if (credential != null)
+                foreach (long right in db.DBGetRightsIdsByCredentialwithGroup(credential.ID, credential.UserID))
+                    functions.AddRange(db.DBGetFunctionsIdsByRights(right));
+            Show(Resource.Id.mainmenu_settings, functions.Contains((long)KeyDepoFunction.SettingsAccess));
+            Show(Resource.Id.eventimage, functions.Contains((long)KeyDepoFunction.EventLogAccess));
+            Show(Resource.Id.AllKeysStatusimage, functions.Contains((long)KeyDepoFunction.KeyStatusAccess));
+            Show(Resource.Id.imageViewRese, functions.Contains((long)KeyDepoFunction.KeyReservationAccess));
+        }
+
+        void Show(int id, bool granted)
+        {
+            FindViewById(id).Visibility = granted ? ViewStates.Visible : ViewStates.Gone;
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // The rights may have changed in the settings.
+            if (_backfromsettings)
+            {
+                _backfromsettings = false;
+                ShowFunctions();
+            }
+        }
+
+        /// <summary>
+        /// The back key and the logout button end the credential's login.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            ControllerStates.Instance.LoginState = false;
+            ControllerStates.Instance.LoginCredentailId = 0;
+            base.OnBackPressed();
         }
     }
 }

@@ -10,7 +10,6 @@ namespace keydepositor
     using Android.Widget;
     using System.IO;
 
-    using RACS.Models;
 
     using Dratara.Ma.Core.Preferences;
 

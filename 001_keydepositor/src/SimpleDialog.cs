@@ -12,6 +12,11 @@ namespace keydepositor
     /// </summary>
     public class GeneralDialogButtonPressed : System.EventArgs
     {
+        public static class ButtonStatus
+        {
+            public const int ok = 0;
+        }
+
         private int mEditCredential;
 
         public int Status
@@ -37,6 +42,11 @@ namespace keydepositor
         private Button mButtonNegative;
         private TextView mMessage;
         public event EventHandler<GeneralDialogButtonPressed> mGeneralDialogButtonPressed;
+
+        public enum MsgBoxDlgButton
+        {
+            Ok = 0
+        }
 
         public GeneralDialog(string Title, string Message, bool NegativeButton, bool ShowTitle, bool Cancelable)
         {

@@ -43,6 +43,14 @@ namespace keydepositor
             _ = RACSEventDataBase.Instance;
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
+            // KEYDEPOSITOR_TTY names the RS485 bus's serial port (in runs here the device
+            // stand-in's terminal); without it no port is opened and the bus and the card reader
+            // are not started.
+            Utils.ttydevice = System.Environment.GetEnvironmentVariable("KEYDEPOSITOR_TTY") ?? "";
+            if (Utils.ttydevice != "")
+            {
+                ControllerStates.Instance.StartBus(_customPreferences.LockedSlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList());
+            }
             SetContentView(Resource.Layout.LoginActivityLayout);
             SetUpLogin();
         }

@@ -83,6 +83,8 @@ namespace keydepositor.Tests
             Device.Start();
             Login("12345");
             Assert.Contains("toast: Error login administartor", Device.Run("tap layoutAccessDoorKeyFobSettings"));
+            Assert.StartsWith("== CredentialUserSettingsActivity", Device.Run("tap layoutCredentialUserSettings"));
+            Device.Run("back");
             Prefs().PrefRACS5Enable = true;
             Assert.Contains("toast: Error access rights", Device.Run("tap layoutCredentialUserSettings"));
             Assert.Contains("toast: Error access rights", Device.Run("tap layoutRightAccessRuleSettings"));

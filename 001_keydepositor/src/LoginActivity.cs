@@ -53,6 +53,9 @@ namespace keydepositor
             }
             SetContentView(Resource.Layout.LoginActivityLayout);
             SetUpLogin();
+            // No administrator yet: the first-run wizard (Activities/ActivityDepositWork.cs).
+            if (!_database.DBGetCredentials().Any(c => c.Master))
+                ShowWizard();
         }
 
         /// <summary>
@@ -123,6 +126,12 @@ namespace keydepositor
                 cs.AutoReportTime = 30;
 
             BoxControllerStates box = BoxControllerStates.Instance;
+            // A stored box mode (the wizard's WorkModeDepositDialog) makes this a personal
+            // deposit; its boxes are the bus modules of SlotList.
+            cs.PersonalDeposit = new SharedPreferencesHelper(this).GetStringPreference("PrefRCC512mode", null) != null;
+            box.LoadBoxes(cs.PersonalDeposit ? cs.SlotList.Count : 0, _database);
+            // The instant modes' temporary user, credential and factor (WorkModeDepositDialog).
+            box.InstantId = 65535;
             box.RCC512mode = p.RCC512mode;
             box.RCC512Paczkomatmode = p.RCC512Paczkomatmode;
             box.PoolNegative = p.PrefPoolNegative;

@@ -4,8 +4,8 @@ using Android.Widget;
 namespace keydepositor
 {
     /// <summary>
-    /// The login screen: the administrator password opens the settings; the PIN of a credential
-    /// logs that credential in and opens the main screen.
+    /// The login screen: the administrator password opens the settings; the PIN of a credential, or
+    /// its card on the reader, logs that credential in and opens the main screen.
     /// </summary>
     public partial class LoginActivity
     {
@@ -31,9 +31,38 @@ namespace keydepositor
                 StartActivityForResult(new Intent(this, typeof(SettingsActivity)), 1001);
                 return;
             }
-            // A PIN factor (type 1) of a credential that is not deleted; a single-use PIN logs in once.
-            RACSFactor factor = _database.FindFactor(text);
-            RACSCredential credential = factor != null && factor.Type == 1 && !(factor.OneUse && factor.Used)
+            LoginWith(_database.FindFactor(text), 1);
+        }
+
+        protected override void OnResume()
+        {
+            base.OnResume();
+            // While the login screen is in front, a card on the reader logs its credential in.
+            ControllerStates.Instance.mControllerStatesCDIEvent += HandleOnCard;
+        }
+
+        protected override void OnPause()
+        {
+            base.OnPause();
+            ControllerStates.Instance.mControllerStatesCDIEvent -= HandleOnCard;
+        }
+
+        /// <summary>
+        /// The reader gives the card as hex text without leading zeros, the form a card factor
+        /// (type 254) is stored in.
+        /// </summary>
+        void HandleOnCard(object sender, ControllerStatesCDIEvent e)
+        {
+            RunOnUiThread(() => LoginWith(_database.FindFactor(e.Value.ToUpper()), 254));
+        }
+
+        /// <summary>
+        /// A factor of the given type (1 PIN, 254 card) of a credential that is not deleted logs that
+        /// credential in; a single-use factor logs in once.
+        /// </summary>
+        void LoginWith(RACSFactor factor, int type)
+        {
+            RACSCredential credential = factor != null && factor.Type == type && !(factor.OneUse && factor.Used)
                 ? _database.DBGetCredential(factor.CredentialID) : null;
             if (credential == null || credential.Deleted)
             {

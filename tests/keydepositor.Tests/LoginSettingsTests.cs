@@ -1,4 +1,6 @@
+using System;
 using System.Linq;
+using System.Reflection;
 using Android.Runtime;
 using Dratara.Ma.Core.Preferences;
 using Xunit;
@@ -56,6 +58,30 @@ namespace keydepositor.Tests
             Assert.Contains("wrong credentials", Login("5555"));
             Assert.StartsWith("== MainActivity", Login("4321"));
             Device.Run("back");
+        }
+
+        [Fact]
+        public void ACardOnTheReaderLogsItsCredentialInWhileTheLoginScreenIsInFront()
+        {
+            // The bus raises the reader's card as mControllerStatesCDIEvent; here the test raises it.
+            var cs = ControllerStates.Instance;
+            var cardEvent = typeof(ControllerStates).GetField("mControllerStatesCDIEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+            cardEvent.SetValue(cs, null);
+            void Card(string value) => AndroidHost.Invoke(() =>
+                ((EventHandler<ControllerStatesCDIEvent>)cardEvent.GetValue(cs))?.Invoke(cs, new ControllerStatesCDIEvent(value)));
+            Device.Start();
+            AddCredential();
+            LoginActivity._database.DBAddFactor(3, 1, false, "card Anna", "4D2", 254, 0);
+            Card("4321");
+            Assert.Contains("wrong credentials", HostShell.Screen());
+            Card("4d2");
+            Assert.StartsWith("== MainActivity", HostShell.Screen());
+            // Not while another screen is in front.
+            Device.Run("tap laylogout");
+            Login("12345");
+            Card("4d2");
+            Assert.StartsWith("== SettingsActivity", HostShell.Screen());
+            Assert.False(cs.LoginState);
         }
 
         [Fact]

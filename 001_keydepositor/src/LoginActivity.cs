@@ -51,6 +51,8 @@ namespace keydepositor
             {
                 ControllerStates.Instance.StartBus(_customPreferences.LockedSlotList.Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).ToList());
             }
+            // The web panel and the REST API; the panel's pages lie beside the app, in www/150.
+            StartService(new Intent(this, typeof(HTTPservice)).PutExtra("htmlFilePath", System.IO.Path.Combine(AppContext.BaseDirectory, "www") + "/"));
             SetContentView(Resource.Layout.LoginActivityLayout);
             SetUpLogin();
             // No administrator yet: the first-run wizard (Activities/ActivityDepositWork.cs).

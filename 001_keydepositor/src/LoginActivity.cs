@@ -54,6 +54,7 @@ namespace keydepositor
             // The web panel and the REST API; the panel's pages lie beside the app, in www/150.
             StartService(new Intent(this, typeof(HTTPservice)).PutExtra("htmlFilePath", System.IO.Path.Combine(AppContext.BaseDirectory, "www") + "/"));
             SetContentView(Resource.Layout.LoginActivityLayout);
+            SetUpLogin();
             // No administrator yet: the first-run wizard (Activities/ActivityDepositWork.cs).
             if (!_database.DBGetCredentials().Any(c => c.Master))
                 ShowWizard();

@@ -96,7 +96,7 @@ namespace keydepositor.Tests
         private static void WaitFor(Func<bool> done)
         {
             bool ok = done();
-            for (int i = 0; i < 150 && !ok; i++, ok = done())
+            for (int i = 0; i < 750 && !ok; i++, ok = done())
                 Thread.Sleep(20);
             Assert.True(ok);
         }

@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using EPSOcomm;
 using keydepositor.Config;
+using keydepositor.Controller;
 
 namespace keydepositor
 {
@@ -105,7 +106,7 @@ namespace keydepositor
 
         /// <summary>
         /// One object of a module changed (KeySlotBus.Loop). Slot modules: 1 status ("FA:" no
-        /// answer, "NO:" answers again), 2 latch, 9 the fob reader; a fob leaving is a key taken
+        /// answer, "NO:" answers again), 2 latch (a box's door), 9 the fob reader; a fob leaving is a key taken
         /// (event 8), a fob arriving a key returned (event 9), both with the logged-in credential.
         /// Cabinet controllers 900-905 (and the panel's 911): 4 or 6 door contact, 2 tamper, 7
         /// fire input; "NO:AL" is active.
@@ -124,7 +125,14 @@ namespace keydepositor
             else if (d.HumanID >= 900 && d.HumanID <= 911)
                 CabinetChange(d.HumanID, d.ObjectNr, active);
             else if (s != null && d.ObjectNr == Const485.MCT82CH_LatchState)
+            {
                 s.LatchState = active;
+                // In a personal deposit the latch is the lock contact of the box at the module's
+                // place in SlotList; stateOpen names the state ("AL" active, "NO" not) that is open.
+                DepoBox box = BoxControllerStates.Instance._DepoBox.FirstOrDefault(b => b.BoxId == SlotList.IndexOf(d.HumanID));
+                if (box != null)
+                    box.DoorOpen = (active ? "AL" : "NO") == BoxControllerStates.Instance.stateOpen;
+            }
             else if (s != null && d.ObjectNr == Const485.MCT82CH_CDI)
             {
                 LastCDIAnswer = DateTime.Now;

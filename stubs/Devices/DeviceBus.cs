@@ -67,6 +67,15 @@ namespace keydepositor.Devices
             return Change(slot, m => m.Slot && m.Value(9) != Inactive && m.Value(2) == Active, m => m.Set(9, Inactive));
         }
 
+        /// <summary>
+        /// A personal deposit's box is a slot module whose latch input is the lock contact:
+        /// active while the box is closed (the app's default PrefCabinetLockPolar).
+        /// </summary>
+        public bool Box(int address, bool open)
+        {
+            return Change(address, m => m.Slot, m => m.Set(2, open ? Inactive : Active));
+        }
+
         public bool Door(int cabinet, bool open)
         {
             return Change(900 + cabinet, m => !m.Slot, m => m.Set(4, open ? Active : Inactive));

@@ -1,6 +1,6 @@
 // Host example: the device stand-in (stubs/Devices) for a run with --devices, and its console
-// commands: put a key fob in a slot, take it out, open or close a cabinet door, raise a tamper,
-// silence a module, present a card.
+// commands: put a key fob in a slot, take it out, open or close a cabinet door or a deposit's box,
+// raise a tamper, silence a module, present a card.
 using System;
 using System.Linq;
 using Android.App;
@@ -12,7 +12,7 @@ namespace keydepositor.Host
 {
     public static class DeviceCommands
     {
-        public const string Help = "device commands: fob SLOT HEX | take SLOT | door N open|close | tamper N on|off | silence ADDR on|off | card NUMBER";
+        public const string Help = "device commands: fob SLOT HEX | take SLOT | door N open|close | box N open|close | tamper N on|off | silence ADDR on|off | card NUMBER";
 
         /// <summary>
         /// Before the launcher starts: the modules at the stored slotsids addresses and the cabinet
@@ -20,14 +20,21 @@ namespace keydepositor.Host
         /// </summary>
         public static void Start()
         {
-            string slots = new CustomPreferences(new SharedPreferencesHelper(Application.Context)).SlotList;
-            var devices = new DeviceBus(slots.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(a => a / 100 != 9), 6);
+            var prefs = new SharedPreferencesHelper(Application.Context);
+            string slots = new CustomPreferences(prefs).SlotList;
+            int[] modules = slots.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(a => a / 100 != 9).ToArray();
+            var devices = new DeviceBus(modules, 6);
+            // A personal deposit's boxes (box N is the Nth module, as the box list counts) start closed.
+            if (prefs.GetStringPreference("PrefRCC512mode", null) != null)
+                foreach (int a in modules)
+                    devices.Box(a, false);
             Environment.SetEnvironmentVariable("KEYDEPOSITOR_TTY", devices.Terminal);
             Console.WriteLine("devices on " + devices.Terminal + ": slots " + slots + ", cabinets 900-905");
             Console.WriteLine(Help);
             HostShell.Commands["fob"] = w => Done(w, devices.PutFob(Number(w, 1), w.Length > 2 ? w[2] : throw new ArgumentException(Help)));
             HostShell.Commands["take"] = w => Done(w, devices.TakeFob(Number(w, 1)));
             HostShell.Commands["door"] = w => Done(w, devices.Door(Number(w, 1), Switch(w, "open", "close")));
+            HostShell.Commands["box"] = w => Done(w, Number(w, 1) >= 1 && Number(w, 1) <= modules.Length && devices.Box(modules[Number(w, 1) - 1], Switch(w, "open", "close")));
             HostShell.Commands["tamper"] = w => Done(w, devices.Tamper(Number(w, 1), Switch(w, "on", "off")));
             HostShell.Commands["silence"] = w => Done(w, devices.Silence(Number(w, 1), Switch(w, "on", "off")));
             HostShell.Commands["card"] = w => { Number(w, 1); DeviceBus.PresentCard(w[1]); Done(w, true); };

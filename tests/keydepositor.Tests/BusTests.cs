@@ -77,7 +77,7 @@ namespace keydepositor.Tests
     {
         private static DeviceBus _devices;
 
-        private static DeviceBus Devices()
+        internal static DeviceBus Devices()
         {
             var cs = ControllerStates.Instance;
             if (_devices == null)
@@ -93,7 +93,7 @@ namespace keydepositor.Tests
             return _devices;
         }
 
-        private static void WaitFor(Func<bool> done)
+        internal static void WaitFor(Func<bool> done)
         {
             bool ok = done();
             for (int i = 0; i < 750 && !ok; i++, ok = done())

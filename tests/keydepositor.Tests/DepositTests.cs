@@ -101,6 +101,21 @@ namespace keydepositor.Tests
         }
 
         [Fact]
+        public void TheBoxListShowsTheDoorOfTheBoxWhoseModuleTheDeviceOpensAndCloses()
+        {
+            StartDeposit();
+            var devices = BusChangeTests.Devices();
+            Run("start BoxServiceActivity");
+            devices.Box(100, false);
+            devices.Box(100, true);
+            BusChangeTests.WaitFor(() => BoxControllerStates.Instance._DepoBox[0].DoorOpen);
+            Assert.Contains("ic_portrait_open", HostShell.Screen().Split("[2]")[0]);
+            devices.Box(100, false);
+            BusChangeTests.WaitFor(() => !BoxControllerStates.Instance._DepoBox[0].DoorOpen);
+            Assert.DoesNotContain("ic_portrait_open", HostShell.Screen());
+        }
+
+        [Fact]
         public void UsersGetABoxSizeInPoolModeAndTheirOwnBoxInTheBoxModes()
         {
             StartDeposit();

@@ -27,14 +27,9 @@ using iTextSharp.text.pdf.draw;
 
 using Java;
 
-using keydepositor.Communication;
-using keydepositor.Dao;
-using keydepositor.Threads;
-using ProtoLibrary;
 
 using Dratara.Ma.Core.Preferences;
 
-using keydepositor.protocol;
 using EPSOcomm;
 
 namespace keydepositor
@@ -775,13 +770,13 @@ namespace keydepositor
             
                 try
                 {
-                    var mail = new MailMessage("service@mail.example", "service@mail.example");
+                    var mail = new MailMessage(_customPreferences.PrefEmailAddress, _customPreferences.PrefEmailAddressTo1);
                     var client = new SmtpClient
                     {
-                        Port = 587,
-                        Host = "mail.example",
-                        Credentials = new NetworkCredential("service@mail.example", "<smtp-password>"),
-                        EnableSsl = true,
+                        Port = _customPreferences.PrefEmailPort,
+                        Host = _customPreferences.PrefEmailHost,
+                        Credentials = new NetworkCredential(_customPreferences.PrefEmailLogin, _customPreferences.PrefEmailPass),
+                        EnableSsl = _customPreferences.PrefEmailSSL,
                     };
                     mail.Subject = "Status report";
                     mail.Body = "status report";

@@ -18,14 +18,9 @@ using Android.Net;
 
 using Java.IO;
 
-using keydepositor.Communication;
-using keydepositor.Dao;
-using keydepositor.Threads;
-using ProtoLibrary;
 
 using Dratara.Ma.Core.Preferences;
 
-using keydepositor.protocol;
 using EPSOcomm;
 
 namespace keydepositor

@@ -15,12 +15,9 @@ using Android.Text;
 using Android.Views;
 using iTextSharp.text.pdf;
 using System.Net.NetworkInformation;
-using ZXing.Mobile;
 using System.Globalization;
-using keydepositor.RCC;
 using System.Threading;
 using Android.Content.PM;
-using keydepositor.Controller.RCC;
 
 namespace keydepositor
 {
@@ -65,7 +62,7 @@ namespace keydepositor
                var timepicker = TimePickerFragment.NewInstance(delegate (string time)
               {
                   _EditTextFrom.Text += " " + time;
-              });
+              }, null);
                timepicker.Show(FragmentManager, TimePickerFragment.TAG);
            });
 
@@ -80,7 +77,7 @@ namespace keydepositor
                 var timepicker = TimePickerFragment.NewInstance(delegate (string time)
                {
                    _EditTextTo.Text += " " + time;
-               });
+               }, null);
                 timepicker.Show(FragmentManager, TimePickerFragment.TAG);
             });
 

@@ -8,7 +8,6 @@ using System.Collections.Generic;
 using Android.App;
 using Android.Content;
 using Android.Graphics;
-using ZXing;
 
 namespace keydepositor
 {

@@ -37,6 +37,8 @@ namespace keydepositor.Devices
 
         private readonly SortedDictionary<int, Module> _modules = new SortedDictionary<int, Module>();
         private readonly int _master;
+        // The module a "PG" question put into programming: it takes the plain text lines that follow.
+        private Module _programming;
 
         public string Terminal { get; }
 
@@ -100,13 +102,15 @@ namespace keydepositor.Devices
         }
 
         /// <summary>
-        /// One line per module: address, description, each object that holds a value (hex number=value).
+        /// One line per module: address, description, each object that holds a value (hex number=value),
+        /// then the "key=value" lines it was programmed with.
         /// </summary>
         public string Status()
         {
             lock (_modules)
                 return string.Join("\n", _modules.Select(p => p.Key + " " + p.Value.Description + (p.Value.Silent ? " silent" : "")
-                    + string.Concat(p.Value.Values.Select(v => " " + v.Key.ToString("X2") + "=" + v.Value))));
+                    + string.Concat(p.Value.Values.Select(v => " " + v.Key.ToString("X2") + "=" + v.Value))
+                    + (p.Value.Config.Count > 0 ? " config " + string.Join("", p.Value.Config.Select(c => c.Key + "=" + c.Value + ";")) : "")));
         }
 
         private bool Change(int address, Func<Module, bool> allowed, Action<Module> change)
@@ -123,6 +127,7 @@ namespace keydepositor.Devices
         private void Listen()
         {
             var rx = new List<byte>();
+            var text = new List<byte>();
             byte[] buffer = new byte[256];
             while (true)
             {
@@ -130,7 +135,17 @@ namespace keydepositor.Devices
                 for (int i = 0; i < count; i++)
                 {
                     if (rx.Count == 0 && buffer[i] != EPSOframefactory.STX)
+                    {
+                        // Plain text between frames: a programming session's lines.
+                        if (buffer[i] != '\n')
+                            text.Add(buffer[i]);
+                        else
+                        {
+                            Program(System.Text.Encoding.ASCII.GetString(text.ToArray()).Trim());
+                            text.Clear();
+                        }
                         continue;
+                    }
                     rx.Add(buffer[i]);
                     if (rx.Count == EPSOframefactory.FrameLength(rx))
                     {
@@ -138,6 +153,22 @@ namespace keydepositor.Devices
                         rx.Clear();
                     }
                 }
+            }
+        }
+
+        /// <summary>
+        /// START, "key=value;" lines, STOP, RESET: a module in programming keeps each key's value;
+        /// RESET ends the programming.
+        /// </summary>
+        private void Program(string line)
+        {
+            lock (_modules)
+            {
+                string[] kv = line.TrimEnd(';').Split('=');
+                if (_programming != null && kv.Length == 2)
+                    _programming.Config[kv[0]] = kv[1];
+                if (line == "RESET")
+                    _programming = null;
             }
         }
 
@@ -158,6 +189,8 @@ namespace keydepositor.Devices
                 }
                 else if (_modules.TryGetValue(question.IdHuman, out Module m) && !m.Silent)
                 {
+                    if (question.Par.Split(':').ElementAtOrDefault(1) == "PG")
+                        _programming = m;
                     answer = EPSOframefactory.VALNERIOQuestionFrame(question.IdHuman, question.Fun.ToString(), ((char)question.Opt).ToString(), Answer(m, question));
                 }
             }
@@ -213,6 +246,7 @@ namespace keydepositor.Devices
             public Dictionary<int, string> Names;
             public readonly SortedDictionary<int, string> Values = new SortedDictionary<int, string>();
             public readonly SortedSet<int> Changed = new SortedSet<int>();
+            public readonly SortedDictionary<string, string> Config = new SortedDictionary<string, string>();
 
             public string Value(int obj)
             {

@@ -70,27 +70,13 @@ namespace keydepositor.Tests
     }
 
     /// <summary>
-    /// The change consumer, fed by the real bus loop over the device stand-in: slot modules 100
-    /// and 101 and the cabinet controller 900, set going once for all these tests.
+    /// The change consumer, fed by the real bus loop over the device stand-in (Device.Bus).
     /// </summary>
     public class BusChangeTests
     {
-        private static DeviceBus _devices;
-
         private static DeviceBus Devices()
         {
-            var cs = ControllerStates.Instance;
-            if (_devices == null)
-            {
-                _devices = new DeviceBus(new[] { 100, 101 }, 1);
-                Utils.ttydevice = _devices.Terminal;
-                cs.SlotList = new List<int> { 100, 101, 900 };
-                cs.NumberOfCabinet = 1;
-                KeySlotBus.Instance.mKeySlotChange += cs.HandleOnKeySlotChange;
-                cs._slots = cs.ReadSlots(new List<int>());
-                new Thread(KeySlotBus.Instance.Loop) { IsBackground = true }.Start();
-            }
-            return _devices;
+            return Device.Bus();
         }
 
         private static void WaitFor(Func<bool> done)

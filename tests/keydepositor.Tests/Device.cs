@@ -1,7 +1,10 @@
 using System;
 using System.IO;
 using System.Reflection;
+using System.Collections.Generic;
+using System.Threading;
 using Android.Runtime;
+using keydepositor.Devices;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -21,6 +24,34 @@ namespace keydepositor.Tests
             AndroidHost.Init(data, typeof(LoginActivity).Assembly);
             AndroidHost.StartLauncher();
             return data;
+        }
+
+        private static DeviceBus _bus;
+
+        /// <summary>The device stand-in (slot modules 100, 101 and 102, cabinet controller 900) and the app's
+        /// bus loop over it, set going once for all tests: the bus opens its port once per process.</summary>
+        public static DeviceBus Bus()
+        {
+            var cs = ControllerStates.Instance;
+            if (_bus == null)
+            {
+                _bus = new DeviceBus(new[] { 100, 101, 102 }, 1);
+                Utils.ttydevice = _bus.Terminal;
+                cs.SlotList = new List<int> { 100, 101, 102, 900 };
+                cs.NumberOfCabinet = 1;
+                KeySlotBus.Instance.mKeySlotChange += cs.HandleOnKeySlotChange;
+                cs._slots = cs.ReadSlots(new List<int>());
+                new Thread(KeySlotBus.Instance.Loop) { IsBackground = true }.Start();
+            }
+            return _bus;
+        }
+
+        public static void WaitFor(Func<bool> done)
+        {
+            bool ok = done();
+            for (int i = 0; i < 150 && !ok; i++, ok = done())
+                Thread.Sleep(20);
+            Assert.True(ok);
         }
 
         public static string Run(string command)

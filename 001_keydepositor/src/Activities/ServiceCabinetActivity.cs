@@ -35,7 +35,7 @@ namespace keydepositor.Activities
         public override void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo)
         {
             // Menu entries are added only for a view with this id.
-            if (v.Id == Resource.Id.sSetting_form)
+            if (v.Id == Resource.Id.service_cabinetRecyclerView)
             {
                 AdapterView.AdapterContextMenuInfo info = (AdapterView.AdapterContextMenuInfo)menuInfo;
                 string[] menuItems = Resources.GetStringArray(Resource.Array.cabinet_service_context_menu);

@@ -1,6 +1,10 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading.Tasks;
 using Android.App;
 using Dratara.Ma.Core.Preferences;
 using keydepositor.Devices;
@@ -118,18 +122,58 @@ namespace keydepositor.Tests
         }
 
         [Fact]
-        public void TheStatusReportIsAPdfAndTheEventDatabaseIsExported()
+        public void TheStatusReportIsAPdfMailedToTheMailServerAndTheEventDatabaseIsExported()
         {
             string data = Device.Start();
             Device.Bus();
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            var prefs = Prefs();
+            prefs.PrefEmailHost = "127.0.0.1";
+            prefs.PrefEmailPort = ((IPEndPoint)server.LocalEndpoint).Port;
+            prefs.PrefEmailAddress = "cabinet@example.com";
+            prefs.PrefEmailAddressTo1 = "service@example.com";
+            var mail = Task.Run(() => Receive(server));
             Device.Run("start ServiceSlotActivity");
             Device.Run("menu action_sendhtmlServiceSlot");
-            Device.WaitFor(() => Directory.Exists(Path.Combine(data, "sdcard/KeyReport")) && Directory.GetFiles(Path.Combine(data, "sdcard/KeyReport"), "status *.pdf").Length == 1);
+            Assert.True(mail.Wait(10000));
+            server.Stop();
+            Assert.Contains("RCPT TO:<service@example.com>", mail.Result);
+            Assert.Contains("Subject: Status report", mail.Result);
+            Assert.Single(Directory.GetFiles(Path.Combine(data, "sdcard/KeyReport"), "status *.pdf"));
 
             Device.Run("menu exportevent");
             string exported = Directory.GetFiles(Path.Combine(data, "sdcard"), "RACSEvent_*.db").Single();
             // The import looks for its file with System.IO at the device path itself, which the data folder does not hold.
             Assert.Contains(Application.Context.GetString(Resource.String.noeventandromeda), Device.Run("menu importevent"));
+        }
+
+        /// <summary>
+        /// One mail as an SMTP server takes it: the client's lines up to the end of the message.
+        /// </summary>
+        /// <summary>
+        /// One mail as an SMTP server takes it: the client's lines up to the end of the message
+        /// (the client keeps its connection open after it).
+        /// </summary>
+        private static string Receive(TcpListener server)
+        {
+            using var client = server.AcceptTcpClient();
+            using var reader = new StreamReader(client.GetStream());
+            using var writer = new StreamWriter(client.GetStream(), new UTF8Encoding(false)) { AutoFlush = true, NewLine = "\r\n" };
+            var text = new StringBuilder();
+            writer.WriteLine("220 test");
+            bool data = false;
+            for (string line = reader.ReadLine(); line != null && line != "."; line = reader.ReadLine())
+            {
+                text.AppendLine(line);
+                if (line == "DATA")
+                    writer.WriteLine("354 go on");
+                else if (!data)
+                    writer.WriteLine("250 ok");
+                data |= line == "DATA";
+            }
+            writer.WriteLine("250 ok");
+            return text.ToString();
         }
 
         [Fact]

@@ -33,6 +33,9 @@ namespace keydepositor.Host
                 }
                 Console.Write(HostShell.Screen());
             }
+            // The app's own threads (a service screen's test loop runs forever) end with the
+            // process, as Android ends an app's process.
+            Environment.Exit(0);
             return 0;
         }
     }

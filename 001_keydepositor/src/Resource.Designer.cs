@@ -2777,6 +2777,10 @@ namespace keydepositor {
             
             public const int AddComment = 2131165409;
             
+            public const int work_mode_box_deposit = 2141600001;
+            
+            public const int work_mode_key_cabinet = 2141600000;
+            
             public const int AdminMode = 2131165193;
             
             public const int AlarmCenterTitle = 2131165391;
@@ -5442,6 +5446,12 @@ namespace keydepositor {
             public const int users = 2139000883;
             
             public const int value = 2139000884;
+            
+            public const int report_column_date = 2140800000;
+            
+            public const int report_column_place = 2140800001;
+            
+            public const int report_column_event = 2140800002;
             
             public const int waitfordatabase = 2139000885;
             

@@ -198,7 +198,7 @@ namespace keydepositor.Tests
         }
 
         [Fact]
-        public void ServiceSettingsReachTheControllerOnBackAndTheDeviceListAndFilePickerShowTheirItems()
+        public void ServiceSettingsReachTheControllerOnBackAndGeneralSettingsListDevicesAndPickAPicture()
         {
             string data = Device.Start();
             Device.Run("start ServiceSettingsActivity");
@@ -206,16 +206,19 @@ namespace keydepositor.Tests
             Device.Run("back");
             Assert.True(ControllerStates.Instance.NoSlotLed);
 
+            // General settings' device list and picture pick: the path picked comes back in "key" and is copied.
             LoginActivity._database.AddDevice(new Controller.RKDdevice(912, 2, "MCT82CH"));
-            Assert.Contains("912\t2\tMCT82CH", Device.Run("start DeviceListActivity"));
-
+            Device.Run("start GeneralSettingsActivity");
+            Assert.Contains("912\t2\tMCT82CH", Device.Run("menu menu_detect"));
+            Device.Run("back");
             Directory.CreateDirectory(Path.Combine(data, "sdcard/pictures"));
-            File.WriteAllText(Path.Combine(data, "sdcard/pictures/a.jpg"), "");
-            Device.Run("start FileImageActivity");
+            File.WriteAllText(Path.Combine(data, "sdcard/pictures/a.jpg"), "picture");
+            Device.Run("menu menu_file_open");
             string screen = Device.Run("row lstView 0");
-            Assert.Contains("a.jpg", screen);
-            Assert.Contains("..", screen);
-            Assert.DoesNotContain("a.jpg", Device.Run("row lstView 1"));
+            Assert.Contains("0: ..", screen);
+            Assert.Contains("1: a.jpg", screen);
+            Assert.Contains("GeneralSettingsActivity", Device.Run("row lstView 1"));
+            Assert.Equal("picture", File.ReadAllText(Path.Combine(data, "sdcard/image.jpg")));
         }
     }
 }

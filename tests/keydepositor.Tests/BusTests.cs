@@ -70,35 +70,18 @@ namespace keydepositor.Tests
     }
 
     /// <summary>
-    /// The change consumer, fed by the real bus loop over the device stand-in: slot modules 100
-    /// and 101 and the cabinet controller 900, set going once for all these tests.
+    /// The change consumer, fed by the real bus loop over the device stand-in (Device.Bus).
     /// </summary>
     public class BusChangeTests
     {
-        private static DeviceBus _devices;
-
         internal static DeviceBus Devices()
         {
-            var cs = ControllerStates.Instance;
-            if (_devices == null)
-            {
-                _devices = new DeviceBus(new[] { 100, 101 }, 1);
-                Utils.ttydevice = _devices.Terminal;
-                cs.SlotList = new List<int> { 100, 101, 900 };
-                cs.NumberOfCabinet = 1;
-                KeySlotBus.Instance.mKeySlotChange += cs.HandleOnKeySlotChange;
-                cs._slots = cs.ReadSlots(new List<int>());
-                new Thread(KeySlotBus.Instance.Loop) { IsBackground = true }.Start();
-            }
-            return _devices;
+            return Device.Bus();
         }
 
         internal static void WaitFor(Func<bool> done)
         {
-            bool ok = done();
-            for (int i = 0; i < 750 && !ok; i++, ok = done())
-                Thread.Sleep(20);
-            Assert.True(ok);
+            Device.WaitFor(done);
         }
 
         [Fact]

@@ -113,6 +113,7 @@ namespace keydepositor.Tests
             devices.Box(100, false);
             BusChangeTests.WaitFor(() => !BoxControllerStates.Instance._DepoBox[0].DoorOpen);
             Assert.DoesNotContain("ic_portrait_open", HostShell.Screen());
+            devices.Box(100, true); // the module's latch as the other bus tests find it
         }
 
         [Fact]

@@ -99,7 +99,7 @@ namespace keydepositor
                     count++;
                 }
             }
-            while (KeySlotBus.Instance.mFrameSending || count < 4);
+            while (KeySlotBus.Instance.mFrameSending && count < 4);
         }
 
         private void UpdateList()

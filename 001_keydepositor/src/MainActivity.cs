@@ -38,6 +38,7 @@ namespace keydepositor
             Open(Resource.Id.AllKeysStatusimage, typeof(EventsReportsGeneralActivity), 1012);
             Open(Resource.Id.imageViewRese, typeof(ReservationActivity), 1011);
             FindViewById<Button>(Resource.Id.laylogout).Click += delegate { OnBackPressed(); };
+            FindViewById<Button>(Resource.Id.laygetkey).Click += delegate { GetKey(); };
             ShowFunctions();
         }
 
@@ -62,6 +63,29 @@ namespace keydepositor
             Show(Resource.Id.eventimage, functions.Contains((long)KeyDepoFunction.EventLogAccess));
             Show(Resource.Id.AllKeysStatusimage, functions.Contains((long)KeyDepoFunction.KeyStatusAccess));
             Show(Resource.Id.imageViewRese, functions.Contains((long)KeyDepoFunction.KeyReservationAccess));
+        }
+
+        /// <summary>
+        /// Lists in GetKeyDialog the keys named by the rules of the credential's rights.
+        /// </summary>
+        void GetKey()
+        {
+            RACSDataBase db = LoginActivity._database;
+            var names = new List<string>();
+            var ids = new List<long>();
+            RACSCredential credential = db.DBGetCredential(ControllerStates.Instance.LoginCredentailId);
+            if (credential != null)
+                foreach (long right in db.DBGetRightsIdsByCredentialwithGroup(credential.ID, credential.UserID))
+                    foreach (long rule in db.DBGetRulesIdsByRight(right))
+                    {
+                        RACSAccessDoorKeyFob fob = db.DBGetAccessDoorKeyFob(db.DBGetRule(rule).Location);
+                        if (fob != null && !ids.Contains(fob.ID))
+                        {
+                            names.Add(fob.Name);
+                            ids.Add(fob.ID);
+                        }
+                    }
+            new GetKeyDialog(names, ids).Show(FragmentManager, "getkey");
         }
 
         void Show(int id, bool granted)

@@ -130,6 +130,43 @@ namespace keydepositor.Tests
         }
 
         [Fact]
+        public void TheGetKeyDialogListsTheKeysOfTheCredentialsRulesClosesAndOpensTheSlotAndTheKeyTakenIsLogged()
+        {
+            Device.Start();
+            var devices = Devices();
+            var db = LoginActivity._database;
+            db.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(5, 0, "car", "5E6F", 0, 100, 0, 0, false, false, 0, "", 0, 0, "", 0));
+            db.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(6, 0, "safe", "7A8B", 0, 101, 0, 0, false, false, 0, "", 0, 0, "", 0));
+            db.DBAddCredential(new RACSCredential(1, 1, false, "Anna", 0, false, "", "", false, 0, 0));
+            db.DBAddFactor(1, 1, false, "PIN Anna", "4321", 1, 0);
+            db.DBAddRight(1, "staff", true, "", "", false, false);
+            db.DBAddEditRule(new RACSRules(1, "car", true, 1, 5, false));
+            db.DBAddRight2Rule(1, 1);
+            db.DBAddCredential2Right(1, 1);
+            Assert.True(devices.PutFob(100, "5E6F"));
+            WaitFor(() => ControllerStates.Instance._KeyUser.Any(k => k.KeyId == 5 && k.Present));
+            int before = RACSEventDataBase.Instance.EDBGetAllEvents(false).Count;
+            Device.Run("type PinEditText 4321");
+            Device.Run("tap buttonOK");
+
+            string screen = Device.Run("tap laygetkey");
+            Assert.Contains("car", screen);
+            Assert.DoesNotContain("safe", screen);
+            Device.Run("tap GetKeyPositive");
+            WaitFor(() => devices.Value(100, 2) == "NO:");
+            Assert.False(devices.TakeFob(100));
+            Device.Run("tap laygetkey");
+            Device.Run("row DialogList 0");
+            WaitFor(() => devices.TakeFob(100));
+            WaitFor(() => RACSEventDataBase.Instance.EDBGetAllEvents(false).Count > before);
+            var taken = RACSEventDataBase.Instance.EDBGetAllEvents(false).Skip(before).Single();
+            Assert.Equal((8, 1L, 5L), (taken.Type, taken.Credential, taken.FobId));
+            // The dialog's button closes the slot again.
+            Device.Run("tap GetKeyPositive");
+            WaitFor(() => devices.Value(100, 2) == "NO:");
+        }
+
+        [Fact]
         public void ADoorOpenedATamperAndASilentModuleRaiseTheirEventsAndTheAlarms()
         {
             Device.Start();

@@ -107,6 +107,7 @@ namespace keydepositor.Tests
             var devices = BusChangeTests.Devices();
             Run("start BoxServiceActivity");
             devices.Box(100, false);
+            BusChangeTests.WaitFor(() => ControllerStates.Instance._slots.Single(s => s.HumanId == 100).LatchState);
             devices.Box(100, true);
             BusChangeTests.WaitFor(() => BoxControllerStates.Instance._DepoBox[0].DoorOpen);
             Assert.Contains("ic_portrait_open", HostShell.Screen().Split("[2]")[0]);

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Collections.Generic;
 using System.Threading;
@@ -47,7 +48,8 @@ namespace keydepositor.Tests
                 _bus = new DeviceBus(new[] { 100, 101, 102 }, 1);
                 Utils.ttydevice = _bus.Terminal;
                 KeySlotBus.Instance.mKeySlotChange += cs.HandleOnKeySlotChange;
-                cs._slots = cs.ReadSlots(new List<int>());
+                // The modules answer once the stand-in's line is up: read until all three are there.
+                WaitFor(() => new[] { 100, 101, 102 }.All(h => (cs._slots = cs.ReadSlots(new List<int>())).Any(k => k.HumanId == h)));
                 new Thread(KeySlotBus.Instance.Loop) { IsBackground = true }.Start();
                 // The loop polls the list it finds at its start: wait until it holds this one.
                 var polled = typeof(KeySlotBus).GetField("DeviceList", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System;
 using System.IO;
 using System.Linq;
@@ -113,8 +114,9 @@ namespace keydepositor.Tests
             Seed();
             LoginActivity._database.DBAddReservation(new RACSReservationKey(1, 1, DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 09:00"), DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 12:00"), 1, 0));
             var states = ControllerStates.Instance;
-            states._slots.Add(new KeySlot(1, 101, false, false, "0123456789012" + "00042" + "XY", false, false, false, false, true, false, 0));
-            states._KeyUser.Add(new KeyUser { KeyId = 2, UserId = 1, Present = false });
+            var (slots, keyUsers) = (states._slots, states._KeyUser);
+            states._slots = new List<KeySlot> { new KeySlot(1, 101, false, false, "0123456789012" + "00042" + "XY", false, false, false, false, true, false, 0) };
+            states._KeyUser = new List<KeyUser> { new KeyUser { KeyId = 2, UserId = 1, Present = false } };
             try
             {
                 Device.Run("start EventsReportsGeneralActivity");
@@ -128,8 +130,7 @@ namespace keydepositor.Tests
             }
             finally
             {
-                states._slots.Clear();
-                states._KeyUser.Clear();
+                (states._slots, states._KeyUser) = (slots, keyUsers);
             }
         }
 
@@ -180,8 +181,9 @@ namespace keydepositor.Tests
             db.DBAddReservation(new RACSReservationKey(1, 1, DateTime.Now.AddDays(1).ToString("yyyy.MM.dd HH:mm"), DateTime.Now.AddDays(1).AddHours(2).ToString("yyyy.MM.dd HH:mm"), 1, 0));
             db.DBAddReservation(new RACSReservationKey(2, 1, DateTime.Now.AddDays(3).ToString("yyyy.MM.dd HH:mm"), DateTime.Now.AddDays(3).AddHours(2).ToString("yyyy.MM.dd HH:mm"), 2, 0));
             var states = ControllerStates.Instance;
-            states._slots.Add(new KeySlot(1, 101, false, false, "0123456789012" + "00042" + "XY", false, false, false, false, true, false, 0));
-            states._KeyUser.Add(new KeyUser { KeyId = 2, UserId = 1, Present = false });
+            var (slots, keyUsers) = (states._slots, states._KeyUser);
+            states._slots = new List<KeySlot> { new KeySlot(1, 101, false, false, "0123456789012" + "00042" + "XY", false, false, false, false, true, false, 0) };
+            states._KeyUser = new List<KeyUser> { new KeyUser { KeyId = 2, UserId = 1, Present = false } };
             try
             {
                 string screen = Until("start AllKeysStatusActivity", "Key 2");
@@ -190,8 +192,7 @@ namespace keydepositor.Tests
             }
             finally
             {
-                states._slots.Clear();
-                states._KeyUser.Clear();
+                (states._slots, states._KeyUser) = (slots, keyUsers);
             }
         }
     }

@@ -17,7 +17,6 @@ namespace Android.App
         public string Theme { get; set; }
         public bool MainLauncher { get; set; }
         public string Icon { get; set; }
-        public bool NoHistory { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
@@ -52,7 +51,6 @@ namespace Android.App
         public Intent Intent { get; set; }
         public string Title { get; set; }
         public override Context ApplicationContext => Application.Context;
-        public bool IsFinishing => Finished;
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public MenuInflater MenuInflater => new MenuInflater(this);
         public ActionBar ActionBar { get; } = new ActionBar();
@@ -160,7 +158,6 @@ namespace Android.App
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId) => StartCommandResult.Sticky;
         public virtual void OnDestroy() { }
         public abstract Android.OS.IBinder OnBind(Intent intent);
-        public void StopSelf() => AndroidHost.Services.Remove(GetType());
     }
 }
 
@@ -233,11 +230,9 @@ namespace Java.IO
         public File(string dir, string name) { Path = System.IO.Path.Combine(dir, name); }
         public File(File dir, string name) : this(dir.Path, name) { }
         public string Path { get; }
-        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public string Name => System.IO.Path.GetFileName(Path);
         public bool Exists() => System.IO.File.Exists(Path) || Directory.Exists(Path);
         public bool IsDirectory => Directory.Exists(Path);
-        public bool Mkdirs() { Directory.CreateDirectory(Path); return true; }
         public bool Delete()
         {
             if (System.IO.File.Exists(Path)) System.IO.File.Delete(Path);

@@ -17,7 +17,6 @@ namespace Android.Content
         public virtual Context ApplicationContext => Application.Context;
         public virtual string PackageName => AndroidHost.PackageName;
         public virtual Java.IO.File FilesDir => Folder("files");
-        public virtual Java.IO.File CacheDir => Folder("cache");
 
         internal static Java.IO.File Folder(string name)
         {
@@ -60,13 +59,6 @@ namespace Android.Content
             return new ComponentName(PackageName, intent.Component.FullName);
         }
 
-        public virtual bool StopService(Intent intent)
-        {
-            if (!AndroidHost.Services.Remove(intent.Component, out var service)) return false;
-            service.OnDestroy();
-            return true;
-        }
-
         /// <summary>Reaches the registered receivers and those the app declares for the action ([BroadcastReceiver], [IntentFilter]).</summary>
         public virtual void SendBroadcast(Intent intent)
         {
@@ -80,14 +72,6 @@ namespace Android.Content
 
         public virtual void SendBroadcast(Intent intent, string receiverPermission) => SendBroadcast(intent);
 
-        public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
-        {
-            receiver.Filter = filter;
-            AndroidHost.Receivers.Add(receiver);
-            return null;
-        }
-
-        public virtual void UnregisterReceiver(BroadcastReceiver receiver) => AndroidHost.Receivers.Remove(receiver);
     }
 
     public class ContextWrapper : Context
@@ -132,10 +116,6 @@ namespace Android.Content
         public Intent PutExtra(string name, bool value) { _extras[name] = value; return this; }
         public Android.OS.Bundle Extras => _extras.Count > 0 ? new Android.OS.Bundle(_extras) : null;
         public string GetStringExtra(string name) => _extras.TryGetValue(name, out var v) ? v as string : null;
-        public int GetIntExtra(string name, int defaultValue) => _extras.TryGetValue(name, out var v) && v is int i ? i : defaultValue;
-        public long GetLongExtra(string name, long defaultValue) => _extras.TryGetValue(name, out var v) && v is long i ? i : defaultValue;
-        public bool GetBooleanExtra(string name, bool defaultValue) => _extras.TryGetValue(name, out var v) && v is bool b ? b : defaultValue;
-        public bool HasExtra(string name) => _extras.ContainsKey(name);
     }
 
     [Flags] public enum ActivityFlags { NewTask = 268435456 }
@@ -150,7 +130,6 @@ namespace Android.Content
         internal readonly List<string> Actions = new List<string>();
         public IntentFilter() { }
         public IntentFilter(string action) { Actions.Add(action); }
-        public void AddAction(string action) => Actions.Add(action);
     }
 
     [AttributeUsage(AttributeTargets.Class)]

@@ -19,7 +19,6 @@ namespace Android.Views
         public int Id { get; set; } = -1;
         public ViewStates Visibility { get; set; }
         public bool Enabled { get; set; } = true;
-        public Java.Lang.Object Tag { get; set; }
         public ViewGroup Parent { get; internal set; }
         public ViewGroup.LayoutParams LayoutParameters { get; set; }
         public event EventHandler Click;
@@ -100,13 +99,6 @@ namespace Android.Views
             return true;
         }
 
-        public bool PerformLongClick()
-        {
-            if (LongClick == null) return false;
-            LongClick(this, new LongClickEventArgs());
-            return true;
-        }
-
         public View FindViewById(int id) => Find(id);
         public T FindViewById<T>(int id) where T : View => (T)Find(id);
         internal virtual View Find(int id) => Id == id ? this : null;
@@ -137,10 +129,8 @@ namespace Android.Views
 
         internal readonly List<View> Children = new List<View>();
         public ViewGroup(Context context) : base(context) { }
-        public int ChildCount => Children.Count;
         public View GetChildAt(int index) => Children[index];
         public virtual void AddView(View child) { child.Parent = this; Children.Add(child); }
-        public virtual void RemoveAllViews() => Children.Clear();
         internal override View Find(int id) => Id == id ? this : Children.Select(c => c.Find(id)).FirstOrDefault(v => v != null);
         internal override IEnumerable<View> Tree() => new[] { (View)this }.Concat(Children.SelectMany(c => c.Tree()));
     }
@@ -220,12 +210,10 @@ namespace Android.Widget
         }
         public event EventHandler<Android.Text.TextChangedEventArgs> TextChanged;
         public string Hint { get; set; }
-        public void SetText(string text, BufferType type) => Text = text;
         public void SetTextColor(Android.Graphics.Color color) { }
         internal override string Shown => Text;
     }
 
-    public enum BufferType { Normal = 0 }
 
     public class EditText : TextView { public EditText(Context context) : base(context) { } }
     public class Button : TextView { public Button(Context context) : base(context) { } }

@@ -430,6 +430,7 @@ namespace keydepositor
         public void DBDelUserGroup(long id)
         {
             DeleteWhere(RACSBaseModifierCode.TableUGroup, RACSBaseModifierCode.TableUGroupId, id);
+            DBDelUser2GroupByGroup(id);
         }
 
         public void DBAddUser2Group(long userId, long groupId)

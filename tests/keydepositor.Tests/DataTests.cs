@@ -65,7 +65,7 @@ namespace keydepositor.Tests
             Assert.Equal("guests", db.DBGetUserGroup(2).Name);
             Assert.Empty(db.DBGetRightFromUserGroup2Right(1));
             Assert.Equal(new List<long> { 2 }, db.DBGetRightFromUserGroup2Right(2));
-            Assert.Equal(new List<long> { 1, 2 }, db.DBGetUser2GroupAssignedtoUser(7));
+            Assert.Equal(new List<long> { 2 }, db.DBGetUser2GroupAssignedtoUser(7));
             db.DBDelUser2GroupByUser(7);
             Assert.Empty(db.DBGetUser2GroupAssignedtoUser(7));
         }

@@ -108,5 +108,17 @@ namespace keydepositor.Tests
             Assert.Empty(db.DBGetUserGroupsIds());
             Assert.Empty(db.DBGetRightFromUserGroup2Right(1));
         }
+
+        [Fact]
+        public void AGroupAddedAfterADeletedOneHasNoMembers()
+        {
+            var db = Start();
+            db.DBAddUser(new RACSUser(1, "Ewa", false, -1, 0, 0, ""));
+            db.DBAddUserGroups(new RACSUserGroup(1, "staff"));
+            db.DBAddUser2Group(1, 1);
+            Run("start UserGroupsSettActivity", "longrow base_listView1 0", "ctx 1", "dialog positive", "menu mAdd", "type mUGroupNameEdit Guests");
+            Assert.Contains("0: [1] Guests", Run("tap mButton"));
+            Assert.Empty(db.DBGetUser2GroupAssignedtoUser(1));
+        }
     }
 }

@@ -154,6 +154,8 @@ namespace keydepositor
             }
             else
             {
+                if (cred.BoxSize < 0)
+                    cred.BoxSize = _database.DBGetCredential(cred.ID).BoxSize;
                 _database.DBEditCredential(cred);
                 _database.DBEditUser(user);
                 ReleaseFactors(cred.ID);

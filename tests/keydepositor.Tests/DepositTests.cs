@@ -139,5 +139,15 @@ namespace keydepositor.Tests
             Run("tap boxNameEdit", "row dialog_listview1 0", "tap dialogListOkBtn", "tap uperButton");
             Assert.Equal(-1, db.DBGetUser(db.DBGetCredential(2).UserID).BoxId);
         }
+
+        [Fact]
+        public void APoolModeUserKeepsTheBoxSizeWhenRenamed()
+        {
+            StartDeposit();
+            Run("start UserRCCSettingsActivity", "menu btnUsersAdd", "type users_create_dialog_name Bob", "type edit_credential_size 2",
+                "tap users_create_dialog_ok", "longrow listViewUsers 1", "ctx 0", "type nameEdit Robert");
+            Assert.Contains("[2] Robert", Run("tap uperButton"));
+            Assert.Equal(2, LoginActivity._database.DBGetCredential(2).BoxSize);
+        }
     }
 }

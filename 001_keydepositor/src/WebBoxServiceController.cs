@@ -40,7 +40,7 @@ namespace keydepositor
             });
         }
 
-        /// <summary>Fields by position: id, name, size.</summary>
+        /// <summary>Fields by position: id, name, size. The boxes are the modules of the slot list: another id is out of range.</summary>
         [WebApiHandler(HttpVerbs.Post, "/AddBox")]
         public Task<bool> AddBox()
         {
@@ -58,7 +58,7 @@ namespace keydepositor
             var data = this.RequestFormDataDictionary();
             var id = Convert.ToInt64((string)data[data.Keys.ElementAt(0)]);
             var name = (string)data[data.Keys.ElementAt(1)];
-            if (!int.TryParse((string)data[data.Keys.ElementAt(2)], out int size))
+            if (!int.TryParse((string)data[data.Keys.ElementAt(2)], out int size) || id < 0 || id >= keydepositor.Controller.BoxControllerStates.Instance.BoxCount)
             {
                 return this.JsonResponseAsync(new Response<string>("WRONG_RANGE"));
             }

@@ -207,5 +207,19 @@ namespace keydepositor.Tests
             Assert.Equal(1, (int)JObject.Parse(post)["Accepted"]);
             Assert.Contains("Rest user", web.Http.GetStringAsync("api/users/").Result);
         }
+
+        [Fact]
+        public void ABoxNoModuleHasIsRefusedAndTheBoxReportKeepsItsNames()
+        {
+            // The start's boxes of a four-module personal deposit.
+            keydepositor.Controller.BoxControllerStates.Instance.LoadBoxes(4, LoginActivity._database);
+            Assert.Equal("EDITED", (string)web.Post("EditBox", "2", "C", "0")["Result"]);
+            string report = (string)web.Post("GetBoxesInReport")["Content"]["Item1"];
+            Assert.Equal(new[] { "", "", "C", "" }, List(report).Select(b => (string)b["BoxName"]));
+
+            Assert.Equal("WRONG_RANGE", (string)web.Post("AddBox", "4", "E", "0")["Result"]);
+            Assert.Equal("DELETED", (string)web.Post("DeleteBox", "3")["Result"]);
+            Assert.Equal(report, (string)web.Post("GetBoxesInReport")["Content"]["Item1"]);
+        }
     }
 }

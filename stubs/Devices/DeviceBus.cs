@@ -7,6 +7,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Dratara.Ma.Core.Credential;
 using EPSOcomm;
 
@@ -41,6 +42,11 @@ namespace keydepositor.Devices
         private Module _programming;
 
         public string Terminal { get; }
+
+        /// <summary>
+        /// A personal deposit: its slot modules are boxes (see Box), whose open output releases the lock.
+        /// </summary>
+        public bool Deposit { get; set; }
 
         public DeviceBus(IEnumerable<int> slots, int cabinets)
         {
@@ -207,7 +213,7 @@ namespace keydepositor.Devices
                 Pty.write(_master, answer, answer.Length);
         }
 
-        private static string Answer(Module m, ValnerioFrameObj question)
+        private string Answer(Module m, ValnerioFrameObj question)
         {
             if (question.Fun == (int)VALNERIOFun.FunObjectPropertyChanged)
             {
@@ -237,6 +243,15 @@ namespace keydepositor.Devices
                     if (part.Length == 2)
                         return m.Value(obj);
                     m.Values[obj] = part[2];
+                    // A box's lock, released by "PT=pattern-count-time" on its open output, shows
+                    // the latch open for time (hex) seconds, then locks again.
+                    if (Deposit && m.Slot && name == "OUT OPEN" && part[2].StartsWith("PT="))
+                    {
+                        m.Set(2, Inactive);
+                        int seconds = int.Parse(part[2].Split('-').Last(), NumberStyles.HexNumber, CultureInfo.InvariantCulture);
+                        Task.Delay(seconds * 1000).ContinueWith(t => { lock (_modules) m.Set(2, Active); });
+                        return "OK";
+                    }
                     // The open and close outputs move the latch (slot) or the door lock (cabinet).
                     if (name != null && name.EndsWith("OPEN") && part[2] != "0")
                         m.Set(m.Slot ? 2 : 3, Active);

@@ -25,7 +25,8 @@ namespace keydepositor.Host
             int[] modules = slots.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(a => a / 100 != 9).ToArray();
             var devices = new DeviceBus(modules, 6);
             // A personal deposit's boxes (box N is the Nth module, as the box list counts) start closed.
-            if (prefs.GetStringPreference("PrefRCC512mode", null) != null)
+            devices.Deposit = prefs.GetStringPreference("PrefRCC512mode", null) != null;
+            if (devices.Deposit)
                 foreach (int a in modules)
                     devices.Box(a, false);
             Environment.SetEnvironmentVariable("KEYDEPOSITOR_TTY", devices.Terminal);

@@ -97,6 +97,28 @@ namespace keydepositor
             return result;
         }
 
+        /// <summary>
+        /// Opens these boxes of the personal deposit, box n being the module at place n of SlotList:
+        /// DepositOpen goes to the module's lock, the OPEN output DetectDevices found, and the opening
+        /// is logged at the box's place, its id + 1, with the logged-in credential.
+        /// </summary>
+        public void OpenBoxes(List<long> boxes)
+        {
+            foreach (DepoBox box in BoxControllerStates.Instance._DepoBox.Where(b => boxes.Contains(b.BoxId)))
+            {
+                KeySlot s = _slots.FirstOrDefault(k => k.HumanId == SlotList[box.BoxId]);
+                foreach (RKDobject lockObject in BoxControllerStates.Instance.ExternalObjects.Where(o => s != null && o.Address == s.HumanId && o.Description == "OPEN"))
+                {
+                    if (KeySlotBus.Instance.mFrameToSendListLock)
+                        Thread.Sleep(30);
+                    KeySlotBus.Instance.mFrameToSendList.Add(new ValnerioFrameObj(s.Id, s.HumanId, 1, 0, string.Format(Const485.DepositOpen, lockObject.ObjNr.ToString("X2"))));
+                    // Event 45: a box opened at its user's login.
+                    RACSEventDataBase.Instance.EDBAddEvent(45, DTString(DateTime.Now), (box.BoxId + 1).ToString(), LoginCredentailId, "", 1);
+                }
+            }
+            KeySlotBus.Instance.mFrameToSend = true;
+        }
+
         private void Queue(int id, int humanId, string name)
         {
             if (KeySlotBus.Instance.mFrameToSendListLock)

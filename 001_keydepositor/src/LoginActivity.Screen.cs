@@ -1,5 +1,7 @@
+using System.Collections.Generic;
 using Android.Content;
 using Android.Widget;
+using keydepositor.Controller;
 
 namespace keydepositor
 {
@@ -73,6 +75,12 @@ namespace keydepositor
                 _database.DBSetFactorUsed(factor.ID, true);
             ControllerStates.Instance.LoginState = true;
             ControllerStates.Instance.LoginCredentailId = credential.ID;
+            // In a personal deposit the login opens the user's boxes: in ToolBox mode those of the
+            // user-box table, in the others the user's own box (UserRCCSettingsActivity.Save).
+            if (ControllerStates.Instance.PersonalDeposit)
+                ControllerStates.Instance.OpenBoxes(BoxControllerStates.Instance.RCC512mode == (int)RCC512mode.ToolBox
+                    ? _database.DBGetBoxByUser(credential.UserID) ?? new List<long>()
+                    : new List<long> { _database.DBGetUser(credential.UserID)?.BoxId ?? -1 });
             StartActivityForResult(new Intent(this, typeof(MainActivity)), 1010);
         }
 

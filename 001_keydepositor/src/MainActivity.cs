@@ -61,8 +61,12 @@ namespace keydepositor
                     functions.AddRange(db.DBGetFunctionsIdsByRights(right));
             Show(Resource.Id.mainmenu_settings, functions.Contains((long)KeyDepoFunction.SettingsAccess));
             Show(Resource.Id.eventimage, functions.Contains((long)KeyDepoFunction.EventLogAccess));
-            Show(Resource.Id.AllKeysStatusimage, functions.Contains((long)KeyDepoFunction.KeyStatusAccess));
-            Show(Resource.Id.imageViewRese, functions.Contains((long)KeyDepoFunction.KeyReservationAccess));
+            // A personal deposit has no keys: key status, reservations and taking a key are not
+            // offered, as the web panel hides them.
+            bool keys = !ControllerStates.Instance.PersonalDeposit;
+            Show(Resource.Id.AllKeysStatusimage, keys && functions.Contains((long)KeyDepoFunction.KeyStatusAccess));
+            Show(Resource.Id.imageViewRese, keys && functions.Contains((long)KeyDepoFunction.KeyReservationAccess));
+            Show(Resource.Id.laygetkey, keys);
         }
 
         /// <summary>

@@ -1,5 +1,6 @@
 using System.Linq;
 using Android.Runtime;
+using keydepositor.Config;
 using keydepositor.Controller;
 using Xunit;
 
@@ -138,6 +139,42 @@ namespace keydepositor.Tests
             Assert.Contains("nameEdit EditText \"Eve\"", Run("longrow listViewUsers 1", "ctx 0"));
             Run("tap boxNameEdit", "row dialog_listview1 0", "tap dialogListOkBtn", "tap uperButton");
             Assert.Equal(-1, db.DBGetUser(db.DBGetCredential(2).UserID).BoxId);
+        }
+    
+
+        [Fact]
+        public void ALoginInToolBoxModeOpensTheUsersBoxesLogsThemAtTheBoxesAndOffersNoKey()
+        {
+            StartDeposit("ToolBoxModeCheckBox");
+            var db = LoginActivity._database;
+            var devices = Device.Bus();
+            // The open outputs that DetectDevices finds on the modules of a personal deposit.
+            BoxControllerStates.Instance.ExternalObjects.AddRange(new[] { 100, 101, 102 }.Select(a => new RKDobject(a, 7, "OPEN")));
+            devices.Deposit = true;
+            db.DBAddUser(new RACSUser(2, "Bob", false, -1, 0, 0, ""));
+            db.DBAddCredential(new RACSCredential(2, 2, false, "Bob", 0, false, "", "", false, -1, 0));
+            db.DBAddFactor(2, 2, false, "PIN Bob", "4321", 1, 0);
+            db.DBAddUser2Box(2, 0);
+            db.DBAddUser2Box(2, 1);
+            db.DBAddEditBoxName(0, "Locker1");
+            db.DBAddEditBoxName(1, "Locker2");
+            int before = RACSEventDataBase.Instance.EDBGetAllEvents(false).Count;
+
+            // Ann has no box: her login opens none.
+            Run("type PinEditText 1234", "tap buttonOK", "tap laylogout");
+            Assert.Equal(before, RACSEventDataBase.Instance.EDBGetAllEvents(false).Count);
+            Assert.DoesNotContain("laygetkey", Run("type PinEditText 4321", "tap buttonOK"));
+            Device.WaitFor(() => devices.Value(100, 7) == "PT=FF-01-01" && devices.Value(101, 7) == "PT=FF-01-01");
+            Assert.NotEqual("PT=FF-01-01", devices.Value(102, 7));
+            Run("tap laylogout", "start EventsLogActivity");
+            Device.WaitFor(() => Run().Contains("Locker2"));
+            Assert.Contains("parametersLocker1\\nCredentialBob | Event type 45", Run());
+            Assert.Contains("parametersLocker2\\nCredentialBob | Event type 45", Run());
+            devices.Deposit = false;
+            BoxControllerStates.Instance.ExternalObjects.Clear();
+            Device.WaitFor(() => devices.Value(100, 2) == "NO:AL" && devices.Value(101, 2) == "NO:AL");
+            devices.Box(100, true); // the modules' latches as the other bus tests find them
+            devices.Box(101, true);
         }
     }
 }

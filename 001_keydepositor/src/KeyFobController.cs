@@ -24,11 +24,7 @@ namespace keydepositor
         public bool GetHello(int nr)
         {
             double timeDiff = (DateTime.Now - LoginActivity._serverLoginTime).TotalMinutes;
-            if ((LoginActivity.webServerLogin &&
-                     timeDiff < ControllerStates.Instance.WWWtimeout &&
-                 ip.Equals(LoginActivity.webServerClientIp)) ||
-                !ControllerStates.Instance.WWWlogout &&
-                     ip.Equals(LoginActivity.webServerClientIp))
+            if (LoginActivity._serverlogin && timeDiff < 2.0 && ip.Equals(LoginActivity._serverClientIp))
             {
                 LoginActivity._serverLoginTime = DateTime.Now;
                 string data = JsonConvert.SerializeObject(LoginActivity._database.DBGetAccessDoorKeyFobs());

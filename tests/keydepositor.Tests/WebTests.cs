@@ -207,5 +207,23 @@ namespace keydepositor.Tests
             Assert.Equal(1, (int)JObject.Parse(post)["Accepted"]);
             Assert.Contains("Rest user", web.Http.GetStringAsync("api/users/").Result);
         }
+
+        /// <summary>A REST call: GET, or POST with the JSON as the body's one form key.</summary>
+        string Rest(string path, string json = null) => json == null ? web.Http.GetStringAsync("api/" + path).Result
+            : web.Http.PostAsync("api/" + path, new StringContent(Uri.EscapeDataString(json), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+
+        static string Fob(long id, string value) => "{\"ID\":" + id + ",\"Name\":\"Key " + id + "\",\"FobValue\":\"" + value + "\",\"Comment\":\"\",\"TimeValue\":\"\"}";
+
+        [Fact]
+        public void TheRestApiListsTheKeysWithItsOwnLoginAlone()
+        {
+            web.Http.GetStringAsync("logout/").Wait();
+            Rest("login/admin");
+            Rest("fobs/", "[" + Fob(60, "3E8") + "]");
+            Assert.Contains(JArray.Parse(Rest("fobs/")), f => (string)f["Name"] == "Key 60");
+            Assert.DoesNotContain("LOGOUT", Rest("users/"));
+            Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"60\"}]");
+            Rest("logout/");
+        }
     }
 }

@@ -64,7 +64,7 @@ namespace keydepositor
                         LoginActivity._database.DBAddEditRule(new RACSRules(rule.ID, rule.Name, rule.Positive, rule.Schedule, rule.Location, false));
                         foreach (var right in rule.Rights)
                         {
-                            LoginActivity._database.DBAddEditRight2Rule(rule.ID, right);
+                            LoginActivity._database.DBAddEditRight2Rule(right, rule.ID);
                         }
                         ids.Add(rule.ID);
                     }

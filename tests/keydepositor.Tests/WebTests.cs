@@ -225,5 +225,15 @@ namespace keydepositor.Tests
             Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"60\"}]");
             Rest("logout/");
         }
+
+        [Fact]
+        public void ARuleWrittenThroughTheRestApiKeepsItsRights()
+        {
+            Rest("login/admin");
+            Rest("rules/", "[{\"ID\":50,\"Name\":\"Van rule\",\"Positive\":true,\"Schedule\":0,\"Location\":1,\"Rights\":[7],\"All\":false}]");
+            Assert.Equal(new[] { 7L }, JArray.Parse(Rest("rules/")).Single(r => (long)r["ID"] == 50)["Rights"].Select(r => (long)r));
+            Rest("command/delete", "[{\"Argument1\":\"rule\",\"Argument2\":\"50\"}]");
+            Rest("logout/");
+        }
     }
 }

@@ -89,14 +89,14 @@ namespace keydepositor
                     //for each jsoncommand
                     foreach (JsonCommand comm in jsonCommands)
                     {
-                        if (comm.Argument1.ToLower().Equals("PrefAutoLogOff"))
+                        if (comm.Argument1.Equals("PrefAutoLogOff", StringComparison.OrdinalIgnoreCase))
                         {
                             bool status = false;
                             if (comm.Argument2.ToLower().Equals("true")) status = true;
                             LoginActivity._customPreferences.PrefAutoLogOff = status;
                             receivedCommands.Add(1);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefLogOffTimeout"))
+                        else if (comm.Argument1.Equals("PrefLogOffTimeout", StringComparison.OrdinalIgnoreCase))
                         {
                             int output;
                             if (Int32.TryParse(comm.Argument2, out output))
@@ -105,28 +105,28 @@ namespace keydepositor
                                 receivedCommands.Add(2);
                             }
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefAutoClose"))
+                        else if (comm.Argument1.Equals("PrefAutoClose", StringComparison.OrdinalIgnoreCase))
                         {
                             bool status = false;
                             if (comm.Argument2.ToLower().Equals("true")) status = true;
                             LoginActivity._customPreferences.PrefAutoClose = status;
                             receivedCommands.Add(3);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefFastReturn"))
+                        else if (comm.Argument1.Equals("PrefFastReturn", StringComparison.OrdinalIgnoreCase))
                         {
                             bool status = false;
                             if (comm.Argument2.ToLower().Equals("true")) status = true;
                             LoginActivity._customPreferences.PrefFastReturn = status;
                             receivedCommands.Add(4);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefLockBeforeReservation"))
+                        else if (comm.Argument1.Equals("PrefLockBeforeReservation", StringComparison.OrdinalIgnoreCase))
                         {
                             bool status = false;
                             if (comm.Argument2.ToLower().Equals("true")) status = true;
                             LoginActivity._customPreferences.PrefLockBeforeReservation = status;
                             receivedCommands.Add(5);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefLockBeforeReservationTime"))
+                        else if (comm.Argument1.Equals("PrefLockBeforeReservationTime", StringComparison.OrdinalIgnoreCase))
                         {
                             int output;
                             if (Int32.TryParse(comm.Argument2, out output))
@@ -135,14 +135,14 @@ namespace keydepositor
                                 receivedCommands.Add(6);
                             }
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefLockDuringReservation"))
+                        else if (comm.Argument1.Equals("PrefLockDuringReservation", StringComparison.OrdinalIgnoreCase))
                         {
                             bool status = false;
                             if (comm.Argument2.ToLower().Equals("true")) status = true;
                             LoginActivity._customPreferences.PrefLockDuringReservation = status;
                             receivedCommands.Add(7);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefMaxReservationTime"))
+                        else if (comm.Argument1.Equals("PrefMaxReservationTime", StringComparison.OrdinalIgnoreCase))
                         {
                             int output;
                             if (Int32.TryParse(comm.Argument2, out output))
@@ -151,19 +151,19 @@ namespace keydepositor
                                 receivedCommands.Add(8);
                             }
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefCustomWallpaper"))
+                        else if (comm.Argument1.Equals("PrefCustomWallpaper", StringComparison.OrdinalIgnoreCase))
                         {
                             bool status = false;
                             if (comm.Argument2.ToLower().Equals("true")) status = true;
                             LoginActivity._customPreferences.CustomWallpaper = status;
                             receivedCommands.Add(9);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefOwner"))
+                        else if (comm.Argument1.Equals("PrefOwner", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefOwner = comm.Argument2;
                             receivedCommands.Add(10);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefTextLoginColor"))
+                        else if (comm.Argument1.Equals("PrefTextLoginColor", StringComparison.OrdinalIgnoreCase))
                         {
                             //Light, Dark, Orange
                             if (comm.Argument2.ToLower().Equals("light"))
@@ -183,24 +183,24 @@ namespace keydepositor
                             }
 
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailAddress"))
+                        else if (comm.Argument1.Equals("PrefEmailAddress", StringComparison.OrdinalIgnoreCase))
                         {
 
                             LoginActivity._customPreferences.PrefEmailAddress = comm.Argument2;
                             receivedCommands.Add(12);
 
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailLogin"))
+                        else if (comm.Argument1.Equals("PrefEmailLogin", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefEmailLogin = comm.Argument2;
                             receivedCommands.Add(13);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailPass"))
+                        else if (comm.Argument1.Equals("PrefEmailPass", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefEmailPass = comm.Argument2;
                             receivedCommands.Add(14);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailPort"))
+                        else if (comm.Argument1.Equals("PrefEmailPort", StringComparison.OrdinalIgnoreCase))
                         {
                             int output;
                             if (Int32.TryParse(comm.Argument2, out output))
@@ -210,13 +210,13 @@ namespace keydepositor
                             }
 
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailHost"))
+                        else if (comm.Argument1.Equals("PrefEmailHost", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefEmailHost = comm.Argument2;
                             receivedCommands.Add(16);
 
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailSSL"))
+                        else if (comm.Argument1.Equals("PrefEmailSSL", StringComparison.OrdinalIgnoreCase))
                         {
 
                             bool status = false;
@@ -224,19 +224,19 @@ namespace keydepositor
                             LoginActivity._customPreferences.PrefEmailSSL = status;
                             receivedCommands.Add(17);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailAddressTo1"))
+                        else if (comm.Argument1.Equals("PrefEmailAddressTo1", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefEmailAddressTo1 = comm.Argument2;
                             receivedCommands.Add(18);
 
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefEmailAddressTo2"))
+                        else if (comm.Argument1.Equals("PrefEmailAddressTo2", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefEmailAddressTo2 = comm.Argument2;
                             receivedCommands.Add(19);
 
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefRACS5Enable"))
+                        else if (comm.Argument1.Equals("PrefRACS5Enable", StringComparison.OrdinalIgnoreCase))
                         {
 
                             bool status = false;
@@ -244,7 +244,7 @@ namespace keydepositor
                             LoginActivity._customPreferences.PrefRACS5Enable = status;
                             receivedCommands.Add(20);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefRACS5Port"))
+                        else if (comm.Argument1.Equals("PrefRACS5Port", StringComparison.OrdinalIgnoreCase))
                         {
 
                             int output;
@@ -254,12 +254,12 @@ namespace keydepositor
                                 receivedCommands.Add(21);
                             }
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefRACS5Password"))
+                        else if (comm.Argument1.Equals("PrefRACS5Password", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefRACS5Password = comm.Argument2;
                             receivedCommands.Add(22);
                         }
-                        else if (comm.Argument1.ToLower().Equals("PrefRACSid"))
+                        else if (comm.Argument1.Equals("PrefRACSid", StringComparison.OrdinalIgnoreCase))
                         {
                             LoginActivity._customPreferences.PrefRACSid = comm.Argument2;
                             receivedCommands.Add(23);

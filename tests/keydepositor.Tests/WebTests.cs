@@ -235,5 +235,14 @@ namespace keydepositor.Tests
             Rest("command/delete", "[{\"Argument1\":\"rule\",\"Argument2\":\"50\"}]");
             Rest("logout/");
         }
+
+        [Fact]
+        public void ASettingIsWrittenThroughTheRestApi()
+        {
+            Rest("login/admin");
+            Assert.Equal(1, (int)JObject.Parse(Rest("config/", "[{\"Argument1\":\"PrefOwner\",\"Argument2\":\"Depot 9\"}]"))["Accepted"]);
+            Assert.Contains(">Depot 9<", File.ReadAllText(Path.Combine(Android.Runtime.AndroidHost.DataFolder, "shared_prefs", "pl.dratara.keydepositor_preferences.xml")));
+            Rest("logout/");
+        }
     }
 }

@@ -488,7 +488,7 @@ namespace keydepositor
                 {
                     foreach (KeySlot rp in ControllerStates.Instance._slots)
                     {
-                        if (rp.CDI.Equals(fobx.FobValue))
+                        if (rp.CDI.Length > 15 && !rp.CDI.EndsWith("/Z") && rp.CDI.Substring(13, rp.CDI.Length - 15).TrimStart('0').Equals(fobx.FobValue))
                         {
                             if (state)
                             {

@@ -244,5 +244,21 @@ namespace keydepositor.Tests
             Assert.Contains(">Depot 9<", File.ReadAllText(Path.Combine(Android.Runtime.AndroidHost.DataFolder, "shared_prefs", "pl.dratara.keydepositor_preferences.xml")));
             Rest("logout/");
         }
+
+        [Fact]
+        public void AKeyInItsSlotIsReleasedThroughTheRestApi()
+        {
+            var devices = Device.Bus();
+            Rest("login/admin");
+            Rest("fobs/", "[" + Fob(61, "3E9") + "," + Fob(62, "3EA") + "]");
+            Assert.True(devices.PutFob(101, "3E9"));
+            Device.WaitFor(() => ControllerStates.Instance._slots.Single(s => s.HumanId == 101).CDI.EndsWith("3E9/A"));
+            Assert.Contains(":E00}", Rest("command/releasekey", "[{\"Argument1\":\"61\"}]"));
+            // Only an open slot lets its key go.
+            Device.WaitFor(() => devices.TakeFob(101));
+            Assert.Contains(":E01}", Rest("command/releasekey", "[{\"Argument1\":\"62\"}]"));
+            Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"61\"},{\"Argument1\":\"fob\",\"Argument2\":\"62\"}]");
+            Rest("logout/");
+        }
     }
 }

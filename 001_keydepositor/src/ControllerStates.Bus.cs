@@ -67,6 +67,21 @@ namespace keydepositor
         }
 
         /// <summary>
+        /// The web panel's office-mode toggle (Webofficeact, the new state in Webofficeactval),
+        /// done as the REST commands releasecabinet and lockcabinet do; then the flag is lowered.
+        /// </summary>
+        public void WebOfficeMode()
+        {
+            if (!Webofficeact)
+                return;
+            Webofficeact = false;
+            OfficeModeStateLog = true;
+            OfficeModeState = Webofficeactval;
+            RACSEventDataBase.Instance.EDBAddEvent((int)(Webofficeactval ? RACSEventDataBase.EventType.DEV_OFFICE_STATE_ON : RACSEventDataBase.EventType.DEV_OFFICE_STATE_OFF), DTString(DateTime.Now), "", 0, "", (int)MainActivity.USER.ADMIN);
+            SetDoor(Webofficeactval);
+        }
+
+        /// <summary>
         /// Opens or closes the doors of the cabinets given by index (0 is the controller at 900).
         /// </summary>
         public void OpenDoorsSelective(List<int> cabinets, bool open)

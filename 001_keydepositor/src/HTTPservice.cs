@@ -1628,6 +1628,7 @@ namespace keydepositor
 
         public void OneSecondTimerCallback(Object state)
         {
+            ControllerStates.Instance.WebOfficeMode();
             if (ControllerStates.Instance.WebServiceReconnect)
             {
                 ControllerStates.Instance.WebServiceReconnect = false;

@@ -260,5 +260,17 @@ namespace keydepositor.Tests
             Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"61\"},{\"Argument1\":\"fob\",\"Argument2\":\"62\"}]");
             Rest("logout/");
         }
+
+        [Fact]
+        public void TheWebOfficeModeToggleOpensAndClosesTheCabinetAndLogsIt()
+        {
+            var devices = Device.Bus();
+            int before = RACSEventDataBase.Instance.EDBGetAllEvents(false).Count;
+            Assert.True((bool)web.Post("ToggleOfficeModeStart")["Text"]);
+            Device.WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:AL");
+            Assert.False((bool)web.Post("ToggleOfficeModeStart")["Text"]);
+            Device.WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:");
+            Assert.Equal(new[] { 123, 124 }, RACSEventDataBase.Instance.EDBGetAllEvents(false).Skip(before).Select(e => e.Type));
+        }
     }
 }

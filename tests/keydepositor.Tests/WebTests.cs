@@ -221,5 +221,70 @@ namespace keydepositor.Tests
             Assert.Equal("DELETED", (string)web.Post("DeleteBox", "3")["Result"]);
             Assert.Equal(report, (string)web.Post("GetBoxesInReport")["Content"]["Item1"]);
         }
+
+        /// <summary>A REST call: GET, or POST with the JSON as the body's one form key.</summary>
+        string Rest(string path, string json = null) => json == null ? web.Http.GetStringAsync("api/" + path).Result
+            : web.Http.PostAsync("api/" + path, new StringContent(Uri.EscapeDataString(json), System.Text.Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
+
+        static string Fob(long id, string value) => "{\"ID\":" + id + ",\"Name\":\"Key " + id + "\",\"FobValue\":\"" + value + "\",\"Comment\":\"\",\"TimeValue\":\"\"}";
+
+        [Fact]
+        public void TheRestApiListsTheKeysWithItsOwnLoginAlone()
+        {
+            web.Http.GetStringAsync("logout/").Wait();
+            Rest("login/admin");
+            Rest("fobs/", "[" + Fob(60, "3E8") + "]");
+            Assert.Contains(JArray.Parse(Rest("fobs/")), f => (string)f["Name"] == "Key 60");
+            Assert.DoesNotContain("LOGOUT", Rest("users/"));
+            Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"60\"}]");
+            Rest("logout/");
+        }
+
+        [Fact]
+        public void ARuleWrittenThroughTheRestApiKeepsItsRights()
+        {
+            Rest("login/admin");
+            Rest("rules/", "[{\"ID\":50,\"Name\":\"Van rule\",\"Positive\":true,\"Schedule\":0,\"Location\":1,\"Rights\":[7],\"All\":false}]");
+            Assert.Equal(new[] { 7L }, JArray.Parse(Rest("rules/")).Single(r => (long)r["ID"] == 50)["Rights"].Select(r => (long)r));
+            Rest("command/delete", "[{\"Argument1\":\"rule\",\"Argument2\":\"50\"}]");
+            Rest("logout/");
+        }
+
+        [Fact]
+        public void ASettingIsWrittenThroughTheRestApi()
+        {
+            Rest("login/admin");
+            Assert.Equal(1, (int)JObject.Parse(Rest("config/", "[{\"Argument1\":\"PrefOwner\",\"Argument2\":\"Depot 9\"}]"))["Accepted"]);
+            Assert.Contains(">Depot 9<", File.ReadAllText(Path.Combine(Android.Runtime.AndroidHost.DataFolder, "shared_prefs", "pl.dratara.keydepositor_preferences.xml")));
+            Rest("logout/");
+        }
+
+        [Fact]
+        public void AKeyInItsSlotIsReleasedThroughTheRestApi()
+        {
+            var devices = Device.Bus();
+            Rest("login/admin");
+            Rest("fobs/", "[" + Fob(61, "3E9") + "," + Fob(62, "3EA") + "]");
+            Assert.True(devices.PutFob(101, "3E9"));
+            Device.WaitFor(() => ControllerStates.Instance._slots.Single(s => s.HumanId == 101).CDI.EndsWith("3E9/A"));
+            Assert.Contains(":E00}", Rest("command/releasekey", "[{\"Argument1\":\"61\"}]"));
+            // Only an open slot lets its key go.
+            Device.WaitFor(() => devices.TakeFob(101));
+            Assert.Contains(":E01}", Rest("command/releasekey", "[{\"Argument1\":\"62\"}]"));
+            Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"61\"},{\"Argument1\":\"fob\",\"Argument2\":\"62\"}]");
+            Rest("logout/");
+        }
+
+        [Fact]
+        public void TheWebOfficeModeToggleOpensAndClosesTheCabinetAndLogsIt()
+        {
+            var devices = Device.Bus();
+            int before = RACSEventDataBase.Instance.EDBGetAllEvents(false).Count;
+            Assert.True((bool)web.Post("ToggleOfficeModeStart")["Text"]);
+            Device.WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:AL");
+            Assert.False((bool)web.Post("ToggleOfficeModeStart")["Text"]);
+            Device.WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:");
+            Assert.Equal(new[] { 123, 124 }, RACSEventDataBase.Instance.EDBGetAllEvents(false).Skip(before).Select(e => e.Type));
+        }
     }
 }

@@ -39,6 +39,7 @@ namespace keydepositor
                 KeySlotBus.Instance.Loop();
             }) { IsBackground = true }.Start();
             MD70CardReader.Instance.mMD70CardReaderComplete += (s, e) => mControllerStatesCDIEvent?.Invoke(this, new ControllerStatesCDIEvent(e.Value));
+            _keysOutTimer = new Timer(s => CheckKeysOut(), null, 0, 10000);
         }
 
         /// <summary>
@@ -199,7 +200,11 @@ namespace keydepositor
             KeyUser ku = KeyUserOf(fob.ID);
             ku.Present = present;
             if (!present)
+            {
                 ku.UserId = LoginCredentailId;
+                ku.Taken = DateTime.Now;
+                ku.Slot = s.HumanId;
+            }
         }
 
         private KeyUser KeyUserOf(long fobId)

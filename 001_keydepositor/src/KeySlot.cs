@@ -1,3 +1,5 @@
+using System;
+
 namespace keydepositor
 {
     /// <summary>
@@ -36,13 +38,15 @@ namespace keydepositor
     }
 
     /// <summary>
-    /// Who took a key: KeyId is the fob, UserId the credential. Present is true once the key is
-    /// back in its slot.
+    /// Who took a key: KeyId is the fob, UserId the credential, Taken when and Slot from which
+    /// slot. Present is true once the key is back in its slot.
     /// </summary>
     public class KeyUser
     {
         public long KeyId { get; set; }
         public long UserId { get; set; }
         public bool Present { get; set; }
+        public DateTime Taken { get; set; }
+        public int Slot { get; set; }
     }
 }

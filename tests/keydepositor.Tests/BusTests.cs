@@ -208,5 +208,57 @@ namespace keydepositor.Tests
             Assert.Equal("1234", card);
             Assert.True(MD70CardReader.Instance.halt);
         }
+
+        /// <summary>Puts the fob in the slot, releases the slot and takes the key with credential 7; the slot stays open.</summary>
+        private static KeyUser Take(long fobId, string fob, int slot)
+        {
+            var cs = ControllerStates.Instance;
+            LoginActivity._database.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(fobId, 0, "key" + fobId, fob, 0, slot, 0, 0, false, false, 0, "", 0, 0, "", 0));
+            cs.LoginCredentailId = 7;
+            Assert.True(Devices().PutFob(slot, fob));
+            WaitFor(() => cs._KeyUser.Any(k => k.KeyId == fobId && k.Present));
+            cs.RemoteReleaseKey(new List<int> { slot });
+            WaitFor(() => Devices().TakeFob(slot));
+            WaitFor(() => !cs._KeyUser.Single(k => k.KeyId == fobId).Present);
+            return cs._KeyUser.Single(k => k.KeyId == fobId);
+        }
+
+        [Fact]
+        public void AKeyStillOutAtItsReturnHourRaisesNoReturnFobOnTimeOncePerTaking()
+        {
+            Device.Start();
+            var cs = ControllerStates.Instance;
+            // Due back half an hour ago: taken now, it is due tomorrow.
+            LoginActivity._database.DBAddFobTime(8, DateTime.Now.AddMinutes(-30).ToString("HH:mm"));
+            cs.UpdateFobTime = true;
+            KeyUser taking = Take(8, "3C4D", 101);
+            cs.CheckKeysOut();
+            Assert.False(cs.UpdateFobTime);
+            Assert.Empty(AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true));
+
+            taking.Taken = DateTime.Now.AddHours(-1);
+            cs.CheckKeysOut();
+            cs.CheckKeysOut();
+            var alarm = AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true).Single();
+            Assert.Equal(((int)AlarmCodeEnum.NoReturnFobOnTime, "101", 7L), (alarm.Code, alarm.Source, alarm.Credential));
+            var logged = RACSEventDataBase.Instance.EDBGetAllEvents(false).Last();
+            Assert.Equal(((int)AlarmCodeEnum.NoReturnFobOnTime, 7L, 8L, "101", "3C4D"), (logged.Type, logged.Credential, logged.FobId, logged.Locale, logged.Value));
+        }
+
+        [Fact]
+        public void AKeyOutLongerThanTheAlertTimeRaisesGetFobToLong()
+        {
+            Device.Start();
+            var cs = ControllerStates.Instance;
+            KeyUser taking = Take(9, "5A6B", 102);
+            cs.CheckKeysOut();
+            Assert.Empty(AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true));
+
+            taking.Taken = DateTime.Now.AddHours(-cs.PrefAlertTime).AddMinutes(-1);
+            cs.CheckKeysOut();
+            var alarm = AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true).Single();
+            Assert.Equal(((int)AlarmCodeEnum.GetFobToLong, "102", 7L), (alarm.Code, alarm.Source, alarm.Credential));
+            Assert.True(cs.AlertListPending);
+        }
     }
 }

@@ -215,7 +215,7 @@ namespace keydepositor
         /// head, without the 2-character tail and leading zeros; null for an empty slot or a CDI
         /// ending "/Z".
         /// </summary>
-        private static string FobValue(string cdi)
+        internal static string FobValue(string cdi)
         {
             if (cdi == null || cdi.Length <= 15 || cdi.EndsWith("/Z"))
                 return null;

@@ -1,5 +1,6 @@
 using System.Threading;
 using System.Collections.Generic;
+using System.Linq;
 using Android.App;
 using Android.OS;
 using Android.Widget;
@@ -16,6 +17,8 @@ namespace keydepositor
 
         private List<string> MainList;
         private List<long> MainIdList;
+        // The slots opened for the keys chosen, which the button closes again.
+        private List<KeySlot> mSlots = new List<KeySlot>();
 
         public GetKeyDialog(List<string> mainlist, List<long> mainidlist)
         {
@@ -46,31 +49,41 @@ namespace keydepositor
         private void mButtonClick(object sender, System.EventArgs e)
         {
             ValnerioFrameObj valnerioFrameObj;
-            // The slot is closed before the LED is switched off, and both frames are queued before
-            // mFrameToSend is raised.
-            valnerioFrameObj = new ValnerioFrameObj(16, 100, 1, 0, Const485.VALNERIO485SVEnum("KeySlotClose"));
-            if (KeySlotBus.Instance.mFrameToSendListLock)
+            // Each slot opened is closed before its LED is switched off, and all frames are queued
+            // before mFrameToSend is raised.
+            foreach (KeySlot slot in mSlots)
             {
-                Thread.Sleep(30);
+                valnerioFrameObj = new ValnerioFrameObj(slot.Id, slot.HumanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotClose"));
+                if (KeySlotBus.Instance.mFrameToSendListLock)
+                {
+                    Thread.Sleep(30);
+                }
+                KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
+
+                valnerioFrameObj = new ValnerioFrameObj(slot.Id, slot.HumanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
+                if (KeySlotBus.Instance.mFrameToSendListLock)
+                {
+                    Thread.Sleep(30);
+                }
+                KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
             }
-            KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
-
-            valnerioFrameObj = new ValnerioFrameObj(16, 100, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
-            if (KeySlotBus.Instance.mFrameToSendListLock)
-            {
-                Thread.Sleep(30);
-            }
-            KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
 
 
-            // Raised only after both frames are in the list, so they are sent together; Dismiss
+            // Raised only after the frames are in the list, so they are sent together; Dismiss
             // follows, once the frames are queued.
             KeySlotBus.Instance.mFrameToSend = true;
             Dismiss();
         }
 
-        private void mListClick(object sender, System.EventArgs e)
+        private void mListClick(object sender, AdapterView.ItemClickEventArgs e)
         {
+            // The slot that holds the chosen key: its fixed position in fixed-position mode, else
+            // the slot whose CDI holds its fob value. A key in no slot opens nothing.
+            RACSAccessDoorKeyFob fob = LoginActivity._database.DBGetAccessDoorKeyFob(MainIdList[e.Position]);
+            KeySlot slot = ControllerStates.Instance._slots.FirstOrDefault(s => ControllerStates.Instance.FobFixedId ? s.HumanId == fob.ValnerioId : ControllerStates.FobValue(s.CDI) == fob.FobValue);
+            if (slot == null)
+                return;
+            mSlots.Add(slot);
             int count = 0;
             do
             {
@@ -79,13 +92,13 @@ namespace keydepositor
                     ValnerioFrameObj valnerioFrameObj;
                     // Opens the slot and lights the disarm LED, the counterpart of the frames
                     // queued by the button.
-                    valnerioFrameObj = new ValnerioFrameObj(16, 100, 1, 0, Const485.VALNERIO485SVEnum("KeySlotOpen"));
+                    valnerioFrameObj = new ValnerioFrameObj(slot.Id, slot.HumanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotOpen"));
                     if (KeySlotBus.Instance.mFrameToSendListLock)
                     {
                         Thread.Sleep(30);
                     }
                     KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
-                    valnerioFrameObj = new ValnerioFrameObj(16, 100, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
+                    valnerioFrameObj = new ValnerioFrameObj(slot.Id, slot.HumanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
                     if (KeySlotBus.Instance.mFrameToSendListLock)
                     {
                         Thread.Sleep(30);

@@ -113,40 +113,44 @@ namespace keydepositor.Tests
         }
 
         [Fact]
-        public void TheGetKeyDialogListsTheKeysOfTheCredentialsRulesClosesAndOpensTheSlotAndTheKeyTakenIsLogged()
+        public void TheGetKeyDialogListsTheKeysOfTheCredentialsRulesOpensTheSlotOfTheKeyChosenAndTheKeyTakenIsLogged()
         {
             Device.Start();
             var devices = Devices();
             var db = LoginActivity._database;
             db.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(5, 0, "car", "5E6F", 0, 100, 0, 0, false, false, 0, "", 0, 0, "", 0));
             db.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(6, 0, "safe", "7A8B", 0, 101, 0, 0, false, false, 0, "", 0, 0, "", 0));
+            db.DBAddAccessDoorKeyFob(new RACSAccessDoorKeyFob(7, 0, "van", "9C0D", 0, 0, 0, 0, false, false, 0, "", 0, 0, "", 0));
             db.DBAddCredential(new RACSCredential(1, 1, false, "Anna", 0, false, "", "", false, 0, 0));
             db.DBAddFactor(1, 1, false, "PIN Anna", "4321", 1, 0);
             db.DBAddRight(1, "staff", true, "", "", false, false);
             db.DBAddEditRule(new RACSRules(1, "car", true, 1, 5, false));
+            db.DBAddEditRule(new RACSRules(2, "van", true, 1, 7, false));
             db.DBAddRight2Rule(1, 1);
+            db.DBAddRight2Rule(1, 2);
             db.DBAddCredential2Right(1, 1);
             Assert.True(devices.PutFob(100, "5E6F"));
-            WaitFor(() => ControllerStates.Instance._KeyUser.Any(k => k.KeyId == 5 && k.Present));
+            Assert.True(devices.PutFob(101, "9C0D"));
+            WaitFor(() => ControllerStates.Instance._KeyUser.Count(k => (k.KeyId == 5 || k.KeyId == 7) && k.Present) == 2);
             int before = RACSEventDataBase.Instance.EDBGetAllEvents(false).Count;
             Device.Run("type PinEditText 4321");
             Device.Run("tap buttonOK");
 
             string screen = Device.Run("tap laygetkey");
-            Assert.Contains("car", screen);
+            Assert.Contains("0: car\n  1: van", screen);
             Assert.DoesNotContain("safe", screen);
-            Device.Run("tap GetKeyPositive");
-            WaitFor(() => devices.Value(100, 2) == "NO:");
+            // The van, in slot 101: that slot opens, 100 stays closed.
+            Device.Run("row DialogList 1");
+            WaitFor(() => devices.TakeFob(101));
             Assert.False(devices.TakeFob(100));
-            Device.Run("tap laygetkey");
-            Device.Run("row DialogList 0");
-            WaitFor(() => devices.TakeFob(100));
             WaitFor(() => RACSEventDataBase.Instance.EDBGetAllEvents(false).Count > before);
             var taken = RACSEventDataBase.Instance.EDBGetAllEvents(false).Skip(before).Single();
-            Assert.Equal((8, 1L, 5L), (taken.Type, taken.Credential, taken.FobId));
-            // The dialog's button closes the slot again.
+            Assert.Equal((8, 1L, 7L, "101"), (taken.Type, taken.Credential, taken.FobId, taken.Locale));
+            Device.Run("row DialogList 0");
+            WaitFor(() => devices.TakeFob(100));
+            // The dialog's button closes both slots again.
             Device.Run("tap GetKeyPositive");
-            WaitFor(() => devices.Value(100, 2) == "NO:");
+            WaitFor(() => devices.Value(100, 2) == "NO:" && devices.Value(101, 2) == "NO:");
         }
 
         [Fact]

@@ -20,7 +20,7 @@ namespace keydepositor
 
         /// <summary>
         /// Sets the bus going once: the locked slots are left out of polling, then on its own
-        /// thread DetectDevices, ReadSlotsStates into _slots and the endless Loop, whose changes
+        /// thread DetectDevices (stored), ReadSlotsStates into _slots and the endless Loop, whose changes
         /// HandleOnKeySlotChange takes. A card on the reader is raised as mControllerStatesCDIEvent,
         /// for the dialogs that read a card and for the login.
         /// </summary>
@@ -34,11 +34,23 @@ namespace keydepositor
             KeySlotBus.Instance.mKeySlotChange += HandleOnKeySlotChange;
             new Thread(() =>
             {
-                KeySlotBus.Instance.DetectDevices(false);
+                DetectDevices();
                 _slots = ReadSlots(locked);
                 KeySlotBus.Instance.Loop();
             }) { IsBackground = true }.Start();
             MD70CardReader.Instance.mMD70CardReaderComplete += (s, e) => mControllerStatesCDIEvent?.Invoke(this, new ControllerStatesCDIEvent(e.Value));
+        }
+
+        /// <summary>
+        /// The bus's detection: the modules and cabinet controllers it finds replace the stored
+        /// list that "Detected devices" (DeviceListActivity) shows.
+        /// </summary>
+        public void DetectDevices()
+        {
+            List<RKDdevice> found = KeySlotBus.Instance.DetectDevices(false);
+            LoginActivity._database.ClearDevices();
+            foreach (RKDdevice device in found)
+                LoginActivity._database.AddDevice(device);
         }
 
         /// <summary>

@@ -206,10 +206,17 @@ namespace keydepositor.Tests
             Device.Run("back");
             Assert.True(ControllerStates.Instance.NoSlotLed);
 
-            // General settings' device list and picture pick: the path picked comes back in "key" and is copied.
-            LoginActivity._database.AddDevice(new Controller.RKDdevice(912, 2, "MCT82CH"));
+            // General settings' device list shows what the start's detection found (the bus loop waits meanwhile),
+            // and the picture pick: the path picked comes back in "key" and is copied.
+            Device.Bus();
+            KeySlotBus.Instance.DisableLoop();
+            Device.WaitFor(() => !KeySlotBus.Instance.islooping);
+            ControllerStates.Instance.DetectDevices();
+            KeySlotBus.Instance.EnableLoop();
             Device.Run("start GeneralSettingsActivity");
-            Assert.Contains("912\t2\tMCT82CH", Device.Run("menu menu_detect"));
+            string devices = Device.Run("menu menu_detect");
+            Assert.Contains("0: 100\t0\tMCT82CH\n  1: 101\t0\tMCT82CH\n  2: 102\t0\tMCT82CH\n  3: 900\t1\tMCX8", devices);
+            Assert.DoesNotContain("4: ", devices);
             Device.Run("back");
             Directory.CreateDirectory(Path.Combine(data, "sdcard/pictures"));
             File.WriteAllText(Path.Combine(data, "sdcard/pictures/a.jpg"), "picture");

@@ -89,6 +89,16 @@ namespace keydepositor.Devices
         }
 
         /// <summary>
+        /// Connects a new key-slot module: it answers at its factory address 912 until it is
+        /// programmed with another (key 101).
+        /// </summary>
+        public bool ConnectNew()
+        {
+            lock (_modules)
+                return _modules.TryAdd(912, new Module { Slot = true, Description = "MCT82CH", Names = SlotObjects });
+        }
+
+        /// <summary>
         /// A silent module neither answers nor acts on frames.
         /// </summary>
         public bool Silence(int address, bool silent)
@@ -167,7 +177,8 @@ namespace keydepositor.Devices
 
         /// <summary>
         /// START, "key=value;" lines, STOP, RESET: a module in programming keeps each key's value;
-        /// RESET ends the programming.
+        /// RESET ends the programming, and a module given key 101 (its address) answers there
+        /// from then on, in the place of any module it replaces.
         /// </summary>
         private void Program(string line)
         {
@@ -176,6 +187,11 @@ namespace keydepositor.Devices
                 string[] kv = line.TrimEnd(';').Split('=');
                 if (_programming != null && kv.Length == 2)
                     _programming.Config[kv[0]] = kv[1];
+                if (line == "RESET" && _programming != null && _programming.Config.TryGetValue("101", out string uri) && int.TryParse(uri, out int address))
+                {
+                    _modules.Remove(_modules.First(p => p.Value == _programming).Key);
+                    _modules[address] = _programming;
+                }
                 if (line == "RESET")
                     _programming = null;
             }

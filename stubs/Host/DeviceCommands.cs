@@ -1,6 +1,6 @@
 // Host example: the device stand-in (stubs/Devices) for a run with --devices, and its console
 // commands: put a key fob in a slot, take it out, open or close a cabinet door or a deposit's box,
-// raise a tamper, silence a module, present a card, show each module's state.
+// raise a tamper, silence a module, connect a new module at 912, present a card, show each module's state.
 using System;
 using System.Linq;
 using Android.App;
@@ -12,7 +12,7 @@ namespace keydepositor.Host
 {
     public static class DeviceCommands
     {
-        public const string Help = "device commands: fob SLOT HEX | take SLOT | door N open|close | box N open|close | tamper N on|off | silence ADDR on|off | card NUMBER | devices";
+        public const string Help = "device commands: fob SLOT HEX | take SLOT | door N open|close | box N open|close | tamper N on|off | silence ADDR on|off | newmodule | card NUMBER | devices";
 
         /// <summary>
         /// Before the launcher starts: the modules at the stored slotsids addresses and the cabinet
@@ -37,6 +37,7 @@ namespace keydepositor.Host
             HostShell.Commands["box"] = w => Done(w, Number(w, 1) >= 1 && Number(w, 1) <= modules.Length && devices.Box(modules[Number(w, 1) - 1], Switch(w, "open", "close")));
             HostShell.Commands["tamper"] = w => Done(w, devices.Tamper(Number(w, 1), Switch(w, "on", "off")));
             HostShell.Commands["silence"] = w => Done(w, devices.Silence(Number(w, 1), Switch(w, "on", "off")));
+            HostShell.Commands["newmodule"] = w => Done(w, devices.ConnectNew());
             HostShell.Commands["devices"] = w => Console.WriteLine(devices.Status());
             HostShell.Commands["card"] = w => { Number(w, 1); DeviceBus.PresentCard(w[1]); Done(w, true); };
         }

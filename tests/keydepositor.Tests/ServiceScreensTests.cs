@@ -4,8 +4,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Runtime;
 using Dratara.Ma.Core.Preferences;
 using keydepositor.Devices;
 using Xunit;
@@ -226,6 +228,24 @@ namespace keydepositor.Tests
             Assert.Contains("1: a.jpg", screen);
             Assert.Contains("GeneralSettingsActivity", Device.Run("row lstView 1"));
             Assert.Equal("picture", File.ReadAllText(Path.Combine(data, "sdcard/image.jpg")));
+        }
+
+        [Fact]
+        public void ReplaceSlotGivesTheNewModuleAt912TheAddressOfTheSlotChosen()
+        {
+            Device.Start();
+            DeviceBus devices = Device.Bus();
+            Assert.True(devices.ConnectNew());
+            Device.Run("start ServiceSlotReplaceActivity");
+            // The scan of the whole bus takes about 40 s.
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(200); return HostShell.Screen().StartsWith("== ServiceSlotReplaceActivity"); }, 90000));
+            Device.Run("pick service_deviceColSpinner 3");
+            string screen = Device.Run("tap saveBtn");
+            Device.WaitFor(() => (screen += HostShell.Screen()).Contains("toast: S Complite"));
+            Assert.Contains("103 MCT82CH config 101=103;", devices.Status());
+            Assert.DoesNotContain("912 ", devices.Status());
+            // Silent, the new module stays out of the other tests' detection.
+            devices.Silence(103, true);
         }
     }
 }

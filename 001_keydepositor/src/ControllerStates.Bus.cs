@@ -20,7 +20,7 @@ namespace keydepositor
 
         /// <summary>
         /// Sets the bus going once: the locked slots are left out of polling, then on its own
-        /// thread DetectDevices, ReadSlotsStates into _slots and the endless Loop, whose changes
+        /// thread DetectDevices (stored), ReadSlotsStates into _slots and the endless Loop, whose changes
         /// HandleOnKeySlotChange takes. A card on the reader is raised as mControllerStatesCDIEvent,
         /// for the dialogs that read a card and for the login.
         /// </summary>
@@ -34,12 +34,24 @@ namespace keydepositor
             KeySlotBus.Instance.mKeySlotChange += HandleOnKeySlotChange;
             new Thread(() =>
             {
-                KeySlotBus.Instance.DetectDevices(false);
+                DetectDevices();
                 _slots = ReadSlots(locked);
                 KeySlotBus.Instance.Loop();
             }) { IsBackground = true }.Start();
             MD70CardReader.Instance.mMD70CardReaderComplete += (s, e) => mControllerStatesCDIEvent?.Invoke(this, new ControllerStatesCDIEvent(e.Value));
             _keysOutTimer = new Timer(s => CheckKeysOut(), null, 0, 10000);
+        }
+
+        /// <summary>
+        /// The bus's detection: the modules and cabinet controllers it finds replace the stored
+        /// list that "Detected devices" (DeviceListActivity) shows.
+        /// </summary>
+        public void DetectDevices()
+        {
+            List<RKDdevice> found = KeySlotBus.Instance.DetectDevices(false);
+            LoginActivity._database.ClearDevices();
+            foreach (RKDdevice device in found)
+                LoginActivity._database.AddDevice(device);
         }
 
         /// <summary>
@@ -257,7 +269,7 @@ namespace keydepositor
         /// head, without the 2-character tail and leading zeros; null for an empty slot or a CDI
         /// ending "/Z".
         /// </summary>
-        private static string FobValue(string cdi)
+        internal static string FobValue(string cdi)
         {
             if (cdi == null || cdi.Length <= 15 || cdi.EndsWith("/Z"))
                 return null;

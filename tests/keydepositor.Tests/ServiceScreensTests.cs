@@ -4,8 +4,10 @@ using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Text;
+using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
+using Android.Runtime;
 using Dratara.Ma.Core.Preferences;
 using keydepositor.Devices;
 using Xunit;
@@ -206,10 +208,17 @@ namespace keydepositor.Tests
             Device.Run("back");
             Assert.True(ControllerStates.Instance.NoSlotLed);
 
-            // General settings' device list and picture pick: the path picked comes back in "key" and is copied.
-            LoginActivity._database.AddDevice(new Controller.RKDdevice(912, 2, "MCT82CH"));
+            // General settings' device list shows what the start's detection found (the bus loop waits meanwhile),
+            // and the picture pick: the path picked comes back in "key" and is copied.
+            Device.Bus();
+            KeySlotBus.Instance.DisableLoop();
+            Device.WaitFor(() => !KeySlotBus.Instance.islooping);
+            ControllerStates.Instance.DetectDevices();
+            KeySlotBus.Instance.EnableLoop();
             Device.Run("start GeneralSettingsActivity");
-            Assert.Contains("912\t2\tMCT82CH", Device.Run("menu menu_detect"));
+            string devices = Device.Run("menu menu_detect");
+            Assert.Contains("0: 100\t0\tMCT82CH\n  1: 101\t0\tMCT82CH\n  2: 102\t0\tMCT82CH\n  3: 900\t1\tMCX8", devices);
+            Assert.DoesNotContain("4: ", devices);
             Device.Run("back");
             Directory.CreateDirectory(Path.Combine(data, "sdcard/pictures"));
             File.WriteAllText(Path.Combine(data, "sdcard/pictures/a.jpg"), "picture");
@@ -219,6 +228,24 @@ namespace keydepositor.Tests
             Assert.Contains("1: a.jpg", screen);
             Assert.Contains("GeneralSettingsActivity", Device.Run("row lstView 1"));
             Assert.Equal("picture", File.ReadAllText(Path.Combine(data, "sdcard/image.jpg")));
+        }
+
+        [Fact]
+        public void ReplaceSlotGivesTheNewModuleAt912TheAddressOfTheSlotChosen()
+        {
+            Device.Start();
+            DeviceBus devices = Device.Bus();
+            Assert.True(devices.ConnectNew());
+            Device.Run("start ServiceSlotReplaceActivity");
+            // The scan of the whole bus takes about 40 s.
+            Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(200); return HostShell.Screen().StartsWith("== ServiceSlotReplaceActivity"); }, 90000));
+            Device.Run("pick service_deviceColSpinner 3");
+            string screen = Device.Run("tap saveBtn");
+            Device.WaitFor(() => (screen += HostShell.Screen()).Contains("toast: S Complite"));
+            Assert.Contains("103 MCT82CH config 101=103;", devices.Status());
+            Assert.DoesNotContain("912 ", devices.Status());
+            // Silent, the new module stays out of the other tests' detection.
+            devices.Silence(103, true);
         }
     }
 }

@@ -1,11 +1,13 @@
 // Stand-in for the Android host (Mono.Android): the part of the operating system that runs the app.
-// It keeps the data folder, the one UI thread, the app's resources and the back stack of windows.
+// It keeps the data folder, to which it links the device's folders, the one UI thread, the app's resources
+// and the back stack of windows.
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
+using System.Runtime.InteropServices;
 using System.Threading;
 using System.Xml.Linq;
 using Android.App;
@@ -28,7 +30,7 @@ namespace Android.Runtime
         public static Assembly App { get; private set; }
         public static string PackageName = "pl.dratara.keydepositor";
 
-        /// <summary>Chooses the data folder, loads the app and starts the UI thread.</summary>
+        /// <summary>Chooses the data folder, gives it the device's folders, loads the app and starts the UI thread.</summary>
         public static void Init(string dataFolder, Assembly app, string resourcesFolder = null)
         {
             DataFolder = Path.GetFullPath(dataFolder);
@@ -39,6 +41,10 @@ namespace Android.Runtime
             Receivers.Clear();
             ResourcesFolder = resourcesFolder ?? Path.Combine(Path.GetDirectoryName(app.Location), "Resources");
             Application.Context = new Application();
+            foreach (var folder in DeviceFolders)
+                LinkDeviceFolder(folder);
+            // The panel's own folder (its camera's marker file).
+            Directory.CreateDirectory(DevicePath("/data/prfs"));
             if (_uiThread == null)
             {
                 _uiThread = new Thread(() => { foreach (var a in _queue.GetConsumingEnumerable()) Run(a); })
@@ -111,6 +117,29 @@ namespace Android.Runtime
             if (DataFolder == null || !path.StartsWith("/") || path.StartsWith(DataFolder) || path.StartsWith(AppContext.BaseDirectory)) return path;
             return path.StartsWith(app) ? DataFolder + path.Substring(app.Length) : DataFolder + path;
         }
+
+        /// <summary>The device's folders that the app also opens with System.IO. Those this machine lacks are
+        /// links to the same paths under the data folder (as DevicePath maps them), made again at each Init so
+        /// that they follow the latest data folder; a folder the machine has stays as it is.</summary>
+        static readonly string[] DeviceFolders = { "/sdcard", "/storage", "/data" };
+
+        static void LinkDeviceFolder(string folder)
+        {
+            var target = DevicePath(folder);
+            Directory.CreateDirectory(target);
+            var machine = new DirectoryInfo(folder);
+            if (machine.Exists && machine.LinkTarget == null)
+                return;
+            // The new link replaces the old one in one step (rename): a start elsewhere never finds the folder missing.
+            var link = folder + ".link" + Environment.ProcessId;
+            File.Delete(link);
+            Directory.CreateSymbolicLink(link, target);
+            if (rename(link, folder) != 0)
+                throw new IOException("cannot link " + folder + " to " + target + ": errno " + Marshal.GetLastWin32Error());
+        }
+
+        [DllImport("libc", SetLastError = true)]
+        static extern int rename(string oldPath, string newPath);
 
         internal static Activity TopActivity => Windows.OfType<Activity>().LastOrDefault();
         internal static object TopWindow => Windows.LastOrDefault();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 using Android.Runtime;
@@ -171,6 +172,71 @@ namespace keydepositor.Tests
             Assert.Contains("Mode: ", licence);
             Assert.Contains("Any fob position", licence);
             Assert.DoesNotContain("btndialog2", licence);
+        }
+
+        [Fact]
+        public void TheDeviceFoldersAreTheLatestStartsAndTheCameraMarkerLetsTheGeneralSettingsClose()
+        {
+            var first = Device.Start();
+            var data = Device.Start();
+            Login("12345");
+            Device.Run("tap layoutGeneralSettings");
+            Device.Run("pref PrefCamera true");
+            Assert.StartsWith("== SettingsActivity", Device.Run("back"));
+            Assert.True(File.Exists(Path.Combine(data, "data/prfs/rkdphoto.dat")));
+            Assert.False(File.Exists(Path.Combine(first, "data/prfs/rkdphoto.dat")));
+        }
+
+        [Fact]
+        public void ImportingTheExportedSettingsBringsBackTheExportedValue()
+        {
+            Device.Start();
+            Login("12345");
+            Device.Run("tap layoutGeneralSettings");
+            Device.Run("menu menu_export_settings");
+            Assert.Contains("PrefOwner EditTextPreference \"Owner: Ann\"", Device.Run("pref PrefOwner Ann"));
+            Assert.Contains("PrefOwner EditTextPreference \"Owner: none\"", Device.Run("menu menu_import_settings"));
+        }
+
+        [Fact]
+        public void ImportingTheExportedDatabaseDropsACredentialAddedSince()
+        {
+            var data = Device.Start();
+            Login("12345");
+            Device.Run("menu menu_export_database");
+            File.Copy(Directory.GetFiles(Path.Combine(data, "sdcard"), "RKDdb_*.db").Single(), Path.Combine(data, "sdcard/RKDdb.db"));
+            AddCredential();
+            Device.Run("menu menu_import_database");
+            Assert.Contains("toast: Database import ok1", Device.Run("dialog positive"));
+            Assert.Empty(LoginActivity._database.DBGetCredentials());
+        }
+
+        [Fact]
+        public void TheCardsAndPinsOfPrmCsvBecomeCredentials()
+        {
+            var data = Device.Start();
+            File.WriteAllText(Path.Combine(data, "sdcard/prm.csv"), "501;Jan;Kowalski;0;R1;\n502;Ewa;Nowak;0;R2;4455\n");
+            Login("12345");
+            Device.Run("tap layoutGeneralSettings");
+            Device.Run("menu menu_csv_prmaster");
+            var list = Device.Run("start CredentialSettingsActivity");
+            Assert.Contains("0: [501] Jan Kowalski", list);
+            Assert.Contains("1: [502] Ewa Nowak", list);
+        }
+
+        [Fact]
+        public void WithRacs5TheServiceFileOnTheUsbDiskOpensTheGatedRowsAndTheSlotReplacement()
+        {
+            var data = Device.Start();
+            Prefs().PrefRACS5Enable = true;
+            Directory.CreateDirectory(Path.Combine(data, "storage/usbdisk"));
+            File.WriteAllText(Path.Combine(data, "storage/usbdisk/service.txt"), "");
+            Login("12345");
+            Assert.StartsWith("== CredentialUserSettingsActivity", Device.Run("tap layoutCredentialUserSettings"));
+            Device.Run("back");
+            Assert.StartsWith("== RightAccessRuleSettingsActivity", Device.Run("tap layoutRightAccessRuleSettings"));
+            Device.Run("back");
+            Assert.Contains("menu_edit_localslots \"Replace slot\"", Device.Run("tap layoutGeneralSettings"));
         }
     }
 }

@@ -144,7 +144,7 @@ namespace keydepositor.Tests
 
             Device.Run("menu exportevent");
             string exported = Directory.GetFiles(Path.Combine(data, "sdcard"), "RACSEvent_*.db").Single();
-            // The import looks for its file with System.IO at the device path itself, which the data folder does not hold.
+            // The import takes RACSEvent.db, not the export's dated copy.
             Assert.Contains(Application.Context.GetString(Resource.String.noeventandromeda), Device.Run("menu importevent"));
         }
 

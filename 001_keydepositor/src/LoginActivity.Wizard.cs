@@ -14,6 +14,7 @@ namespace keydepositor
             admin.mOnAdminDialogOK += (s, e) => new AlertDialog.Builder(this).SetCancelable(false).SetItems(
                 new[] { GetString(Resource.String.work_mode_key_cabinet), GetString(Resource.String.work_mode_box_deposit) }, (d, a) =>
                 {
+                    new Dratara.Ma.Core.Preferences.SharedPreferencesHelper(this).SetBooleanPreference("PrefPersonalDeposit", a.Which == 1);
                     if (a.Which == 0)
                     {
                         new Activities.WorkModeRKDDialog().Show(FragmentManager, "tad");

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using Android.App;
@@ -41,6 +42,9 @@ namespace keydepositor
             _database.CreateGeneralBase(this);
             _ = Config.AlarmDataBase.Instance;
             _ = RACSEventDataBase.Instance;
+            // The preference screens' defaults are stored, as an Android app's start does; stored values stay.
+            new SharedPreferencesHelper(this).SetDefaultValues(new List<int> { Resource.Xml.pref_general, Resource.Xml.pref_general_gp,
+                Resource.Xml.pref_general_bhp, Resource.Xml.pref_general_bhp2, Resource.Xml.preferences });
             _customPreferences = new CustomPreferences(new SharedPreferencesHelper(this));
             ApplySettings(_customPreferences);
             // KEYDEPOSITOR_TTY names the RS485 bus's serial port (in runs here the device
@@ -128,9 +132,9 @@ namespace keydepositor
                 cs.AutoReportTime = 30;
 
             BoxControllerStates box = BoxControllerStates.Instance;
-            // A stored box mode (the wizard's WorkModeDepositDialog) makes this a personal
-            // deposit; its boxes are the bus modules of SlotList.
-            cs.PersonalDeposit = new SharedPreferencesHelper(this).GetStringPreference("PrefRCC512mode", null) != null;
+            // The wizard's work mode, in a key that only the wizard writes: a box deposit is a
+            // personal deposit, whose boxes are the bus modules of SlotList.
+            cs.PersonalDeposit = new SharedPreferencesHelper(this).GetBooleanPreference("PrefPersonalDeposit", false);
             box.LoadBoxes(cs.PersonalDeposit ? cs.SlotList.Count : 0, _database);
             // The instant modes' temporary user, credential and factor (WorkModeDepositDialog).
             box.InstantId = 65535;

@@ -64,6 +64,25 @@ namespace keydepositor.Tests
         }
 
         [Fact]
+        public void AFactoryResetWithTheWizardsChoiceOrAnImportOfItsOwnSettingsKeepsTheWorkMode()
+        {
+            // A key cabinet exports its settings, is reset, and at the next start the wizard's choice is the key cabinet.
+            var data = Device.Start(wizard: true);
+            Run("type AdminNameEditText Ann", "tap buttonOK", "dialog 0", "tap buttonOK", "type PinEditText 12345", "tap buttonOK");
+            Run("tap layoutGeneralSettings", "menu menu_export_settings", "menu menu_factory_reset", "tap btndialog1");
+            Device.Start(data, wizard: true);
+            Assert.Contains("layoutScheduleSettings", Run("type AdminNameEditText Ann", "tap buttonOK", "dialog 0", "tap buttonOK", "type PinEditText 12345", "tap buttonOK"));
+            Run("tap layoutGeneralSettings", "menu menu_import_settings");
+            Device.Start(data);
+            Assert.Contains("layoutScheduleSettings", Run("type PinEditText 12345", "tap buttonOK"));
+
+            data = StartDeposit();
+            Run("type PinEditText 12345", "tap buttonOK", "tap layoutGeneralSettings", "menu menu_export_settings", "menu menu_import_settings");
+            Device.Start(data);
+            Assert.Contains("layoutCBoxServicePersonal", Run("type PinEditText 12345", "tap buttonOK"));
+        }
+
+        [Fact]
         public void ABoxGroupTakesTheChosenBoxesAndLetsThemGoWhenDeleted()
         {
             StartDeposit();

@@ -238,5 +238,40 @@ namespace keydepositor.Tests
             Device.Run("back");
             Assert.Contains("menu_edit_localslots \"Replace slot\"", Device.Run("tap layoutGeneralSettings"));
         }
+
+        [Fact]
+        public void OnAFreshStartTheLicenceSwitchIsDisabledAndStaysFalse()
+        {
+            Device.Start();
+            Login("12345");
+            Assert.Contains("PrefLicenseAccepted SwitchPreference \"License accepted: [ ] \" (disabled)", Device.Run("tap layoutGeneralSettings"));
+            Assert.ThrowsAny<Exception>(() => Device.Run("pref PrefLicenseAccepted true"));
+            Assert.False(Prefs().LicenseAccepted);
+        }
+
+        [Fact]
+        public void TheAdminPasswordIsDisabledForACredentialWithoutFunctionFiveAndOpenToTheWizardsAdministrator()
+        {
+            Device.Start();
+            AddCredential();
+            Login("4321");
+            Device.Run("tap mainmenu_settings");
+            Assert.Contains("PrefAdminPass EditTextPreference \"Admin pass: ****\" (disabled)", Device.Run("tap layoutGeneralSettings"));
+            Device.Run("back");
+            Device.Run("back");
+            Device.Run("back");
+
+            Device.Start(wizard: true);
+            foreach (var c in new[] { "type AdminNameEditText Ann", "type AdminPinEditText 1234", "tap buttonOK", "dialog 0", "tap buttonOK" })
+                Device.Run(c);
+            Login("1234");
+            Device.Run("tap mainmenu_settings");
+            Device.Run("tap layoutGeneralSettings");
+            Device.Run("pref PrefAdminPass 777");
+            Assert.Equal("777", Prefs().AdminPassword);
+            Device.Run("back");
+            Device.Run("back");
+            Assert.StartsWith("== LoginActivity", Device.Run("back"));
+        }
     }
 }

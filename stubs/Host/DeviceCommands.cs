@@ -25,7 +25,7 @@ namespace keydepositor.Host
             int[] modules = slots.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(int.Parse).Where(a => a / 100 != 9).ToArray();
             var devices = new DeviceBus(modules, 6);
             // A personal deposit's boxes (box N is the Nth module, as the box list counts) start closed.
-            devices.Deposit = prefs.GetStringPreference("PrefRCC512mode", null) != null;
+            devices.Deposit = prefs.GetBooleanPreference("PrefPersonalDeposit", false);
             if (devices.Deposit)
                 foreach (int a in modules)
                     devices.Box(a, false);

@@ -254,14 +254,14 @@ namespace keydepositor.Tests
         {
             Device.Start();
             var cs = ControllerStates.Instance;
-            KeyUser taking = Take(9, "5A6B", 102);
+            KeyUser taking = Take(9, "5A6B", 101);
             cs.CheckKeysOut();
             Assert.Empty(AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true));
 
             taking.Taken = DateTime.Now.AddHours(-cs.PrefAlertTime).AddMinutes(-1);
             cs.CheckKeysOut();
             var alarm = AlarmDataBase.Instance.GetAllEvents("2000-01-01", "2999-12-31", true).Single();
-            Assert.Equal(((int)AlarmCodeEnum.GetFobToLong, "102", 7L), (alarm.Code, alarm.Source, alarm.Credential));
+            Assert.Equal(((int)AlarmCodeEnum.GetFobToLong, "101", 7L), (alarm.Code, alarm.Source, alarm.Credential));
             Assert.True(cs.AlertListPending);
         }
     }

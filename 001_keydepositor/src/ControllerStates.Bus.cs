@@ -100,7 +100,7 @@ namespace keydepositor
         public void OpenDoorsSelective(List<int> cabinets, bool open)
         {
             foreach (int i in cabinets)
-                Queue(Const485.VALNERIO485MCXida[i], Const485.VALNERIO485MCXHumanida[i], open ? "DoorOpen" : "DoorClose");
+                Queue(Const485.VALNERIO485MCXida[i], Const485.VALNERIO485MCXHumanida[i], Const485.VALNERIO485SVEnum(open ? "DoorOpen" : "DoorClose"));
             KeySlotBus.Instance.mFrameToSend = true;
         }
 
@@ -116,8 +116,8 @@ namespace keydepositor
                 KeySlot s = _slots.FirstOrDefault(k => k.HumanId == id);
                 if (s != null)
                 {
-                    Queue(s.Id, s.HumanId, "KeySlotOpen");
-                    Queue(s.Id, s.HumanId, "KeySlotLedDisarmOn");
+                    Queue(s.Id, s.HumanId, Const485.VALNERIO485SVEnum("KeySlotOpen"));
+                    Queue(s.Id, s.HumanId, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
                 }
                 result.Add(s != null ? 0 : 1);
             }
@@ -137,9 +137,7 @@ namespace keydepositor
                 KeySlot s = _slots.FirstOrDefault(k => k.HumanId == SlotList[box.BoxId]);
                 foreach (RKDobject lockObject in BoxControllerStates.Instance.ExternalObjects.Where(o => s != null && o.Address == s.HumanId && o.Description == "OPEN"))
                 {
-                    if (KeySlotBus.Instance.mFrameToSendListLock)
-                        Thread.Sleep(30);
-                    KeySlotBus.Instance.mFrameToSendList.Add(new ValnerioFrameObj(s.Id, s.HumanId, 1, 0, string.Format(Const485.DepositOpen, lockObject.ObjNr.ToString("X2"))));
+                    Queue(s.Id, s.HumanId, string.Format(Const485.DepositOpen, lockObject.ObjNr.ToString("X2")));
                     // Event 45: a box opened at its user's login.
                     RACSEventDataBase.Instance.EDBAddEvent(45, DTString(DateTime.Now), (box.BoxId + 1).ToString(), LoginCredentailId, "", 1);
                 }
@@ -147,11 +145,11 @@ namespace keydepositor
             KeySlotBus.Instance.mFrameToSend = true;
         }
 
-        private void Queue(int id, int humanId, string name)
+        private void Queue(int id, int humanId, string parameter)
         {
             if (KeySlotBus.Instance.mFrameToSendListLock)
                 Thread.Sleep(30);
-            KeySlotBus.Instance.mFrameToSendList.Add(new ValnerioFrameObj(id, humanId, 1, 0, Const485.VALNERIO485SVEnum(name)));
+            KeySlotBus.Instance.mFrameToSendList.Add(new ValnerioFrameObj(id, humanId, 1, 0, parameter));
         }
 
         /// <summary>

@@ -43,7 +43,7 @@ namespace keydepositor
         }
 
         /// <summary>
-        /// The bus's detection: the modules and cabinet controllers it finds replace the stored
+        /// The bus's detection: the key-slot modules it finds replace the stored
         /// list that "Detected devices" (DeviceListActivity) shows.
         /// </summary>
         public void DetectDevices()

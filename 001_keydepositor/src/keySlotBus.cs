@@ -726,10 +726,10 @@ namespace keydepositor
 
             List<int> mcxbases = new List<int>();
 
-            // Scans bases 1 to 13, each times 100, with offsets 0 to 15; base 9 only for the
-            // cabinet controllers 900 to 905. That gives 100 to 115 up to 1300 to 1315: 198
-            // addresses. At up to 200 ms each, a bus with nothing on it takes about 40 s.
-            for (int i = 1; i < 10; i++)
+            // Scans bases 1 to 8 and 10 to 13, each times 100, with offsets 0 to 15. That gives
+            // 100 to 115 up to 1300 to 1315: 192 addresses. At up to 200 ms each, a bus with
+            // nothing on it takes about 38 s.
+            for (int i = 1; i < 9; i++)
                 mcxbases.Add(i);
 
             mcxbases.Add(10);
@@ -740,12 +740,15 @@ namespace keydepositor
             foreach(var n in mcxbases)
             {
                 addbase = n * 100;
-                int max = Const485.VALNERIO485MCXHumanida.Length;
+                int max = 4;
                 if (n != 9)
                     max = 16;
                 for (int i = 0; i < max; ++i)
                 {
-                    add = i;
+                    if (n != 9)
+                        add = i;
+                    else
+                        add = i*4;
 
                     _lastAnswer = null;
 

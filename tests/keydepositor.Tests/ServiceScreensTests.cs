@@ -217,8 +217,8 @@ namespace keydepositor.Tests
             KeySlotBus.Instance.EnableLoop();
             Device.Run("start GeneralSettingsActivity");
             string devices = Device.Run("menu menu_detect");
-            Assert.Contains("0: 100\t0\tMCT82CH\n  1: 101\t0\tMCT82CH\n  2: 102\t0\tMCT82CH\n  3: 900\t1\tMCX8", devices);
-            Assert.DoesNotContain("4: ", devices);
+            Assert.Contains("0: 100\t0\tMCT82CH\n  1: 101\t0\tMCT82CH\n  2: 102\t0\tMCT82CH", devices);
+            Assert.DoesNotContain("3: ", devices);
             Device.Run("back");
             Directory.CreateDirectory(Path.Combine(data, "sdcard/pictures"));
             File.WriteAllText(Path.Combine(data, "sdcard/pictures/a.jpg"), "picture");

@@ -177,7 +177,7 @@ namespace keydepositor
             mButton.Click += mButtonClick;
             mButtonNegative.Click += MButtonNegativeClick;
 			
-            // These subscriptions are removed only by the OK success path and by cancel.
+            // These subscriptions are removed only by the OK success path, by cancel and by the back key.
             ControllerStates.Instance.mControllerStatesCDIEvent += HandleOnCDIReader;
             ControllerStates.Instance.mControllerStatesFobCDIEvent += HandleOnFobReader;
             _database = new RACSDataBase(LoginActivity.apcontext);
@@ -201,8 +201,8 @@ namespace keydepositor
 		{
             string name = mKeyFobNameEdit.Text;
 
-            // The name match is exact and case-sensitive and runs against every stored fob.
-            List<RACSAccessDoorKeyFob> result = _database.DBGetAccessDoorKeyFobs().Where(n => n.Name.Equals(name)).ToList();
+            // The name match is exact and case-sensitive and runs against every other stored fob.
+            List<RACSAccessDoorKeyFob> result = _database.DBGetAccessDoorKeyFobs().Where(n => n.Name.Equals(name) && n.ID != keyfob.ID).ToList();
 
             if (result.Count > 0)
             {
@@ -321,6 +321,15 @@ namespace keydepositor
             Dismiss();
         }
 
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            visible = false;
+            ControllerStates.Instance.mControllerStatesCDIEvent -= HandleOnCDIReader;
+            ControllerStates.Instance.mControllerStatesFobCDIEvent -= HandleOnFobReader;
+            ControllerStates.Instance._dialogLock = false;
+        }
+
         private void HandleOnFobReader(object sender, ControllerStatesFobCDIEvent e)
         {
             // Reader events can still arrive between OK/cancel and the unsubscribe taking effect,
@@ -348,7 +357,7 @@ namespace keydepositor
 
                 // The reader reports hex and the field shows decimal. For example, "00FF" is
                 // trimmed to "FF" and shown as 255. It is converted back to hex on OK.
-                long val = long.Parse(value, System.Globalization.NumberStyles.HexNumber);
+                long val = value.Length == 0 ? 0 : long.Parse(value, System.Globalization.NumberStyles.HexNumber);
 
                 this.Activity.RunOnUiThread(() => {
                     mKeyFobValue.Text = val.ToString();
@@ -379,7 +388,7 @@ namespace keydepositor
 
                     // This uses the same hex-to-decimal conversion as HandleOnFobReader, so the OK
                     // handler can parse the field either way.
-                    long val = long.Parse(value, System.Globalization.NumberStyles.HexNumber);
+                    long val = value.Length == 0 ? 0 : long.Parse(value, System.Globalization.NumberStyles.HexNumber);
 
                     this.Activity.RunOnUiThread(() => {
                         mKeyFobValue.Text = val.ToString();

@@ -78,7 +78,12 @@ namespace Android.App
             if (AndroidHost.Windows.Remove(this) && Fragment != null) AndroidHost.Post(() => Fragment.OnDismiss(this));
         }
 
-        public void Cancel() => Dismiss();
+        /// <summary>Closes the dialog as cancelled: its fragment hears of the cancel before the dismiss.</summary>
+        public void Cancel()
+        {
+            if (IsShowing && Fragment != null) AndroidHost.Post(() => Fragment.OnCancel(this));
+            Dismiss();
+        }
 
         /// <summary>The back key: closes the dialog when it is cancelable.</summary>
         internal void Back() { if (_cancelable) Cancel(); }
@@ -228,6 +233,7 @@ namespace Android.App
         public bool Cancelable { get; set; } = true;
 
         public virtual Dialog OnCreateDialog(Bundle savedInstanceState) => new Dialog(Activity);
+        public virtual void OnCancel(IDialogInterface dialog) { }
         public virtual void OnDismiss(IDialogInterface dialog) => Activity = null;
 
         public void Show(FragmentManager manager, string tag) => Show(manager.BeginTransaction(), tag);

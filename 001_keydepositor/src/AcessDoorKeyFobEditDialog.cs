@@ -360,7 +360,7 @@ namespace keydepositor
 			if (visible)
 			{
 				string fob = e.Value.TrimStart('0');
-				long result = long.Parse(fob, System.Globalization.NumberStyles.HexNumber);
+				long result = long.Parse(fob.Length > 0 ? fob : "0", System.Globalization.NumberStyles.HexNumber);
 				try
 				{
 					// The text is set through RunOnUiThread so the view is updated on the UI
@@ -398,7 +398,7 @@ namespace keydepositor
 				if (fob == null || fob.ID == keyfob.ID)
 				{
 					string fob1 = e.Value.TrimStart('0');
-					long result = long.Parse(fob1, System.Globalization.NumberStyles.HexNumber);
+					long result = long.Parse(fob1.Length > 0 ? fob1 : "0", System.Globalization.NumberStyles.HexNumber);
 
 					this.Activity.RunOnUiThread(() =>
 						{

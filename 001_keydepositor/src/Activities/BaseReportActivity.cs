@@ -103,10 +103,11 @@ namespace keydepositor.Activities
                         {
                             foreach (RACSRights right in mRights)
                             {
-                                if (c2r.RightId == right.ID)
+                                if (c2r.RightId != right.ID)
                                 {
-                                    result += ("\t\tRight: " + right.Name + "\n");
+                                    continue;
                                 }
+                                result += ("\t\tRight: " + right.Name + "\n");
                                 foreach (Right2Rule r2r in mRight2Rule)
                                 {
                                     if (r2r.RightId == right.ID)
@@ -130,7 +131,7 @@ namespace keydepositor.Activities
                                             }
                                             foreach (RACSSchedule sched in mSched)
                                             {
-                                                if (sched.ID == rule.Schedule)
+                                                if (rule.ID == r2r.RuleId && sched.ID == rule.Schedule)
                                                 {
                                                     schedule = sched.Name;
                                                 }

@@ -110,11 +110,15 @@ namespace keydepositor.Activities
         }
 
         /// <summary>
-        /// Opens the same member picker as a click, but from focus changes. It does not check
-        /// e.HasFocus, so it runs both when the field gains focus and when it loses it.
+        /// Opens the same member picker as a click, but from focus changes. It checks
+        /// e.HasFocus, so it runs only when the field gains focus.
         /// </summary>
         void dupa(Object sender, View.FocusChangeEventArgs e)
         {
+            if (!e.HasFocus)
+            {
+                return;
+            }
             if (_boxes.Count > 0)
             {
                 // The current selection is passed in so the picker opens with those boxes
@@ -139,10 +143,15 @@ namespace keydepositor.Activities
 
         void mButtonClick(Object sender, EventArgs e)
         {
-            // short.Parse throws if the id text is empty, not a number, or outside -32768..32767.
+            // The dialog stays open if the id text is empty, not a number, or outside -32768..32767.
             // The list is passed as is, not copied.
+            short groupId;
+            if (!short.TryParse(mGroupIdEdit.Text, out groupId))
+            {
+                return;
+            }
             if (mBoxGroupDialogOK != null)
-            { mBoxGroupDialogOK(this, new BoxGroupDialogOK(new RACSBoxGroup(short.Parse(mGroupIdEdit.Text), mGroupNameEdit.Text), add, _boxesChecked)); }
+            { mBoxGroupDialogOK(this, new BoxGroupDialogOK(new RACSBoxGroup(groupId, mGroupNameEdit.Text), add, _boxesChecked)); }
 
             // Both buttons clear the dialog lock before Dismiss so another dialog can open
             // afterwards.

@@ -157,7 +157,7 @@ namespace keydepositor.Activities
                     while (inetaddresses.HasMoreElements)
                     {
                         inetaddress.Add(inetaddresses.NextElement() as InetAddress);
-                        ipaddress = inetaddresses.NextElement().ToString();
+                        ipaddress = inetaddress[inetaddress.Count - 1].ToString();
                     }
                 }
                 catch (System.Exception e) { }
@@ -165,6 +165,10 @@ namespace keydepositor.Activities
                 // Each byte becomes two lowercase hex digits followed by a colon, and the trailing
                 // colon is trimmed. Bytes 0x0A, 0x1B give "0a:1b".
                 byte[] hardwareAddress = iface.GetHardwareAddress();
+                if (hardwareAddress == null)
+                {
+                    continue;
+                }
 
                 StringBuilder mac = new StringBuilder();
 
@@ -212,7 +216,7 @@ namespace keydepositor.Activities
                     while (inetaddresses.HasMoreElements)
                     {
                         inetaddress.Add(inetaddresses.NextElement() as InetAddress);
-                        ipaddress = inetaddresses.NextElement().ToString();                        
+                        ipaddress = inetaddress[inetaddress.Count - 1].ToString();                        
                     }
                 }
                 catch (System.Exception e) {}

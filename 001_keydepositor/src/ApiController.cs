@@ -221,7 +221,7 @@ namespace keydepositor
             else
             {
                 this.JsonResponse(new { result = "ERROR" });
-                LoginActivity._serverClientIp = cip;
+                if (!LoginActivity._serverlogin) LoginActivity._serverClientIp = cip;
                 return true;
             }
         }
@@ -355,7 +355,7 @@ namespace keydepositor
                     }
                     else
                     {
-                        String res = " { \"Result\":ArgumentError}";
+                        String res = " { \"Result\":\"ArgumentError\"}";
                         this.JsonResponse(res);
                     }
                 }
@@ -423,16 +423,18 @@ namespace keydepositor
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
                         List<long> idList = new List<long>();
 
+                        int resres = 0;
                         foreach (JsonCommand ob in BObj)
                         {
-                            int resres = SetKey(true, ob.Argument1);
-                            String res = " { \"Result\":E" + resres.ToString("D2") + "}";
-                            this.JsonResponse(res);
+                            int r = SetKey(true, ob.Argument1);
+                            if (resres == 0) resres = r;
                         }
+                        String res = " { \"Result\":\"E" + resres.ToString("D2") + "\"}";
+                        this.JsonResponse(res);
                     }
                     else
                     {
-                        String res = " { \"Result\":ArgumentError}";
+                        String res = " { \"Result\":\"ArgumentError\"}";
                         this.JsonResponse(res);
                     }
 
@@ -447,23 +449,25 @@ namespace keydepositor
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
                         List<long> idList = new List<long>();
 
+                        int resres = 0;
                         foreach (JsonCommand ob in BObj)
                         {
-                            int resres = SetKey(false, ob.Argument1);
-                            String res = " { \"Result\":E" + resres.ToString("D2") + "}";
-                            this.JsonResponse(res);
+                            int r = SetKey(false, ob.Argument1);
+                            if (resres == 0) resres = r;
                         }
+                        String res = " { \"Result\":\"E" + resres.ToString("D2") + "\"}";
+                        this.JsonResponse(res);
                     }
                     else
                     {
-                        String res = " { \"Result\":ArgumentError}";
+                        String res = " { \"Result\":\"ArgumentError\"}";
                         this.JsonResponse(res);
                     }
 
                 }
                 else
                 {
-                    String res = " { \"Result\":UnknownCommand}";
+                    String res = " { \"Result\":\"UnknownCommand\"}";
                     this.JsonResponse(res);
                 }
                 return true;

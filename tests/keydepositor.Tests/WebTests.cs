@@ -267,10 +267,11 @@ namespace keydepositor.Tests
             Rest("fobs/", "[" + Fob(61, "3E9") + "," + Fob(62, "3EA") + "]");
             Assert.True(devices.PutFob(101, "3E9"));
             Device.WaitFor(() => ControllerStates.Instance._slots.Single(s => s.HumanId == 101).CDI.EndsWith("3E9/A"));
-            Assert.Contains(":E00}", Rest("command/releasekey", "[{\"Argument1\":\"61\"}]"));
+            Assert.Equal("E00", (string)JObject.Parse(Rest("command/releasekey", "[{\"Argument1\":\"61\"}]"))["Result"]);
             // Only an open slot lets its key go.
             Device.WaitFor(() => devices.TakeFob(101));
-            Assert.Contains(":E01}", Rest("command/releasekey", "[{\"Argument1\":\"62\"}]"));
+            Assert.Equal("E01", (string)JObject.Parse(Rest("command/releasekey", "[{\"Argument1\":\"62\"}]"))["Result"]);
+            Assert.Equal("E01", (string)JObject.Parse(Rest("command/releasekey", "[{\"Argument1\":\"61\"},{\"Argument1\":\"62\"}]"))["Result"]);
             Rest("command/delete", "[{\"Argument1\":\"fob\",\"Argument2\":\"61\"},{\"Argument1\":\"fob\",\"Argument2\":\"62\"}]");
             Rest("logout/");
         }

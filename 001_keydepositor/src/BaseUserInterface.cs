@@ -198,7 +198,7 @@ namespace keydepositor
 
             // A new view is made per call and captured by the positive handler, which reads Text
             // at tap time. positive therefore gets the field's content when the button is pressed.
-            TextView textView = new TextView(context);
+            TextView textView = new EditText(context);
 
             //hint
             if (!string.IsNullOrEmpty(hint))

@@ -165,6 +165,8 @@ namespace keydepositor
 
 			if (_user != null)
 			{
+				// The user's current groups are sent back unchanged, as the dialog has no group picker.
+				grcheckedid = _database.DBGetUser2GroupAssignedtoUser(_user.ID).Select(i => (int)i).ToList();
 				if (_user.FastGet)
 				{
 					mUserFastGetCheckBox.Checked =true;

@@ -197,6 +197,13 @@ namespace keydepositor
             this.Dismiss();
         }
 
+        public override void OnDismiss(Android.Content.IDialogInterface dialog)
+        {
+            ControllerStates.Instance.mControllerStatesCDIEvent -= HandleOnCDIReader;
+            ControllerStates.Instance._dialogLock = false;
+            base.OnDismiss(dialog);
+        }
+
 
         // Manages data captured by an wiegand code sensor for a new factor  
         private void HandleOnCDIReader(object sender, ControllerStatesCDIEvent e)

@@ -158,9 +158,10 @@ namespace keydepositor
 
 
                     string longHex = longvalue.ToString("x").ToUpper();
-                    // Duplicates are looked up by the decimal form of the parsed value, e.g.
-                    // "0042" is searched as "42", while the factor below keeps the text as typed.
-                    RACSFactor existingFactor = _database.FindFactor(longvalue.ToString());
+                    // Duplicates are looked up by the text as typed and by the decimal form of the
+                    // parsed value, e.g. "0042" is searched as "0042" and "42"; the factor below
+                    // keeps the text as typed.
+                    RACSFactor existingFactor = _database.FindFactor(stringfactorvalue) ?? _database.FindFactor(longvalue.ToString());
 
                     if (existingFactor == null)
                     {

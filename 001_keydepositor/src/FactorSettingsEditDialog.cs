@@ -75,7 +75,7 @@ namespace keydepositor
 
             var view = inflater.Inflate(Resource.Layout.FactorSettingsEditPinLayout, container, false);
 
-            if (factor.Type != FACTOR_RFID_TAG)
+            if (factor.Type == FACTOR_RFID_TAG)
                 view = inflater.Inflate(Resource.Layout.FactorSettingsEditRFIDLayout, container, false);
 
             // Define the views for the dialog box 
@@ -178,6 +178,13 @@ namespace keydepositor
                     // A blank field or the "****" mask keeps the stored value, so the name can
                     // change while the value is left untouched.
                     stringfactorvalue = factor.Value;
+
+                    // RFID tags are stored as hex, so the stored value is read back as decimal.
+                    long storedvalue;
+                    if (factor.Type == FACTOR_RFID_TAG && long.TryParse(stringfactorvalue, System.Globalization.NumberStyles.HexNumber, null, out storedvalue))
+                    {
+                        stringfactorvalue = storedvalue.ToString();
+                    }
                 }
 
                 // Still blank only when the stored value was blank as well.
@@ -236,7 +243,7 @@ namespace keydepositor
                 }
                 else
                 {
-                    finalString = this.mFactorValue.Text;
+                    finalString = stringfactorvalue;
                 }
 
 
@@ -252,7 +259,7 @@ namespace keydepositor
                 }
                 else
                 {
-                    existingFactor = _database.FindFactor(longvalue.ToString());
+                    existingFactor = _database.FindFactor(canconvert ? longvalue.ToString() : finalString);
                 }
 
                 // A match on this factor's own ID is not a clash, so saving with an unchanged
@@ -269,7 +276,7 @@ namespace keydepositor
                     {
                         // Non-RFID values are stored as decimal text without leading zeros, e.g.
                         // "0042" is saved as "42".
-                        ofactor = new RACSFactor((int)factor.ID, factor.CredentialID, false, stringfactorname, longvalue.ToString(), factor.Type, factor.Status, false, false);
+                        ofactor = new RACSFactor((int)factor.ID, factor.CredentialID, false, stringfactorname, canconvert ? longvalue.ToString() : finalString, factor.Type, factor.Status, false, false);
                     }
 
                     if (ofactor != null)

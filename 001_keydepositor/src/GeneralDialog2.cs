@@ -37,9 +37,16 @@ namespace keydepositor
 		public event EventHandler<GeneralDialogButtonPressed> mGeneralDialogButtonPressed;
 
 
+		public GeneralDialog2()
+		{
+		}
+
 		public GeneralDialog2(string Message)
 		{
 			_message = Message;
+			Bundle args = new Bundle();
+			args.PutString("message", Message);
+			Arguments = args;
 		}
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -50,6 +57,8 @@ namespace keydepositor
 			mButton = view.FindViewById<Button>(Resource.Id.generaldailogbutton);
 			mMessage = view.FindViewById<TextView>(Resource.Id.textView1);
 
+			if (_message == null && Arguments != null)
+				_message = Arguments.GetString("message");
 			mMessage.Text = _message;
 
 			mButton.Click += mButtonClick;

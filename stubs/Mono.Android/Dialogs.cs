@@ -219,6 +219,7 @@ namespace Android.App
         public FragmentManager FragmentManager => Activity?.FragmentManager;
         public Content.Res.Resources Resources => Activity.Resources;
         public View View { get; internal set; }
+        public Bundle Arguments { get; set; }
         public string GetString(int resId) => Resources.GetString(resId);
         public string GetString(int resId, params object[] args) => Resources.GetString(resId, args);
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;

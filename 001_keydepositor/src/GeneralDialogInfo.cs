@@ -34,6 +34,10 @@ namespace keydepositor
 		private LinearLayout mGeneralDialogScrollDialog;
 		Timer secondTimer;
 
+		public GeneralDialogInfo()
+		{
+		}
+
 		public GeneralDialogInfo(string Title, string Message, bool NegativeButton, bool ShowTitle, bool Cancelable, Color color , int Time)
 		{
 			_title = Title;
@@ -81,6 +85,17 @@ namespace keydepositor
 			return view;
 		}
 
+		public override void OnDestroyView()
+		{
+			if (secondTimer != null)
+			{
+				secondTimer.Stop();
+				secondTimer.Dispose();
+				secondTimer = null;
+			}
+			base.OnDestroyView();
+		}
+
 		private void mHoldClick(object sender, EventArgs e)
 		{
 			// Any touch on the background gives the user the full _time seconds again.
@@ -99,7 +114,7 @@ namespace keydepositor
 		/// </summary>
 		private void mButtonNegativeClick(object sender, EventArgs e)
 		{
-			mGeneralDialogInfoButtonPressed(this, new GeneralDialogInfoButtonPressed(1));
+			if (mGeneralDialogInfoButtonPressed != null){mGeneralDialogInfoButtonPressed(this, new GeneralDialogInfoButtonPressed(1));}
 			StopCriticalTimer();
 			Dismiss();
 		}

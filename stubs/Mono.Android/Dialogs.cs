@@ -75,7 +75,7 @@ namespace Android.App
         /// <summary>Closes the dialog; as on Android, its fragment hears of it after the current message.</summary>
         public virtual void Dismiss()
         {
-            if (AndroidHost.Windows.Remove(this) && Fragment != null) AndroidHost.Post(() => Fragment.OnDismiss(this));
+            if (AndroidHost.Windows.Remove(this) && Fragment != null) AndroidHost.Post(() => { Fragment.OnDismiss(this); Fragment.OnDestroyView(); });
         }
 
         /// <summary>Closes the dialog as cancelled: its fragment hears of the cancel before the dismiss.</summary>
@@ -225,6 +225,7 @@ namespace Android.App
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnCreateContextMenu(IContextMenu menu, View v, IContextMenuContextMenuInfo menuInfo) { }
         public virtual bool OnContextItemSelected(IMenuItem item) => false;
+        public virtual void OnDestroyView() { }
         public void RegisterForContextMenu(View view) => view.ContextMenuOwner = this;
     }
 

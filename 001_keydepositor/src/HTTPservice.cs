@@ -1621,7 +1621,8 @@ namespace keydepositor
                 return ((LoginActivity.webServerLogin == true
                           && minutes < ControllerStates.Instance.WWWtimeout
                           && ipAddress.Equals(LoginActivity.webServerClientIp)) || //last login IP is same as now IP to access
-                          (ControllerStates.Instance.WWWlogout == false &&
+                          (LoginActivity.webServerLogin == true &&
+                            ControllerStates.Instance.WWWlogout == false &&
                             ipAddress.Equals(LoginActivity.webServerClientIp)));
             }
         }

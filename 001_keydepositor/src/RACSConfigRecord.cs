@@ -296,7 +296,7 @@ namespace keydepositor
         /// </summary>
         public bool GetCustomOption(int k)
         {
-            if (k > _customOptions.Count)
+            if (_customOptions.Count == 0)
             {
                 return false;
             }

@@ -40,10 +40,9 @@ namespace keydepositor
             {
                 var tmp = DBGetFactorsIds();
                 // Remove drops only the first 65535, so a second row with that id would survive
-                // and be returned. If 65535 is the only id, Max on the emptied list throws
-                // InvalidOperationException.
+                // and be returned. If 65535 is the only id, the emptied list gives 0.
                 tmp.Remove(65535);
-                var tm = tmp.Max();
+                var tm = tmp.DefaultIfEmpty(0L).Max();
                 // The result skips both 65534 and 65535 only in this case; any other maximum below
                 // 65535 is returned as is.
                 if (tm == 65534)

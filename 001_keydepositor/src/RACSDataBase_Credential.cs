@@ -249,12 +249,13 @@ namespace keydepositor
             // When MAX returns the master key id, take the highest of the remaining ids instead.
             long temp_max = QueryTableLong(command);
             // Example: with ids {3, 7, 65535} the result is 7. With ids {65534, 65535} the
-            // next-highest id collides with 65534, so 65536 is returned instead.
+            // next-highest id collides with 65534, so 65536 is returned instead. With 65535 alone
+            // the result is 0, as for an empty table.
             if (temp_max == 65535)
             {
                 List<long> ids = DBGetCredentialsIds();
                 ids.Remove(65535);
-                long max_id = ids.Max();
+                long max_id = ids.Count > 0 ? ids.Max() : 0;
 
                 if (max_id == 65534)
                 {

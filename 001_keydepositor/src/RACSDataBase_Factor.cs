@@ -303,15 +303,15 @@ namespace keydepositor
         }
 
         /// <summary>
-        /// Writes 'True' to the used column, the value that DBGetUsedFactors filters on. An id with
-        /// no row changes nothing.
+        /// Writes 'True' or 'False' to the used column; 'True' is the value that DBGetUsedFactors
+        /// filters on. An id with no row changes nothing.
         /// </summary>
         public void DBSetFactorUsed(long id, bool used)
         {
             string Table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableFactor);
             string UsedC = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableFactorOneUseUsed);
             string ID = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableFactorId);
-            string command = string.Format("UPDATE {0} SET {2} = 'True' WHERE {1} = {3}", Table, ID, UsedC, id);
+            string command = string.Format("UPDATE {0} SET {2} = '{4}' WHERE {1} = {3}", Table, ID, UsedC, id, used);
             SqliteConnection conn = GetConnection();
             ExecuteNonQuery(conn, command);
         }

@@ -383,7 +383,7 @@ namespace keydepositor
             // The stored date is compared as text, and "yyyy-MM-dd HH:mm:ss" strings sort in time
             // order, so <= selects the given moment and everything older, provided rows use the
             // same format Makedata expects.
-            string dateToDelete = dateTimeToDeleteFrom.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.CurrentCulture);
+            string dateToDelete = dateTimeToDeleteFrom.ToString("yyyy-MM-dd HH:mm:ss", CultureInfo.InvariantCulture);
             string delete_query = string.Format("DELETE FROM {0} WHERE {1} <= {2}", base_table, modifiercolumn, "'" + dateToDelete + "'");
             SqliteConnection connection = GetConnection();
             ExecuteNonQuery(connection, delete_query);
@@ -422,7 +422,7 @@ namespace keydepositor
             // Only the PIN and the QR file name are bound as parameters; the other values are
             // formatted into the text. The booleans become 'True'/'False', which QueryEventMail
             // reads back, and a null PIN or file name is stored as an empty string.
-            string insert_query = string.Format("INSERT INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}, {7}) VALUES ('{8}', '{9}', @pin, '{10}', '{11}', @qrfile, '{12}')",
+            string insert_query = string.Format(CultureInfo.InvariantCulture, "INSERT INTO {0} ({1}, {2}, {3}, {4}, {5}, {6}, {7}) VALUES ('{8}', '{9:yyyy-MM-dd HH:mm:ss}', @pin, '{10}', '{11}', @qrfile, '{12}')",
                 base_table, base_col_id, base_col_date, base_col_pin, base_col_creid, base_col_qr, base_col_qf, base_col_sended, lastid, mail.Date, mail.CredId, mail.Qr, mail.Sended);
 
             SqliteConnection connection = GetConnection();

@@ -226,7 +226,14 @@ namespace keydepositor
                 if (!reservationError)
                 {
                     DateTime from2 = DateTime.ParseExact(mReservationFrom.Text, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
-                    DateTime to = DateTime.ParseExact(mReservationTo.Text, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
+                    DateTime to;
+                    if (!DateTime.TryParseExact(mReservationTo.Text, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture, DateTimeStyles.None, out to))
+                    {
+                        Toast toast6 = Toast.MakeText(LoginActivity.apcontext, GetString(Resource.String.RACS_RangeEndWrong), ToastLength.Long);
+                        toast6.View.SetBackgroundResource(Resource.Drawable.toastBackground);
+                        toast6.Show();
+                        return;
+                    }
                     // The end must be strictly after the start; equal times are rejected.
                     if(to <= from2)
                     {

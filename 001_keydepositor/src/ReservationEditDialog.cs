@@ -255,7 +255,8 @@ namespace keydepositor
                 if (!isError)
                 {
                     // The range is rejected if either new endpoint falls inside an existing range
-                    // of a different user, with both ends counted as inside. For example, if
+                    // of a different user, or if the new range encloses such a range, with both
+                    // ends counted as inside. For example, if
                     // another user holds 10:00–12:00, a new range starting at 12:00 is rejected.
                     // Rows of the same user are ignored, which includes the reservation being
                     // edited.
@@ -273,6 +274,11 @@ namespace keydepositor
                         {
                             isError = true;
                         }
+
+                        if (tempTimeFrom <= tempTimeFromDb && tempTimeToDb <= tempTimeTo && item.UserId != _reservation.UserId)
+                        {
+                            isError = true;
+                        }
                     }
                 }
             }
@@ -280,7 +286,14 @@ namespace keydepositor
             if (!isError)
             {
                 DateTime newTimeFrom = DateTime.ParseExact(mReservationFrom.Text, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
-                DateTime newTimeTo = DateTime.ParseExact(mReservationTo.Text, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
+                DateTime newTimeTo;
+                if (!DateTime.TryParseExact(mReservationTo.Text, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture, DateTimeStyles.None, out newTimeTo))
+                {
+                    var toast6 = Toast.MakeText(LoginActivity.apcontext, GetString(Resource.String.add_date_format), ToastLength.Long);
+                    toast6.View.SetBackgroundResource(Resource.Drawable.custom_toast_bg);
+                    toast6.Show();
+                    return;
+                }
 
 
                     // To must be strictly later than From; equal times are rejected.

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Android.Content;
 using Android.Graphics;
 using Android.OS;
 using Android.Runtime;
@@ -93,13 +94,14 @@ namespace keydepositor {
         mAccessRuleScheduleSpinner.Adapter = new ArrayAdapter<string>(Activity.BaseContext, Resource.Layout.SpinnerTextView, cbprogramnames);
       }
       // Master checks and locks all other functions; unchecking it clears and unlocks them all.
+      // With FobFixedId the key function stays unchecked and locked either way.
       mRightFunMaster.Click += (o, e) => {
         if (mRightFunMaster.Checked) {
           mRightFunSett.Checked = true;
           mRightFunSett.Enabled = false;
           mRightFunEvent.Checked = true;
           mRightFunEvent.Enabled = false;
-          mRightFunKeyStat.Checked = true;
+          mRightFunKeyStat.Checked = !ControllerStates.Instance.FobFixedId;
           mRightFunKeyStat.Enabled = false;
           mRightFunReservation.Checked = true;
           mRightFunReservation.Enabled = false;
@@ -110,7 +112,7 @@ namespace keydepositor {
           mRightFunEvent.Checked = false;
           mRightFunEvent.Enabled = true;
           mRightFunKeyStat.Checked = false;
-          mRightFunKeyStat.Enabled = true;
+          mRightFunKeyStat.Enabled = !ControllerStates.Instance.FobFixedId;
           mRightFunReservation.Checked = false;
           mRightFunReservation.Enabled = true;
         }
@@ -167,6 +169,11 @@ namespace keydepositor {
     private void MButtonNegativeClick(object sender, System.EventArgs e) {
       ControllerStates.Instance._dialogLock = false;
       Dismiss();
+    }
+
+    public override void OnCancel(IDialogInterface dialog) {
+      base.OnCancel(dialog);
+      ControllerStates.Instance._dialogLock = false;
     }
 
     /// <summary>

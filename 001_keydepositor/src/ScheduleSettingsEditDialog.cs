@@ -73,8 +73,8 @@ namespace keydepositor
 			mLaySpecific.Visibility = ViewStates.Visible;
 			mLaySpecific.LayoutParameters = new LinearLayout.LayoutParams(ViewGroup.LayoutParams.MatchParent, ViewGroup.LayoutParams.WrapContent);
 
-			// Touching outside must not close the dialog, because that would skip the Cancel
-			// cleanup of NewRanges.
+			// Touching outside must not close the dialog, so an accidental touch does not
+			// discard the ranges added in this session.
 			Dialog.SetCanceledOnTouchOutside(false);
 			// The window feature has to be requested before the dialog content is shown, so it is
 			// set here rather than later.
@@ -239,6 +239,18 @@ namespace keydepositor
 				_database.DBDelScheduleRange(id);
 			}
 			Dismiss();
+		}
+
+		/// <summary>
+		/// Closing with the back key undoes the ranges added in this session, like Cancel.
+		/// </summary>
+		public override void OnCancel(IDialogInterface dialog)
+		{
+			base.OnCancel(dialog);
+			foreach (long id in NewRanges)
+			{
+				_database.DBDelScheduleRange(id);
+			}
 		}
 
 		/// <summary>

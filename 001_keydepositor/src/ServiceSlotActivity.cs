@@ -189,6 +189,8 @@ namespace keydepositor
                         cmd.InputStream.Close();
                         cmd.OutputStream.Close();
                         cmd.ErrorStream.Close();
+                        if (cmd.WaitFor() != 0)
+                            throw new Exception();
                     }
                     using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
                     {
@@ -196,6 +198,8 @@ namespace keydepositor
                         cmd.OutputStream.Close();
                         cmd.ErrorStream.Close();
                     }
+
+                    intExportDone = true;
 
                     Toast toast = Toast.MakeText(LoginActivity.apcontext, GetString(Resource.String.exportedevent), ToastLength.Long);
                     toast.View.SetBackgroundResource(Resource.Drawable.greentoast);
@@ -453,7 +457,7 @@ namespace keydepositor
                     do
                     {
                         addresses.Add(inetAddressEnumeration.NextElement() as Java.Net.InetAddress);
-                        ip = inetAddressEnumeration.NextElement().ToString();
+                        ip = addresses.Last().ToString();
                     } while (inetAddressEnumeration.HasMoreElements);
                 }
                 catch (Exception)
@@ -464,7 +468,7 @@ namespace keydepositor
 
                 var mac = networkInterface.GetHardwareAddress();
                 var sb = new System.Text.StringBuilder();
-                foreach (var b in mac)
+                foreach (var b in mac ?? new byte[0])
                 {
                     sb.AppendFormat("{0:x2}", b);
                     sb.Append(':');
@@ -507,7 +511,7 @@ namespace keydepositor
                     do
                     {
                         addresses.Add(inetAddressEnumeration.NextElement() as Java.Net.InetAddress);
-                        ip = inetAddressEnumeration.NextElement().ToString();
+                        ip = addresses.Last().ToString();
                     } while (inetAddressEnumeration.HasMoreElements);
                 }
                 catch (Exception)

@@ -161,7 +161,8 @@ namespace Java.Lang
         public static Runtime GetRuntime() => _runtime;
         public Process Exec(string command) => Exec(command.Split(new[] { ' ', '\n', '\r', '\0' }, StringSplitOptions.RemoveEmptyEntries));
 
-        /// <summary>Runs cp, rm and chmod on device paths inside the data folder; any other command (reboot, …) does nothing here.</summary>
+        /// <summary>Runs cp, rm and chmod on device paths inside the data folder; cp fails, as on the device, where the
+        /// target folder is missing (no USB disk). Any other command (reboot, …) does nothing here.</summary>
         public Process Exec(string[] args)
         {
             var error = "";
@@ -173,7 +174,6 @@ namespace Java.Lang
                 switch (args.FirstOrDefault())
                 {
                     case "cp":
-                        Directory.CreateDirectory(System.IO.Path.GetDirectoryName(files[1]));
                         System.IO.File.Copy(files[0], files[1], true);
                         break;
                     case "rm":
@@ -191,10 +191,14 @@ namespace Java.Lang
 
     public class Process : Object
     {
+        readonly int _exitValue;
         internal Process(string error)
         {
             ErrorStream = new MemoryStream(System.Text.Encoding.UTF8.GetBytes(error));
+            _exitValue = error.Length == 0 ? 0 : 1;
         }
+        /// <summary>The command has already run; this gives its exit status, 0 when it did its work.</summary>
+        public int WaitFor() => _exitValue;
         public Stream InputStream { get; } = new MemoryStream();
         public Stream OutputStream { get; } = new MemoryStream();
         public Stream ErrorStream { get; }

@@ -121,7 +121,7 @@ namespace keydepositor
                     else
                     {
 
-                        string pathusb = System.IO.Path.Combine("/storage/usbdisk", "service.txt");
+                        string pathusb = System.IO.Path.Combine(usbpath, "service.txt");
                         string pathsdcard = System.IO.Path.Combine("/sdcard", "service.txt");
 
                         if (File.Exists(pathusb) || File.Exists(pathsdcard))
@@ -154,7 +154,7 @@ namespace keydepositor
                         else
                         {
 
-                            string pathusb = System.IO.Path.Combine("/storage/usbdisk", "service.txt");
+                            string pathusb = System.IO.Path.Combine(usbpath, "service.txt");
                             string pathsdcard = System.IO.Path.Combine("/sdcard", "service.txt");
 
                             if (File.Exists(pathusb) || File.Exists(pathsdcard))
@@ -183,7 +183,7 @@ namespace keydepositor
                     else
                     {
 
-                        string pathusb = System.IO.Path.Combine("/storage/usbdisk", "service.txt");
+                        string pathusb = System.IO.Path.Combine(usbpath, "service.txt");
                         string pathsdcard = System.IO.Path.Combine("/sdcard", "service.txt");
 
                         if (File.Exists(pathusb) || File.Exists(pathsdcard))
@@ -219,7 +219,7 @@ namespace keydepositor
                             else
                             {
 
-                                string pathusb = System.IO.Path.Combine("/storage/usbdisk", "service.txt");
+                                string pathusb = System.IO.Path.Combine(usbpath, "service.txt");
                                 string pathsdcard = System.IO.Path.Combine("/sdcard", "service.txt");
 
                                 if (File.Exists(pathusb) || File.Exists(pathsdcard))
@@ -611,6 +611,7 @@ namespace keydepositor
                         p.InputStream.Close();
                         p.OutputStream.Close();
                         p.ErrorStream.Close();
+                        exportOK = p.WaitFor() == 0;
                     }
                     using (var p1 = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
                     {
@@ -618,9 +619,12 @@ namespace keydepositor
                         p1.OutputStream.Close();
                         p1.ErrorStream.Close();
                     }
-                    Toast errorMessage = Toast.MakeText(LoginActivity.apcontext, GetString(Resource.String.msg_database_export_ok), ToastLength.Long);
-                    errorMessage.View.SetBackgroundResource(Resource.Drawable.ToastDisplayRed);
-                    errorMessage.Show();
+                    if (exportOK)
+                    {
+                        Toast errorMessage = Toast.MakeText(LoginActivity.apcontext, GetString(Resource.String.msg_database_export_ok), ToastLength.Long);
+                        errorMessage.View.SetBackgroundResource(Resource.Drawable.ToastDisplayRed);
+                        errorMessage.Show();
+                    }
                 }
                 catch (System.Exception)
                 {

@@ -185,7 +185,7 @@ namespace keydepositor
 		
 			}
 
-			// Outside taps must not close the dialog, because only the button handlers clear
+			// Outside taps must not close the dialog. The buttons and the back key (OnCancel) clear
 			// _dialogLock.
 			Dialog.SetCanceledOnTouchOutside(false);
 			Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
@@ -237,6 +237,12 @@ namespace keydepositor
 			// Save and cancel both clear the lock. Any new exit path has to do the same.
 			ControllerStates.Instance._dialogLock = false;
 			Dismiss();
+		}
+
+		public override void OnCancel(IDialogInterface dialog)
+		{
+			base.OnCancel(dialog);
+			ControllerStates.Instance._dialogLock = false;
 		}
 
 		private void MButtonNegativeClick(object sender, EventArgs e)

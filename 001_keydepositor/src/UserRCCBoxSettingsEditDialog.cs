@@ -446,8 +446,9 @@ namespace keydepositor
                     string separator = "";
                     if (mBoxEdit.Text.Length > 0)
                         separator = "; ";
-                    // Here the ids are shown as returned, still offset by one, not as names.
-                    mBoxEdit.Text += separator + item;
+                    // Undoes the +1 offset before looking up the name, as the single-choice
+                    // handler does.
+                    mBoxEdit.Text += separator + (GetBoxName(item - 1));
                 }
             }
         }

@@ -135,7 +135,6 @@ namespace keydepositor
         {
             if (Key.Equals("PrefAdminPass"))
             {
-                _CustomPreferences.AdminPassword = Value;
                 if (ControllerStates.Instance.LoginState)
                 {
                     RACSDataBase RDb;
@@ -159,6 +158,14 @@ namespace keydepositor
 							config = true;
 						}
 					}
+                    if (config)
+                    {
+                        _CustomPreferences.AdminPassword = Value;
+                    }
+                }
+                else
+                {
+                    _CustomPreferences.AdminPassword = Value;
                 }
             }
             if (Key.Equals("PrefAutoLogOff"))

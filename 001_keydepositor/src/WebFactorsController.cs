@@ -186,6 +186,16 @@ namespace keydepositor
                         return true;
                     }
 
+                    // Cards are stored in hex, so the lookup uses the hex text. An existing
+                    // factor with the same value blocks the add and is named in the reply.
+                    RACSFactor findFactor = LoginActivity._database.FindFactor(factorValue);
+
+                    if (findFactor != null)
+                    {
+                        await this.JsonResponseAsync(new Response<string, string>("EXISTS", findFactor.Name));
+                        return true;
+                    }
+
                     // A new card starts with credential 0, not deleted, and type 254.
                     LoginActivity._database.DBAddFactor(factor.ID, 0, false, 
                         factor.Name, factor.Value, factor.Type, factor.Status);

@@ -174,10 +174,10 @@ namespace keydepositor
                 DateTime from = DateTime.ParseExact(reservation.RangeFrom, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
                 DateTime to = DateTime.ParseExact(reservation.RangeTo, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
 
-                // Only the start is compared, so any reservation starting within the next two days
-                // is listed, including ones already under way. ParseExact throws if a stored range
+                // Any reservation starting within the next two days and not yet ended is listed,
+                // including ones already under way. ParseExact throws if a stored range
                 // does not match the pattern.
-                if (from <= dtControl)
+                if (from <= dtControl && to > dt)
                 {
                     lstReservationIds.Add(reservation.ID);
                 }

@@ -170,7 +170,7 @@ namespace keydepositor
                     {
                         DateTime dateTimeFromRe = DateTime.ParseExact(re.RangeFrom, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
                         DateTime dateTimeToRe = DateTime.ParseExact(re.RangeTo, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
-                        if (dateTimeFromRe <= dateTimeFromJs && dateTimeFromJs <= dateTimeToRe)
+                        if (dateTimeFromRe <= dateTimeTo && dateTimeFromJs <= dateTimeToRe)
                         {
                             fobCollision = true;
                         }
@@ -251,7 +251,7 @@ namespace keydepositor
                 {
                     DateTime dateTimeFromJs = DateTime.ParseExact(dateFromJs, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
                     DateTime dateTimeTo = DateTime.ParseExact(someTextFromJs, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
-                    foreach (RACSReservationKey re in listOfReservationsById)
+                    foreach (RACSReservationKey re in listOfReservationsById.Where(r => r.ID != idFromJs))
                     {
                         DateTime dateTimeFromRe = DateTime.ParseExact(re.RangeFrom, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
                         DateTime dateTimeToRe = DateTime.ParseExact(re.RangeTo, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);

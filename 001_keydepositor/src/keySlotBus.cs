@@ -812,7 +812,7 @@ namespace keydepositor
                                         Log.Debug("#########", "DetectDevices external MCX: ");
                                         // "1:OB" returns the object count in hex. If TryParse
                                         // fails, count is set to 0 and no objects are scanned.
-                                        int.TryParse(EPSOframefactory.Instance.VALNERIODecodeAnswer(_lastAnswer).Par, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count);
+                                        int.TryParse(EPSOframefactory.Instance.VALNERIODecodeAnswer(_lastAnswer)?.Par, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count);
 
                                     }
                                     
@@ -1112,7 +1112,7 @@ namespace keydepositor
                     {
                         Log.Debug("#########", "DetectDevices external MCX: ");
                         tValnerioFrame3 = EPSOframefactory.Instance.VALNERIODecodeAnswer(_lastAnswer);
-                        int.TryParse(tValnerioFrame3.Par, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count1);
+                        int.TryParse(tValnerioFrame3?.Par, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count1);
 
                     }
                     if (count1 > 1)
@@ -1176,7 +1176,7 @@ namespace keydepositor
             {
                 Log.Debug("#########", "DetectDevices external MCX: ");
                 ValnerioFrameObj tValnerioFrame2 = EPSOframefactory.Instance.VALNERIODecodeAnswer(_lastAnswer);
-                int.TryParse(tValnerioFrame2.Par, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count1);
+                int.TryParse(tValnerioFrame2?.Par, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out count1);
 
             }
 

@@ -71,7 +71,7 @@ namespace keydepositor
 			
 			// The selection starts as the group's current rights, so OK without opening the picker
 			// keeps them unchanged.
-			checkedrightid = RightIds.Select(i => (int)i).ToList();
+			checkedrightid = RightIds != null ? RightIds.Select(i => (int)i).ToList() : new List<int>();
 		}
 
 		public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -134,11 +134,11 @@ namespace keydepositor
 		private void mUGroupRightsClick(object sender, EventArgs e)
 		{
 			var trans = FragmentManager.BeginTransaction();
-			// If the group has rights, the picker opens with them preselected. Otherwise it opens
+			// If the group has rights, the picker opens with the current selection preselected. Otherwise it opens
 			// only if any rights exist at all, and if none do a toast is shown.
 			if (_RightsIds != null)
 			{
-				int[] checkedarray = _RightsIds.ConvertAll(i => (int)i).ToArray();
+				int[] checkedarray = checkedrightid.ToArray();
 				ListDialog dialog = new ListDialog(allrightNames, allrightIds, checkedarray, false);
 				dialog.Show(trans, "tad");
 				dialog.mDialogListChecked += new EventHandler<DialogListChecked>(dialog_mDialogListChecked);

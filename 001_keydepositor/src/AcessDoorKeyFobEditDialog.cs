@@ -16,7 +16,7 @@ namespace keydepositor
 	/// <summary>
 	/// Edits one key fob. OK is refused while another fob has the same name or value. The result is
 	/// raised through mOnKeyFobSettingsEditComplete, and the controller reader events are
-	/// unsubscribed on both OK and Cancel.
+	/// unsubscribed on OK, on Cancel and on the back key.
 	/// </summary>
 	public class AcessDoorKeyFobEditDialog : DialogFragment
 	{
@@ -349,6 +349,14 @@ namespace keydepositor
 			ControllerStates.Instance.mControllerStatesCDIEvent -= HandleOnCDIReader;
 			ControllerStates.Instance.mControllerStatesFobCDIEvent -= HandleOnFobReader;
 			Dismiss();
+		}
+
+		public override void OnCancel(IDialogInterface dialog)
+		{
+			base.OnCancel(dialog);
+			visible = false;
+			ControllerStates.Instance.mControllerStatesCDIEvent -= HandleOnCDIReader;
+			ControllerStates.Instance.mControllerStatesFobCDIEvent -= HandleOnFobReader;
 		}
 
 		/// <summary>

@@ -172,6 +172,21 @@ namespace keydepositor
                         finalString = this.mFactorValue.Text;
                     }
 
+                    // Cards are stored in hex, so the lookup uses the hex text, as for a card
+                    // read. A value another factor holds keeps the dialog open.
+                    RACSFactor existingFactor = _database.FindFactor(finalString);
+
+                    if (existingFactor != null)
+                    {
+                        Activity.RunOnUiThread(() =>
+                        {
+                            Toast assignedcredential = Toast.MakeText(LoginActivity.apcontext, GetString(Resource.String.toast_message_invalid_factor_assigned_to) + " " + existingFactor.Name, ToastLength.Long);
+                            assignedcredential.View.SetBackgroundResource(Resource.Drawable.sym_blue_toast);
+                            assignedcredential.Show();
+                        });
+                        return;
+                    }
+
 
                     // Create the new factor object to update (in the next stage) the main database  
                     RACSFactor ofactor = new RACSFactor((int)factor.ID, 0, false, stringfactorname, finalString, 254, 0, false, false);

@@ -175,8 +175,9 @@ namespace keydepositor
                             // before OK is pressed.
                             mFactorSettingsAddPinDialogOK(this, new FactorSettingsAddPinDialogOK(ofactor));
                         }
-                        // The controller dialog lock is released on both OK and Cancel. While a
-                        // validation error keeps the dialog open, the lock is left as it was.
+                        // The controller dialog lock is released on OK, on Cancel and on the back
+                        // key. While a validation error keeps the dialog open, the lock is left as
+                        // it was.
                         ControllerStates.Instance._dialogLock = false;
                         this.Dismiss();
                     }
@@ -198,6 +199,12 @@ namespace keydepositor
         {
             ControllerStates.Instance._dialogLock = false;
             this.Dismiss();
+        }
+
+        public override void OnCancel(Android.Content.IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            ControllerStates.Instance._dialogLock = false;
         }
         #endregion 
     }

@@ -315,6 +315,12 @@ namespace keydepositor
             this.Dismiss();
         }
 
+        public override void OnCancel(Android.Content.IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            ControllerStates.Instance.mControllerStatesCDIEvent -= HandleOnCDIReader;
+        }
+
 
         // Manages data captured by an wiegand code sensor for a new factor  
         private void HandleOnCDIReader(object sender, ControllerStatesCDIEvent e)

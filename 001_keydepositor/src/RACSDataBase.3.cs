@@ -537,11 +537,11 @@ namespace keydepositor
 				// The value 65535 is held back as a reserved ID. When it is the current maximum,
 				// the highest other ID is returned instead; for example, IDs {1, 7, 65535} give 7.
 				// If the next highest is 65534, 65536 is returned so that the range up to 65535
-				// counts as used; {65534, 65535} gives 65536. If 65535 is the only ID, the list is
-				// empty after removal and Max() throws InvalidOperationException.
+				// counts as used; {65534, 65535} gives 65536. If 65535 is the only ID, the emptied
+				// list gives 0.
 				var all = DBGetUsersIds();
 				all.Remove(65535L);
-				long maxAvailable = all.Max();
+				long maxAvailable = all.Count > 0 ? all.Max() : 0;
 				if (maxAvailable == 65534L)
 				{
 					maxAvailable = 65536L;

@@ -125,7 +125,7 @@ namespace keydepositor
                 // without a null check, so a handler must be attached first.
                 mCredentialSettingsAddDialogOK(this, new CredentialSettingsAddDialogOK(mc, checkedid, checkedrightid));
             }
-            // Both OK and Cancel clear _dialogLock before dismissing.
+            // OK, Cancel and the back key clear _dialogLock.
             ControllerStates.Instance._dialogLock = false;
             Dismiss();
         }
@@ -135,6 +135,12 @@ namespace keydepositor
         {
            ControllerStates.Instance._dialogLock = false;
             Dismiss();
+        }
+
+        public override void OnCancel(Android.Content.IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            ControllerStates.Instance._dialogLock = false;
         }
 
         void mRightEditClick(object sender, EventArgs e)

@@ -194,7 +194,7 @@ namespace keydepositor
                 mUserRCCS4ettingsAddDialogOK(this, new UserRCC4SettingsAddDialogOK(addcredential, checkedid, grcheckedid, false, "none"));
             }
 
-            // Cleared on both OK and Cancel so another dialog can open.
+            // Cleared on OK, on Cancel and on the back key so another dialog can open.
             ControllerStates.Instance._dialogLock = false;
             Dismiss();
         }
@@ -203,6 +203,12 @@ namespace keydepositor
         {
             ControllerStates.Instance._dialogLock = false;
             Dismiss();
+        }
+
+        public override void OnCancel(IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            ControllerStates.Instance._dialogLock = false;
         }
 
         private void mFactorsEditClick(object sender, EventArgs e)

@@ -276,7 +276,7 @@ namespace keydepositor
             {
                 itemEditLocalSlots.SetVisible(false);
                 string filePath1 = System.IO.Path.Combine("/sdcard", "service.txt");
-                string filePath2 = System.IO.Path.Combine("/storage/usbdisk", "service.txt");
+                string filePath2 = System.IO.Path.Combine(usbpath, "service.txt");
 
                 if (System.IO.File.Exists(filePath1) || System.IO.File.Exists(filePath2))
                 {

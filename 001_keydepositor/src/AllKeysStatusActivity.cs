@@ -181,8 +181,8 @@ namespace keydepositor
                     // RESERVATIONS
                     ks.ReservationList = GetString(Resource.String.helpkeyreservationlist) + "\n";
 
-                    // Includes every reservation that starts within two days, including ones that
-                    // have already started.
+                    // Includes every reservation that starts within two days and has not ended,
+                    // including ones that have already started.
                     List<long> reserved = FobReserved(reader.ID);
 
                     if (reserved.Count > 0)
@@ -232,10 +232,10 @@ namespace keydepositor
         }
 
         /// <summary>
-        /// Returns ids of reservations whose start is at or before now plus two days. For example,
-        /// at 14:37:52 the cutoff is 14:37 two days later, because the round trip through
-        /// "yyyy.MM.dd HH:mm" drops the seconds. Stored ranges must use the same format, or
-        /// ParseExact throws.
+        /// Returns ids of reservations whose start is at or before now plus two days and whose end
+        /// is still to come. For example, at 14:37:52 the cutoff is 14:37 two days later, because
+        /// the round trip through "yyyy.MM.dd HH:mm" drops the seconds. Stored ranges must use the
+        /// same format, or ParseExact throws.
         /// </summary>
         private List<long> FobReserved(long FobId)
         {
@@ -256,7 +256,7 @@ namespace keydepositor
                 DateTime rangefrom = DateTime.ParseExact(rsev.RangeFrom, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
                 DateTime rangeto = DateTime.ParseExact(rsev.RangeTo, "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
 
-                if (rangefrom <= dtno)
+                if (rangefrom <= dtno && rangeto > d)
                 {
                     IDs.Add(rsev.ID);
                 }

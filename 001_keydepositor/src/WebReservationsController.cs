@@ -255,7 +255,7 @@ namespace keydepositor
                     {
                         DateTime dateTimeFromRe = DateTime.ParseExact(re.RangeFrom, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
                         DateTime dateTimeToRe = DateTime.ParseExact(re.RangeTo, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
-                        if (dateTimeFromRe <= dateTimeFromJs && dateTimeFromJs <= dateTimeToRe && (re.UserId!=userIdFromJs))
+                        if (dateTimeFromRe <= dateTimeTo && dateTimeFromJs <= dateTimeToRe && (re.UserId!=userIdFromJs))
                         {
                             fobCollision = true;
                         }

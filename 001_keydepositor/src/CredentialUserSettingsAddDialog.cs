@@ -208,6 +208,12 @@ namespace keydepositor
 			Dismiss();
 		}
 
+		public override void OnCancel(IDialogInterface dialog)
+		{
+			base.OnCancel(dialog);
+			ControllerStates.Instance._dialogLock = false;
+		}
+
 		void mRightEditClick(object sender, EventArgs e)
 		{
 

@@ -211,6 +211,19 @@ namespace keydepositor
 			Dismiss();
 		}
 
+		/// <summary>
+		/// The back key undoes the stored ranges and clears the lock, like Cancel.
+		/// </summary>
+		public override void OnCancel(IDialogInterface dialog)
+		{
+			base.OnCancel(dialog);
+			foreach (long id in _database.DBgetScheduleRangeByScheduleId(schedule.ID))
+			{
+				_database.DBDelScheduleRange(id);
+			}
+			ControllerStates.Instance._dialogLock = false;
+		}
+
 		#region list related functions
 		private void UpdateList()
 		{		

@@ -128,15 +128,15 @@ namespace keydepositor
 
 
 			// Master forces and locks the four other functions on. Unchecking it clears and
-			// unlocks all four. Only user clicks fire this; the loading code below sets the boxes
-			// directly.
+			// unlocks all four. With FobFixedId the key function stays unchecked and locked either
+			// way. Only user clicks fire this; the loading code below sets the boxes directly.
 			mRightFunMaster.Click += (object o, EventArgs e) => {
 				if(mRightFunMaster.Checked){
 					mRightFunSett.Checked = true;
 					mRightFunSett.Enabled = false;
 					mRightFunEvent.Checked = true;
 					mRightFunEvent.Enabled = false;
-					mRightFunKeyStat.Checked = true;
+					mRightFunKeyStat.Checked = !ControllerStates.Instance.FobFixedId;
 					mRightFunKeyStat.Enabled = false;
 					mRightFunReservation.Checked = true;
 					mRightFunReservation.Enabled = false;
@@ -146,7 +146,7 @@ namespace keydepositor
 					mRightFunEvent.Checked = false;
 					mRightFunEvent.Enabled = true;
 					mRightFunKeyStat.Checked = false;
-					mRightFunKeyStat.Enabled = true;
+					mRightFunKeyStat.Enabled = !ControllerStates.Instance.FobFixedId;
 					mRightFunReservation.Checked = false;
 					mRightFunReservation.Enabled = true;
 				}

@@ -340,8 +340,8 @@ namespace keydepositor
 		}
 
 		/// <summary>
-		/// Multi-select counterpart of the single-box handler, with the same parsing and the same
-		/// id display.
+		/// Multi-select counterpart of the single-box handler, with the same parsing. It shows box
+		/// names, undoing the +1 offset, as the edit dialog does.
 		/// </summary>
 		void dialog20_mDialogListChecked(object sender, DialogListChecked e)
 		{
@@ -371,7 +371,7 @@ namespace keydepositor
 					{
 						spacer = "; ";
 					}
-					mBoxEdit.Text = mBoxEdit.Text + spacer + id;
+					mBoxEdit.Text = mBoxEdit.Text + spacer + GetBoxName(id - 1);
 				}
 			}
 

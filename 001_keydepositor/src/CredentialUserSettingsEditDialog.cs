@@ -307,8 +307,8 @@ namespace keydepositor
 		}
 
 		/// <summary>
-		/// Preselection comes from the stored rights, not from picks made earlier in this dialog. A
-		/// non-null but empty result still opens the picker with nothing checked.
+		/// Preselection is the current selection, so picks made earlier in this dialog stay checked. A
+		/// non-null but empty stored result still opens the picker.
 		/// </summary>
 		void mRightEditClick(object sender, EventArgs e)
 		{
@@ -318,7 +318,7 @@ namespace keydepositor
 			List<long> _rif = _database.DBGetRightsIdsByCredential(credential.ID);
 			if (_rif != null)
 			{
-				int[] checkedid = _rif.ConvertAll(i => (int)i).ToArray();
+				int[] checkedid = checkedrightid.ToArray();
 				ListDialog dialog = new ListDialog(allrightNames, allrightIds, checkedid, false);
 
 				dialog.Show(ft, "tad");

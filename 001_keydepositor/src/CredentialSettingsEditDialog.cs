@@ -192,12 +192,12 @@ namespace keydepositor
         {
             FragmentTransaction ft = FragmentManager.BeginTransaction();
 
-            // Pre-checked rights come from the saved database state for this credential, not from
-            // a selection made earlier in this dialog.
+            // Pre-checked rights are the current selection, which starts as the saved rights and
+            // follows each pick made in this dialog.
             List<long> rightids = _database.DBGetRightsIdsByCredential(credential.ID);
             if (rightids != null)
             {
-                int[] checkedids = rightids.ConvertAll<int>(i => (int)i).ToArray();
+                int[] checkedids = checkedrightid.ToArray();
                 ListDialog dialog = new ListDialog(this.allrightNames, this.allrightIds, checkedids, false);
                 dialog.Show(ft, "tad");
                 dialog.mDialogListChecked += dialog_mDialogListChecked;

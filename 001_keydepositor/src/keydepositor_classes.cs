@@ -326,10 +326,9 @@ namespace keydepositor
                 DateTime from = DateTime.ParseExact(reservationKey.RangeFrom, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
                 DateTime to = DateTime.ParseExact(reservationKey.RangeTo, "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);
 
-                // A reservation is listed when its start is no later than the cutoff, so one
-                // starting in 47 hours is listed and one starting in 49 is not. The end time is
-                // not compared.
-                if (from <= fNow)
+                // A reservation is listed when its start is no later than the cutoff and it has
+                // not yet ended, so one starting in 47 hours is listed and one starting in 49 is not.
+                if (from <= fNow && to > now)
                 {
                     aReservations.Add(reservationKey.ID);
                 }

@@ -1760,7 +1760,7 @@ namespace keydepositor
                 return true;
             }
 
-            var pathToStorageFolder = System.IO.Path.Combine(@"/storage/usbdisk", "service.txt");
+            var pathToStorageFolder = System.IO.Path.Combine(Utils.ismd70 ? "/storage/usbdisk" : "/mnt/usb_storage/USB_DISK0/udisk0", "service.txt");
             var pathToSdCardFolder = System.IO.Path.Combine(@"/sdcard", "service.txt");
 
             if (!System.IO.File.Exists(pathToStorageFolder) && !System.IO.File.Exists(pathToSdCardFolder))

@@ -153,7 +153,7 @@ namespace keydepositor.Activities
             if (mBoxGroupDialogOK != null)
             { mBoxGroupDialogOK(this, new BoxGroupDialogOK(new RACSBoxGroup(groupId, mGroupNameEdit.Text), add, _boxesChecked)); }
 
-            // Both buttons clear the dialog lock before Dismiss so another dialog can open
+            // Both buttons and the back key clear the dialog lock so another dialog can open
             // afterwards.
             ControllerStates.Instance._dialogLock = false;
             Dismiss();
@@ -163,6 +163,12 @@ namespace keydepositor.Activities
         {
             ControllerStates.Instance._dialogLock = false;
             Dismiss();
+        }
+
+        public override void OnCancel(Android.Content.IDialogInterface dialog)
+        {
+            base.OnCancel(dialog);
+            ControllerStates.Instance._dialogLock = false;
         }
 
 

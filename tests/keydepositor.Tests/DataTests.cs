@@ -45,6 +45,11 @@ namespace keydepositor.Tests
             Assert.Equal(0, db.DBGetAccessDoorKeyFobMaxId());
             Assert.Equal(0, db.DBGetUserGroupMaxId());
             Assert.Equal(2, db.DBGetScheduleMaxId());
+            // 65535 is held back: a table holding only it gives 0 too.
+            db.DBAddFactor(65535, 0, false, "master", "1", 1, 0);
+            db.DBAddCredential(new RACSCredential(65535, 0, false, "master", 0, false, "", "", false, -1, 0));
+            db.DBAddUser(new RACSUser(65535, "master", false, -1, 0, 0, ""));
+            Assert.Equal((0L, 0L, 0L), (db.DBGetFactorMaxId(), db.DBGetCredentialMaxId(), db.DBGetUserMaxId()));
 
             db.DBAddRight(1, "a", true, "", "", false, false);
             db.DBAddRight(2, "b", true, "", "", false, false);

@@ -90,7 +90,9 @@ namespace keydepositor.Tests
             var db = LoginActivity._database;
             Run("start BoxGroupActivity", "menu btnUsersAdd", "type group_name_edit Small", "tap group_credentials_edit",
                 "row mListView 0", "row mListView 1", "tap mListDialogButton", "back");
-            Assert.Contains("[1] Small", Run("tap button1"));
+            Assert.StartsWith("== dialog", Run("type group_id_edit", "tap button1"));
+            Assert.Empty(db.DBGetBoxGroups());
+            Assert.Contains("[1] Small", Run("type group_id_edit 1", "tap button1"));
             Assert.Equal(new[] { 1, 1, 0 }, new[] { 0, 1, 2 }.Select(b => db.DBGetBoxSize(b)));
 
             Run("longrow listViewUsers 0", "ctx 1", "dialog positive");

@@ -46,6 +46,12 @@ namespace keydepositor.Tests
             Device.Run("tap btn_positive");
             Settle("FactorSettingsActivity");
             Assert.Equal("4321", db.DBGetFactor(2).Value);
+            Device.Run("longrow flist 0");
+            Device.Run("ctx 0");
+            Device.Run("type et_factor_value");
+            Device.Run("tap btn_positive");
+            Settle("FactorSettingsActivity");
+            Assert.Equal("A1B", db.DBGetFactor(1).Value);
 
             Device.Run("longrow flist 0");
             Device.Run("ctx 1");

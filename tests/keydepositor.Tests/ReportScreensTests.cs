@@ -138,10 +138,21 @@ namespace keydepositor.Tests
         public void TheUsersBaseReportShowsTheRightsOfTheUsersCredentials()
         {
             Seed();
-            LoginActivity._database.DBAddRight(1, "doors", true, "", "", false, false);
-            LoginActivity._database.DBAddCredential2Right(1, 1);
+            var db = LoginActivity._database;
+            db.DBAddRight(1, "doors", true, "", "", false, false);
+            db.DBAddRight(2, "safe", true, "", "", false, false);
+            db.DBAddSchedule(new RACSSchedule(3, "day", false, "", "", false));
+            db.DBAddSchedule(new RACSSchedule(4, "night", false, "", "", false));
+            db.DBAddEditRule(new RACSRules(1, "r1", true, 3, 1, false));
+            db.DBAddEditRule(new RACSRules(2, "r2", true, 4, 2, false));
+            db.DBAddRight2Rule(1, 1);
+            db.DBAddRight2Rule(2, 2);
+            db.DBAddCredential2Right(1, 1);
             Device.Run("start BaseReportActivity");
-            Assert.Contains("Anna:\\n\\n\t\tRight: doors", Device.Run("row myListView 0"));
+            string report = Device.Run("row myListView 0");
+            Assert.Contains("Anna:\\n\\n\t\tRight: doors", report);
+            // Only the rules of the credential's own right, each with its own schedule.
+            Assert.Contains("Location: Key 1, \\n\t\t\tSchedule: day", report);
         }
 
         [Fact]

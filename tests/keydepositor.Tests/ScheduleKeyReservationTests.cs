@@ -1,4 +1,6 @@
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using System.Linq;
 using Android.Runtime;
 using Xunit;
@@ -55,8 +57,13 @@ namespace keydepositor.Tests
             Assert.Equal(new List<string> { "17:15" }, db.DBGetFobTimeByFobId(2));
             Assert.Empty(db.DBGetFobTimeByFobId(1));
 
-            Assert.Contains("toast: USR SAME NAME", Run("menu AccessDoorKeyFobListMainAdd", "type dialog_add_user_name Van",
-                "type dialog_add_user_login 77", "tap button_dialog_add_user_ok"));
+            // The back key closes the dialog as Cancel does; the card reader's all-zero card reads as 0.
+            Run("menu AccessDoorKeyFobListMainAdd", "back", "menu AccessDoorKeyFobListMainAdd");
+            var cs = ControllerStates.Instance;
+            var cardEvent = typeof(ControllerStates).GetField("mControllerStatesCDIEvent", BindingFlags.NonPublic | BindingFlags.Instance);
+            AndroidHost.Invoke(() => ((EventHandler<ControllerStatesCDIEvent>)cardEvent.GetValue(cs))?.Invoke(cs, new ControllerStatesCDIEvent("0000")));
+            Assert.Contains("dialog_add_user_login EditText \"0\"", HostShell.Screen());
+            Assert.Contains("toast: USR SAME NAME", Run("type dialog_add_user_name Van", "type dialog_add_user_login 77", "tap button_dialog_add_user_ok"));
             Run("tap button_dialog_add_user_cancel", "longrow AccessDoorKeyFobList 0", "ctx 0", "type KeyFobNameEdit Garage",
                 "type KeyFobValue 256", "tap KeyFobSettingsButtonOK");
             Assert.Equal(("Garage", "100"), (db.DBGetAccessDoorKeyFob(1).Name, db.DBGetAccessDoorKeyFob(1).FobValue));

@@ -144,7 +144,8 @@ namespace keydepositor.Tests
             Assert.Contains("Subject: Status report", mail.Result);
             Assert.Single(Directory.GetFiles(Path.Combine(data, "sdcard/KeyReport"), "status *.pdf"));
 
-            Device.Run("menu exportevent");
+            // No USB disk: the export says it went to the sdcard.
+            Assert.DoesNotMatch("toast: Exportedevent\\r?\\n", Device.Run("menu exportevent"));
             string exported = Directory.GetFiles(Path.Combine(data, "sdcard"), "RACSEvent_*.db").Single();
             // The import takes RACSEvent.db, not the export's dated copy.
             Assert.Contains(Application.Context.GetString(Resource.String.noeventandromeda), Device.Run("menu importevent"));

@@ -36,6 +36,9 @@ namespace keydepositor.Tests
             Run("type USER_FOB_LIMITe 2", "tap credthdialogbutton", "menu action_add");
             Assert.Contains("toast: Strusernameisindb", Run("type credthdialoguser User 1", "tap credthdialogbutton"));
             Assert.Contains("1: [2] Anna", Run("type credthdialoguser Anna", "tap credthdialogbutton"));
+            db.DBAddUserGroups(new RACSUserGroup(1, "staff"));
+            db.DBAddUserGroups(new RACSUserGroup(2, "guests"));
+            db.DBAddUser2Group(1, 1);
 
             Run("longrow lstView 0", "ctx 0", "type credthdialoguser Jan");
             Pick("credthdialogrightsnumber", 1);
@@ -46,6 +49,7 @@ namespace keydepositor.Tests
             Assert.Equal(1, db.DBGetCredential(1).UserID);
             Assert.Equal("Jan", db.DBGetUser(1).Name);
             Assert.Equal(2, db.DBGetUser(1).FobLimit);
+            Assert.Equal(new List<long> { 1 }, db.DBGetUser2GroupAssignedtoUser(1));
 
             var list = Run("tap generaldailogbutton", "longrow lstView 1", "ctx 1", "dialog positive");
             Assert.DoesNotContain("Anna", list);

@@ -136,6 +136,7 @@ namespace keydepositor.Tests
         public void CardsAndPinsAreAddedOnceAndDeleted()
         {
             Assert.Equal("ADDED", (string)web.Post("AddCard", "1", "Card A", "255")["Result"]);
+            Assert.Equal("EXISTS", (string)web.Post("AddCard", "3", "Card C", "255")["Result"]);
             Assert.Equal("EXISTS", (string)web.Post("AddPin", "2", "Card A", "1234", "false")["Result"]);
             Assert.Equal("ADDED", (string)web.Post("AddPin", "2", "Pin B", "1234", "false")["Result"]);
             Assert.Equal("WRONG_RANGE", (string)web.Post("AddCard", "3", "Card C", "x")["Result"]);
@@ -167,6 +168,10 @@ namespace keydepositor.Tests
             string from = DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 08:00"), to = DateTime.Now.AddDays(1).ToString("yyyy.MM.dd 10:00");
             web.Post("AddReservation", "1", "9", "0", from, to, "false");
             Assert.Contains(from.Substring(0, 10).Replace('.', '-'), web.Post("GetReservations").ToString().Replace('.', '-'));
+            // A range around another one collides; the edited reservation does not collide with itself.
+            string before = from.Replace("08:00", "07:00"), after = to.Replace("10:00", "11:00");
+            Assert.Equal("EXISTS", (string)web.Post("AddReservation", "2", "9", "0", before, after, "false")["operation"]);
+            Assert.Equal("EDITED", (string)web.Post("EditReservation", "1", "9", "5", from, to, "false")["operation"]);
             web.Post("DeleteReservation", "1");
             web.Post("DeleteFob", "9");
         }

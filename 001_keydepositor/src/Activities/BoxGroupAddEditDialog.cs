@@ -76,7 +76,7 @@ namespace keydepositor.Activities
 
             mBoxesEdit.Click += mBoxesEditClick;
 
-            mBoxesEdit.FocusChange += dupa;
+            mBoxesEdit.FocusChange += mBoxesEditFocusChange;
 
             mGroupIdEdit.Text = group.Id.ToString();
 
@@ -113,7 +113,7 @@ namespace keydepositor.Activities
         /// Opens the same member picker as a click, but from focus changes. It checks
         /// e.HasFocus, so it runs only when the field gains focus.
         /// </summary>
-        void dupa(Object sender, View.FocusChangeEventArgs e)
+        void mBoxesEditFocusChange(Object sender, View.FocusChangeEventArgs e)
         {
             if (!e.HasFocus)
             {

@@ -161,7 +161,7 @@ namespace keydepositor
                 bool reservationError = false;
                 
                 int pos = mReservationFob.SelectedItemPosition;
-                if (pos < 0) //issue BRL-5029 sometimes it may get deselected
+                if (pos < 0) //sometimes it may get deselected
                     pos = 0;
                 
                 // An index outside _locationIds, for example with an empty list, gives location id

@@ -1152,28 +1152,28 @@ namespace keydepositor
         /// <summary>
         /// Matches the credential column, unlike the fob-based EDBGetAllEvents(long, bool).
         /// </summary>
-        public List<RACSEvent> EDBGetAllEventsByCredentialId(long KeyId, bool VISOmode)
+        public List<RACSEvent> EDBGetAllEventsByCredentialId(long credentialId, bool VISOmode)
         {
             List<RACSEvent> events = new List<RACSEvent>();
             string query = string.Format("SELECT * FROM {0} WHERE {1} = {2}",
                 RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEvent),
                 RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEventCred),
-                KeyId);
+                credentialId);
             events = QueryEvents(query, VISOmode);
             return events;
         }
         /// <summary>
-        /// Despite its name, KeyId is matched against the location column, for example against
-        /// codes such as 900 written by EBUpdateCabinetToInt.
+        /// Matches location against the location column, for example against codes such as 900
+        /// written by EBUpdateCabinetToInt.
         /// </summary>
-        public List<RACSEvent> EDBGetAllEventsByLocal(string from, string to, long KeyId, bool VISOmode)
+        public List<RACSEvent> EDBGetAllEventsByLocal(string from, string to, long location, bool VISOmode)
         {
             List<RACSEvent> events = new List<RACSEvent>();
             DateTime fromDT = DateTime.ParseExact(from, "yyyy.MM.dd", CultureInfo.CurrentCulture);
             DateTime toDT = DateTime.ParseExact(to, "yyyy.MM.dd", CultureInfo.CurrentCulture);
             // добавление одного дня чтобы диапазон включал весь день "до..."
             toDT = toDT.AddDays(1);
-            string query = string.Format("SELECT * FROM {0} WHERE {1} = {2}", RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEvent), RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEventLocalization), KeyId);
+            string query = string.Format("SELECT * FROM {0} WHERE {1} = {2}", RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEvent), RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEventLocalization), location);
             foreach (RACSEvent ev in QueryEvents(query, VISOmode))
             {
                 if ((ev.Date >= fromDT) && (ev.Date <= toDT))
@@ -1188,7 +1188,7 @@ namespace keydepositor
         /// <summary>
         /// Получить события для таблицы карт, пока только временной фильтр (список в диапазоне дат)
         /// </summary>
-        public List<RACSEvent> EDBGetAllEventsByCredentialId(long KeyId, bool VISOmode, string from, string to)
+        public List<RACSEvent> EDBGetAllEventsByCredentialId(long credentialId, bool VISOmode, string from, string to)
         {
             List<RACSEvent> events = new List<RACSEvent>();
             DateTime fromDT = DateTime.ParseExact(from, "yyyy.MM.dd", CultureInfo.CurrentCulture);
@@ -1198,7 +1198,7 @@ namespace keydepositor
             string query = string.Format("SELECT * FROM {0} WHERE {1} = {2}",
                 RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEvent),
                 RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEventCred),
-                KeyId);
+                credentialId);
             foreach (RACSEvent ev in QueryEvents(query, VISOmode))
             {
                 if ((ev.Date >= fromDT) && (ev.Date <= toDT))

@@ -64,14 +64,14 @@ namespace keydepositor
 
                 var lstUsers = new List<RACSCredential>(); 
                 var lstFullCreds = LoginActivity._database.DBGetCredentials();
-                var lstDelCreds = LoginActivity._database.DBGetCredentialsNoDel();
+                var lstLiveCreds = LoginActivity._database.DBGetCredentialsNoDel();
 
                 foreach (var credential in lstFullCreds)
                 {
                     // Credentials missing from the non-deleted list become null entries, so
                     // lstUsers keeps one entry per credential, in the order of lstFullCreds.
-                    var sugarCoat = lstDelCreds.FirstOrDefault(c => c.ID == credential.ID);
-                    lstUsers.Add(sugarCoat);
+                    var liveCredential = lstLiveCreds.FirstOrDefault(c => c.ID == credential.ID);
+                    lstUsers.Add(liveCredential);
                 }
 
                 var jsonUsersList = Newtonsoft.Json.JsonConvert.SerializeObject(lstUsers);

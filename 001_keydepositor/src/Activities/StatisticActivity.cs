@@ -56,11 +56,10 @@ namespace keydepositor.Activities
             }
             mListView = (ListView)FindViewById(Resource.Id.serviceKeyStatRecyclerView);
 
-            // Despite the names, "to" is seven days before today and goes into the From field.
-            DateTime from = DateTime.Now;
-            DateTime to = from.AddDays(-7);
-            _EditTextFrom.Text = to.ToString("yyyy.MM.dd");
-            _EditTextTo.Text = from.ToString("yyyy.MM.dd");
+            DateTime now = DateTime.Now;
+            DateTime weekAgo = now.AddDays(-7);
+            _EditTextFrom.Text = weekAgo.ToString("yyyy.MM.dd");
+            _EditTextTo.Text = now.ToString("yyyy.MM.dd");
             progress = ProgressDialog.Show(this, GetString(Resource.String.sWait), GetString(Resource.String.sLoading), false);
             ThreadPool.QueueUserWorkItem(o => Load(_EditTextFrom.Text, _EditTextTo.Text));
             // Formats the uptime like "1d 02:03:04" for 1 day, 2 h, 3 min and 4 s.

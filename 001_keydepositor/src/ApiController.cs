@@ -423,13 +423,13 @@ namespace keydepositor
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
                         List<long> idList = new List<long>();
 
-                        int resres = 0;
+                        int firstError = 0;
                         foreach (JsonCommand ob in BObj)
                         {
                             int r = SetKey(true, ob.Argument1);
-                            if (resres == 0) resres = r;
+                            if (firstError == 0) firstError = r;
                         }
-                        String res = " { \"Result\":\"E" + resres.ToString("D2") + "\"}";
+                        String res = " { \"Result\":\"E" + firstError.ToString("D2") + "\"}";
                         this.JsonResponse(res);
                     }
                     else
@@ -449,13 +449,13 @@ namespace keydepositor
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
                         List<long> idList = new List<long>();
 
-                        int resres = 0;
+                        int firstError = 0;
                         foreach (JsonCommand ob in BObj)
                         {
                             int r = SetKey(false, ob.Argument1);
-                            if (resres == 0) resres = r;
+                            if (firstError == 0) firstError = r;
                         }
-                        String res = " { \"Result\":\"E" + resres.ToString("D2") + "\"}";
+                        String res = " { \"Result\":\"E" + firstError.ToString("D2") + "\"}";
                         this.JsonResponse(res);
                     }
                     else

@@ -171,12 +171,12 @@ namespace keydepositor
             // The list is replaced on every confirmation, so an empty selection returns an empty
             // list, not null.
             checkedrightid = new List<int>();
-            var sxg = checkedids.Split(';', StringSplitOptions.None);
+            var parts = checkedids.Split(';', StringSplitOptions.None);
             int ih;
-            if (sxg.Length > 0)
+            if (parts.Length > 0)
                 if (checkedids.Length > 0)
                 {
-                    foreach (string s in sxg)
+                    foreach (string s in parts)
                     {
                         if (int.TryParse(s, out ih))
                             checkedrightid.Add(ih);
@@ -228,12 +228,12 @@ namespace keydepositor
 
             checkedids = e.CheckedList;
             checkedid = new List<int>();
-            var sxg = checkedids.Split(';', StringSplitOptions.None);
+            var parts = checkedids.Split(';', StringSplitOptions.None);
             int ih;
-            if (sxg.Length > 0)
+            if (parts.Length > 0)
                 if (checkedids.Length > 0)
                 {
-                    foreach (string s in sxg)
+                    foreach (string s in parts)
                     {
                         if (int.TryParse(s, out ih))
                             checkedid.Add(ih);

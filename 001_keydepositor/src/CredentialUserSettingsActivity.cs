@@ -520,11 +520,11 @@ namespace keydepositor
 
             // Release every factor currently linked to this credential before assigning the
             // selected ones. Reversing the two loops would unlink the factors just chosen.
-            List<long> facrorsweassignedtonotused = _database.DBGetAssignedFactorsids((int)cred.ID);
+            List<long> assignedFactorIds = _database.DBGetAssignedFactorsids((int)cred.ID);
 
-            if (facrorsweassignedtonotused != null)
+            if (assignedFactorIds != null)
             {
-                foreach (long temp in facrorsweassignedtonotused)
+                foreach (long temp in assignedFactorIds)
                 {
                     _database.DBFactorAssignCredential((int)temp, 0);
                 }

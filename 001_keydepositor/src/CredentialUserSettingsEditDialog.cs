@@ -315,8 +315,8 @@ namespace keydepositor
 			Android.App.FragmentTransaction ft = FragmentManager.BeginTransaction();
 
 			// Only a null result falls through to the all-rights picker or the no-rights message.
-			List<long> _rif = _database.DBGetRightsIdsByCredential(credential.ID);
-			if (_rif != null)
+			List<long> credentialRightIds = _database.DBGetRightsIdsByCredential(credential.ID);
+			if (credentialRightIds != null)
 			{
 				int[] checkedid = checkedrightid.ToArray();
 				ListDialog dialog = new ListDialog(allrightNames, allrightIds, checkedid, false);

@@ -1479,11 +1479,11 @@ namespace keydepositor
                     if (currentCredential != null)
                     {
                         long userId = currentCredential.UserID;
-                        List<long> gollangToReplace = db.DBGetRightsIdsByCredentialwithGroup(ControllerStates.Instance.LoginCredentailId, userId);
-                        foreach (long item in gollangToReplace)
+                        List<long> rightIds = db.DBGetRightsIdsByCredentialwithGroup(ControllerStates.Instance.LoginCredentailId, userId);
+                        foreach (long item in rightIds)
                         {
-                            List<long> gollangfn = db.DBGetFunctionsIdsByRights((int)item);
-                            foreach (long i in gollangfn)
+                            List<long> functionIds = db.DBGetFunctionsIdsByRights((int)item);
+                            foreach (long i in functionIds)
                             {
                                 if (i == 5)
                                 {

@@ -227,7 +227,7 @@ namespace keydepositor
         /// </summary>
         public RACSFactor FindFactor(string fact)
         {
-            RACSFactor ttt = null;
+            RACSFactor factor = null;
             using (var conn = GetConnection())
             {
                 conn.Open();
@@ -246,7 +246,7 @@ namespace keydepositor
                                 // Reads by ordinal: 0 id, 1 credential id, 2 deleted, 3 name, 4
                                 // value, 5 type, 6 status. Ordinals 7 and 8 are flags read as
                                 // "True" text.
-                                ttt = new RACSFactor(rdr.GetInt32(0), rdr.GetInt32(1),
+                                factor = new RACSFactor(rdr.GetInt32(0), rdr.GetInt32(1),
                                     rdr.GetString(2) == "True", rdr.GetString(3), rdr.GetString(4),
                                     rdr.GetInt32(5), rdr.GetInt32(6), rdr.GetString(7) == "True",
                                     rdr.GetString(8) == "True");
@@ -268,12 +268,12 @@ namespace keydepositor
 
             // Rechecks with C#'s ordinal, case-sensitive comparison, so the returned factor's
             // value always equals fact exactly.
-            if (ttt != null && ttt.Value != fact)
+            if (factor != null && factor.Value != fact)
             {
-                ttt = null;
+                factor = null;
             }
 
-            return ttt;
+            return factor;
         }
 
         public List<RACSFactor> DBGetFactors()

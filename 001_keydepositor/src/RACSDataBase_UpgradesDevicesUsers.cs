@@ -160,10 +160,10 @@ namespace keydepositor
 
 				if (result == true)
 				{
-					List<RACSScheduleRange> lcswpf = new List<RACSScheduleRange>();
+					List<RACSScheduleRange> ranges = new List<RACSScheduleRange>();
 					String TABELA01_SQL_Query = String.Format("SELECT * FROM {0} ", RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableScheduleRange));
-					lcswpf = QueryScheduleRange(TABELA01_SQL_Query);
-					foreach (RACSScheduleRange o in lcswpf)
+					ranges = QueryScheduleRange(TABELA01_SQL_Query);
+					foreach (RACSScheduleRange o in ranges)
 					{
 						DBAddScheduleRange(o);
 					}
@@ -573,7 +573,7 @@ namespace keydepositor
 		/// </summary>
 		List<long> QueryTable(String query)
 		{
-			List<long> lcswpf = new List<long>();
+			List<long> values = new List<long>();
 
 			try
 			{
@@ -587,7 +587,7 @@ namespace keydepositor
 						{
 							while (reader.Read())
 							{
-								lcswpf.Add(reader.GetInt32(0));
+								values.Add(reader.GetInt32(0));
 							}
 							reader.Close();
 						}
@@ -598,7 +598,7 @@ namespace keydepositor
 					}
 				}
 
-				return lcswpf;
+				return values;
 			}
 			catch
 			{
@@ -652,7 +652,7 @@ namespace keydepositor
 		/// </summary>
 		List<string> QueryTableString(String query)
 		{
-			List<string> lcswpf = new List<string>();
+			List<string> values = new List<string>();
 			using (SqliteConnection connection = GetConnection())
 			{
 				connection.Open();
@@ -663,7 +663,7 @@ namespace keydepositor
 					{
 						while (reader.Read())
 						{
-							lcswpf.Add(reader.GetString(0));
+							values.Add(reader.GetString(0));
 						}
 						reader.Close();
 					}
@@ -673,7 +673,7 @@ namespace keydepositor
 					connection.Close();
 				}
 			}
-			return lcswpf;
+			return values;
 		}
 
 		/// <summary>

@@ -127,7 +127,7 @@ namespace keydepositor
         {
            
             string fromString = mReservationFrom.Text;
-            bool wrongCuriousFormat = false;
+            bool wrongFormat = false;
             DateTime from;
             try
             {
@@ -135,11 +135,11 @@ namespace keydepositor
             }
             catch(Exception)
             {
-                wrongCuriousFormat = true;
+                wrongFormat = true;
             }
             // Only a start matching the format gets past here; otherwise the click ends without a
             // message.
-            if (!wrongCuriousFormat)
+            if (!wrongFormat)
             {
                 if (DateTime.TryParse(fromString, out from))
                 {
@@ -258,9 +258,9 @@ namespace keydepositor
                         ls = 1;
                     // The booking keeps the field texts as entered, in "yyyy.MM.dd HH:mm" form,
                     // not the parsed values.
-                    RACSReservationKey resLoan2 = new RACSReservationKey(_resId, (int)_UserId, mReservationFrom.Text, mReservationTo.Text, resLocId, ls);
+                    RACSReservationKey reservation = new RACSReservationKey(_resId, (int)_UserId, mReservationFrom.Text, mReservationTo.Text, resLocId, ls);
                     // Subscribers receive the booking before the dialog closes.
-                    mReservationAddDialogOK(this, new ReservationAddDialogOK(resLoan2));
+                    mReservationAddDialogOK(this, new ReservationAddDialogOK(reservation));
                     this.Dismiss();
                 }
                 else

@@ -183,8 +183,8 @@ namespace keydepositor {
       List<long> ARRulesList = _database.DBGetRulesIdsByRight(x.ID);
       if (ARRulesList.Count > 0) { ProgramId = _database.DBGetRule(ARRulesList[0]).Schedule; }
       int i = 0;
-      foreach (long aa in cbprogramIds) {
-        if (aa == ProgramId) { cbprogrampos = i; }
+      foreach (long scheduleId in cbprogramIds) {
+        if (scheduleId == ProgramId) { cbprogrampos = i; }
         i++;
       }
       RightAccessRuleSettingsEditDialog dialogFragment = new RightAccessRuleSettingsEditDialog(x, cbnames, cbIds, cbprogramnames, cbprogramIds, cbprogrampos);

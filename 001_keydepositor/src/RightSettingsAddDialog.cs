@@ -199,10 +199,10 @@ namespace keydepositor
             string[] checking = checkedids.Split(';');
             if (checking.Length > 0)
             {
-                int foo;
+                int ruleId;
                 foreach (string s in checking)
-                    if (Int32.TryParse(s, out foo))
-                        checkedid.Add(foo);
+                    if (Int32.TryParse(s, out ruleId))
+                        checkedid.Add(ruleId);
                 this.mRightRules.Text = "";
                 // The label is rebuilt from the database in pick order, with names joined by "; ".
                 foreach (int id in checkedid)

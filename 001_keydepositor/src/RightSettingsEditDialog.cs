@@ -144,17 +144,17 @@ namespace keydepositor
             // keep their own stored state rather than being forced on.
             List<long> mFunctions = _database.DBGetFunctionbyRight(right.ID);
             if (mFunctions != null)
-                foreach (long foo in mFunctions)
+                foreach (long functionId in mFunctions)
                 {
-                    if (foo == 1)
+                    if (functionId == 1)
                         mRightFunSett.Checked = true;
-                    if (foo == 2)
+                    if (functionId == 2)
                         mRightFunEvent.Checked = true;
-                    if (foo == 3)
+                    if (functionId == 3)
                         mRightFunKeyStat.Checked = true;
-                    if (foo == 4)
+                    if (functionId == 4)
                         mRightFunReservation.Checked = true;
-                    if (foo == 5)
+                    if (functionId == 5)
                     {
                         mRightFunMaster.Checked = true;
                         mRightFunSett.Enabled = false;
@@ -258,10 +258,10 @@ namespace keydepositor
             string[] checking = checkedids.Split(';');
             if (checking.Length > 0)
             {
-                int foo;
+                int ruleId;
                 foreach (string s in checking)
-                    if (Int32.TryParse(s, out foo))
-                        checkedid.Add(foo);
+                    if (Int32.TryParse(s, out ruleId))
+                        checkedid.Add(ruleId);
                 this.mRightRules.Text = "";
                 foreach (int id in checkedid)
                 {

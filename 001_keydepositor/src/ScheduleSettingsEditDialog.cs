@@ -271,19 +271,19 @@ namespace keydepositor
 
 			foreach (long id in rangeids)
 			{
-				string teks = "";
+				string rowText = "";
 				RACSScheduleRange sch = _database.DBgetScheduleRange(id);
 
-				if (sch.Day1) teks += GetString (Resource.String.Mon) + ", ";
-				if (sch.Day2) teks += GetString (Resource.String.Tue) + ", ";
-				if (sch.Day3) teks += GetString (Resource.String.Wed) + ", ";
-				if (sch.Day4) teks += GetString (Resource.String.Thu) + ", ";
-				if (sch.Day5) teks += GetString (Resource.String.Fri) + ", ";
-				if (sch.Day6) teks += GetString (Resource.String.Sa) + ", ";
-				if (sch.Day7) teks += GetString (Resource.String.Sun) + ", ";
+				if (sch.Day1) rowText += GetString (Resource.String.Mon) + ", ";
+				if (sch.Day2) rowText += GetString (Resource.String.Tue) + ", ";
+				if (sch.Day3) rowText += GetString (Resource.String.Wed) + ", ";
+				if (sch.Day4) rowText += GetString (Resource.String.Thu) + ", ";
+				if (sch.Day5) rowText += GetString (Resource.String.Fri) + ", ";
+				if (sch.Day6) rowText += GetString (Resource.String.Sa) + ", ";
+				if (sch.Day7) rowText += GetString (Resource.String.Sun) + ", ";
 
-				teks += sch.Time1 + " - " + sch.Time2;
-				items.Add(teks);
+				rowText += sch.Time1 + " - " + sch.Time2;
+				items.Add(rowText);
 			}
 
 

@@ -20,13 +20,13 @@ namespace keydepositor
 			this.SetContentView (Resource.Layout.Log);
 
 			_TextLog = FindViewById<TextView> (Resource.Id.LogText);
-			var tola = "";
+			var text = "";
 			// Builds a snapshot taken when the screen opens, one entry per line. An empty log
 			// leaves the view empty.
 			foreach (var log in ControllerStates.Instance.GetLog()) {
-				tola = tola + log + "\n";
+				text = text + log + "\n";
 			}
-			_TextLog.Text = tola;
+			_TextLog.Text = text;
 
 		}
 	}

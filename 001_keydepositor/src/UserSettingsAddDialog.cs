@@ -191,11 +191,11 @@ namespace keydepositor
             // The list is replaced on every confirmation. An empty selection leaves an empty list
             // rather than null.
             grcheckedid = new List<int>();
-            var sxg = grcheckedids.Split(';', StringSplitOptions.None);
-            if (sxg.Length > 0)
+            var parts = grcheckedids.Split(';', StringSplitOptions.None);
+            if (parts.Length > 0)
                 if (grcheckedids.Length > 0)
                 {
-                    foreach (string s in sxg)
+                    foreach (string s in parts)
                     {
                         grcheckedid.Add(int.Parse(s));
                     }
@@ -221,12 +221,12 @@ namespace keydepositor
         {
             checkedids = e.CheckedList;
             checkedid = new List<int>();
-            var sxg = checkedids.Split(';', StringSplitOptions.None);
-            if (sxg.Length > 0)
+            var parts = checkedids.Split(';', StringSplitOptions.None);
+            if (parts.Length > 0)
                 if (checkedids.Length > 0)
                 {
 
-                    foreach (string s in sxg)
+                    foreach (string s in parts)
                     {
                         checkedid.Add(int.Parse(s));
                     }

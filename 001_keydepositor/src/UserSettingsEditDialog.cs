@@ -204,10 +204,10 @@ namespace keydepositor
                     ids[i] = (int)credentialIds[i];
                 }
 
-                List<string>nma = _database.DBGetUnassignedCredentialsnames();
+                List<string>unassignedNames = _database.DBGetUnassignedCredentialsnames();
                 List<long> idn = _database.DBGetUnassignedCredentialsids();
 
-                List<string> newnames = credentialNames.Concat<string>(nma).ToList();
+                List<string> newnames = credentialNames.Concat<string>(unassignedNames).ToList();
                 List<long> newids = credentialIds.Concat(idn).ToList();
 
                 ListDialog dialog = new ListDialog(newnames, newids, ids, false);
@@ -285,10 +285,10 @@ namespace keydepositor
             // A confirmed picker always replaces the list. An empty selection therefore returns no
             // groups instead of the original ones.
             checkedgroupid = new List<int>();
-            var sxg = checkedgroupids.Split(';', StringSplitOptions.None);
-            if (sxg.Length > 0 && checkedgroupids.Length > 0)
+            var parts = checkedgroupids.Split(';', StringSplitOptions.None);
+            if (parts.Length > 0 && checkedgroupids.Length > 0)
             {
-                foreach (string s in sxg)
+                foreach (string s in parts)
                 {
                     checkedgroupid.Add(int.Parse(s));
                 }
@@ -318,10 +318,10 @@ namespace keydepositor
         {
             checkedids = e.CheckedList;
             checkedid = new List<int>();
-            var sxg = checkedids.Split(';', StringSplitOptions.None);
-            if (sxg.Length > 0 && checkedids.Length > 0)
+            var parts = checkedids.Split(';', StringSplitOptions.None);
+            if (parts.Length > 0 && checkedids.Length > 0)
             {
-                foreach (string s in sxg)
+                foreach (string s in parts)
                 {
                     checkedid.Add(int.Parse(s));
                 }

@@ -369,11 +369,11 @@ namespace keydepositor
             string holder = "none";
             if (listOfUsers != null)
             {
-                foreach (RACSUser rau in listOfUsers)
+                foreach (RACSUser user in listOfUsers)
                 {
-                    if (rau.ID == id)
+                    if (user.ID == id)
                     {
-                        holder = rau.Name;
+                        holder = user.Name;
                     }
                 }
             }
@@ -385,11 +385,11 @@ namespace keydepositor
             string holder = "none";
             if (listOfFobs != null)
             {
-                foreach (RACSAccessDoorKeyFob rau in listOfFobs)
+                foreach (RACSAccessDoorKeyFob fob in listOfFobs)
                 {
-                    if (rau.ID == id)
+                    if (fob.ID == id)
                     {
-                        holder = rau.Name;
+                        holder = fob.Name;
                     }
                 }
             }

@@ -1273,14 +1273,14 @@ namespace keydepositor
                 {
                     try
                     {
-                        client.ServerCertificateValidationCallback = (s, c, h, e) => MySslCertificateValidationCallback22(s, c, h, e);
+                        client.ServerCertificateValidationCallback = (s, c, h, e) => MySslCertificateValidationCallback(s, c, h, e);
                         client.Connect(mailServer, mailPort, prefEnableSSL);
                         client.Timeout = 20000;
 
                         client.MessageSent += OnMessageSent;
 
                         client.Authenticate(login, password);
-                        client.ServerCertificateValidationCallback = (s, c, h, e) => MySslCertificateValidationCallback22(s, c, h, e);
+                        client.ServerCertificateValidationCallback = (s, c, h, e) => MySslCertificateValidationCallback(s, c, h, e);
                         
                         await client.SendAsync(mimeMessage);
                     }
@@ -1307,7 +1307,7 @@ namespace keydepositor
             Console.WriteLine("The message was sent!");
         }
 
-        public static bool MySslCertificateValidationCallback22(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
+        public static bool MySslCertificateValidationCallback(object sender, X509Certificate certificate, X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
             => sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
         private static DocumentFormat.OpenXml.Spreadsheet.Cell ConstructCell(string value, CellValues dataType, uint styleIndex = 0)
         {
@@ -1422,7 +1422,7 @@ namespace keydepositor
                 {
                     using (var client = new MailKit.Net.Smtp.SmtpClient())
                     {
-                        client.ServerCertificateValidationCallback = MySslCertificateValidationCallback22;
+                        client.ServerCertificateValidationCallback = MySslCertificateValidationCallback;
                         client.Connect(_customPreferences.PrefEmailHost, _customPreferences.PrefEmailPort, _customPreferences.PrefEmailSSL);
                         client.Timeout = 20000;
                         client.Authenticate(_customPreferences.PrefEmailLogin, _customPreferences.PrefEmailPass);

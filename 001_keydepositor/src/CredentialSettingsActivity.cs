@@ -279,7 +279,7 @@ namespace keydepositor
 
             //all rights and Exits going to a given credential
             REids = _database.DBGetRightsIdsByCredential(cred.ID);
-            _database.DBGettest();
+            _database.DBGetCredential2RightCredIds();
 
             if (REids != null)
             {

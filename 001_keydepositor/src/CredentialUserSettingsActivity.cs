@@ -313,7 +313,7 @@ namespace keydepositor
 
             List<long> rightsidsbymaster = _database.DBGetRightsIdsByCredential(cred.ID);
 
-            _database.DBGettest();
+            _database.DBGetCredential2RightCredIds();
 
             string rightss = "";
 

@@ -201,7 +201,7 @@ namespace keydepositor
         /// Returns the credential id of every link row, including repeats for credentials with
         /// several rights.
         /// </summary>
-        public List<long> DBGettest()
+        public List<long> DBGetCredential2RightCredIds()
         {
             string query2 = String.Format("SELECT {1} FROM {0}", RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableCredential2Right), RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableCredential2RightCredId));
             return QueryTable(query2);

@@ -73,7 +73,7 @@ namespace keydepositor
     /// </summary>
     public class UserRCC4SettingsAddDialog : DialogFragment
     {
-        public event EventHandler<UserRCC4SettingsAddDialogOK> mUserRCCS4ettingsAddDialogOK;
+        public event EventHandler<UserRCC4SettingsAddDialogOK> mUserRCC4SettingsAddDialogOK;
 
         private RACSCredential credential;
         private List<string> factorNames;
@@ -191,7 +191,7 @@ namespace keydepositor
             {
                 // The event always carries master false and box "none". checkedid stays null until
                 // a factor selection comes back.
-                mUserRCCS4ettingsAddDialogOK(this, new UserRCC4SettingsAddDialogOK(addcredential, checkedid, grcheckedid, false, "none"));
+                mUserRCC4SettingsAddDialogOK(this, new UserRCC4SettingsAddDialogOK(addcredential, checkedid, grcheckedid, false, "none"));
             }
 
             // Cleared on OK, on Cancel and on the back key so another dialog can open.

@@ -82,7 +82,7 @@ namespace keydepositor
             if (Mode == (int)RCC512mode.PoolBox)
             {
                 var dialog = new UserRCC4SettingsAddDialog(cred, factors, factorIds, groups, groupIds);
-                dialog.mUserRCCS4ettingsAddDialogOK += (s, e) => Save(e.AddCredential, e.AddFactor, null, true);
+                dialog.mUserRCC4SettingsAddDialogOK += (s, e) => Save(e.AddCredential, e.AddFactor, null, true);
                 dialog.Show(FragmentManager.BeginTransaction(), "tad");
             }
             else

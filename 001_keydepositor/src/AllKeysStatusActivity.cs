@@ -243,7 +243,6 @@ namespace keydepositor
 
             // current
             DateTime d = DateTime.Now;
-            DayOfWeek day = d.DayOfWeek;
 
             DateTime dtno = DateTime.ParseExact(d.ToString("yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture), "yyyy.MM.dd HH:mm", CultureInfo.CurrentCulture);
             dtno = dtno.AddDays(2.0);

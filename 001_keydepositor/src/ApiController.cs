@@ -281,7 +281,6 @@ namespace keydepositor
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
-                        List<long> idList = new List<long>();
 
                         foreach (JsonCommand ob in BObj)
                         {
@@ -366,7 +365,6 @@ namespace keydepositor
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
-                        List<long> idList = new List<long>();
 
                         foreach (JsonCommand ob in BObj)
                         {
@@ -421,7 +419,6 @@ namespace keydepositor
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
-                        List<long> idList = new List<long>();
 
                         int firstError = 0;
                         foreach (JsonCommand ob in BObj)
@@ -447,7 +444,6 @@ namespace keydepositor
                     if (keys.Length > 0)
                     {
                         List<JsonCommand> BObj = JsonConvert.DeserializeObject<List<JsonCommand>>(keys[0]);
-                        List<long> idList = new List<long>();
 
                         int firstError = 0;
                         foreach (JsonCommand ob in BObj)

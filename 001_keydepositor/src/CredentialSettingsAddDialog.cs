@@ -223,8 +223,7 @@ namespace keydepositor
         /// </summary>
         void dialog2_mDialogListChecked(object sender, DialogListChecked e)
         {
-            string ss = e.CheckedList;
-            mFactorsEdit.Text = ss;
+            mFactorsEdit.Text = e.CheckedList;
 
             checkedids = e.CheckedList;
             checkedid = new List<int>();

@@ -327,8 +327,7 @@ namespace keydepositor
         {
             // The raw id text is shown first. When it is non-empty it is replaced below by factor
             // names; when empty the field is left blank.
-            string mSettlements = e.CheckedList;
-            this.mFactorsEdit.Text = mSettlements;
+            this.mFactorsEdit.Text = e.CheckedList;
 
             checkedids = e.CheckedList;
 

@@ -90,12 +90,6 @@ namespace keydepositor
 
 			mNameEdit.Text = "User "+credential.ID.ToString();
 			mIdEdit.Text = credential.ID.ToString();
-			List<String> lsw = rightNames;
-			List<String> cw = new List<string>();
-			for (int i = 1; i < 17; i++)
-			{
-				cw.Add(i.ToString());
-			}
 
 			// Touching outside does not close the dialog, so it ends only through its buttons.
 			Dialog.SetCanceledOnTouchOutside(false);
@@ -308,8 +302,7 @@ namespace keydepositor
 		void dialog2_mDialogListChecked(object sender, DialogListChecked e)
 		{
 
-			string _recib = e.CheckedList;
-			mFactorsEdit.Text = _recib;
+			mFactorsEdit.Text = e.CheckedList;
 			
 			
 			checkedids = e.CheckedList;

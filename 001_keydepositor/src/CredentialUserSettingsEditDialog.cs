@@ -215,13 +215,6 @@ namespace keydepositor
 
 
 
-			List<string> lsw = rightNames;
-			List<String> cw = new List<string>();
-			for (int i = 1; i < 17; i++)
-			{
-				cw.Add(i.ToString());
-			}
-
 			Dialog.SetCanceledOnTouchOutside(false);
 			Dialog.Window.RequestFeature(WindowFeatures.NoTitle);
 
@@ -477,8 +470,7 @@ namespace keydepositor
 		void dialog2_mDialogListChecked(object sender, DialogListChecked e)
 		{
 
-			string _recib = e.CheckedList;
-			mFactorsEdit.Text = _recib;
+			mFactorsEdit.Text = e.CheckedList;
 			
 			
 			checkedids = e.CheckedList;

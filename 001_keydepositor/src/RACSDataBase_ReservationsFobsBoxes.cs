@@ -285,8 +285,6 @@ table, idName, userIdName, rangeFromName, rangeToName, fobIdName, levelName, res
         public List<FobTime> DBGetAllFobTime()
         {
             string table = RACSDataBaseModifier.GetName (RACSBaseModifierCode.TableFobTime);
-            string idName = RACSDataBaseModifier.GetName (RACSBaseModifierCode.TableFobTimeFobId);
-            string tName = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableFobTimeTime);
 
             // Reads whole rows through QueryFobTime, so the full column order of the time table
             // matters there.
@@ -513,7 +511,6 @@ table, idName, userIdName, rangeFromName, rangeToName, fobIdName, levelName, res
         {
             string boxGrp = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroup);
             string boxGrpId = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupId);
-            string boxGrpName = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupName);
             string query = String.Format("DELETE FROM {0} WHERE {1} = {2}", boxGrp, boxGrpId, boxid);
 
             var connection = GetConnection();
@@ -564,8 +561,6 @@ table, idName, userIdName, rangeFromName, rangeToName, fobIdName, levelName, res
         public List<keydepositor.Config.RACSBoxGroup> DBGetBoxGroups()
         {
             string boxGrp = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroup);
-            string boxGrpId = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupId);
-            string boxGrpName = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupName);
             List<keydepositor.Config.RACSBoxGroup> ret = new List<keydepositor.Config.RACSBoxGroup>();
             string query = String.Format("SELECT * FROM {0} ", boxGrp);
             return QueryBoxGroup(query);

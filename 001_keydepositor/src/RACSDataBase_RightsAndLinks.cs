@@ -154,7 +154,6 @@ namespace keydepositor
             string table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableCredential2Right);
             string f1 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableCredential2RightCredId);
             string f2 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableCredential2RightRightId);
-            string f3 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableCredential2RightEnable);
 
             string query = String.Format("DELETE FROM {0} WHERE {1} = {2} AND {3} = {4}", table, f1, credential, f2, right);
             SqliteConnection myConnection = GetConnection();
@@ -508,7 +507,6 @@ namespace keydepositor
             string table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2Rule);
             string col1 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRightId);
             string col2 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRuleId);
-            string col3 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleEnable);
 
             string query = String.Format("DELETE FROM {0} WHERE {1} = {2} AND {3} = {4}", table, col1, right, col2, rule);
             SqliteConnection myConnection = GetConnection();
@@ -519,9 +517,7 @@ namespace keydepositor
         public void DBDelRight2RulebyRule(long rule) 
         {
             string table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2Rule);
-            string col1 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRightId);
             string col2 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRuleId);
-            string col3 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleEnable);
 
             // Removes every link to the rule, whatever right it belongs to.
             string query = String.Format("DELETE FROM {0} WHERE {1} = {2}", table, col2, rule);
@@ -556,8 +552,6 @@ namespace keydepositor
         {
             string table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2Rule);
             string col1 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRightId);
-            string col2 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRuleId);
-            string col3 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleEnable);
 
             // Removes every rule link of the right, whatever rule it points to.
             string query = String.Format("DELETE FROM {0} WHERE {1} = {2}", table, col1, right);
@@ -570,7 +564,6 @@ namespace keydepositor
             string table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2Rule);
             string col1 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRightId);
             string col2 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRuleId);
-            string col3 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleEnable);
             string query = String.Format("SELECT {1} FROM {0} WHERE {2} = {3}", table, col2, col1, rightId);
             return QueryTable(query);
         }
@@ -594,7 +587,6 @@ namespace keydepositor
             string table = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2Rule);
             string col1 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRightId);
             string col2 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleRuleId);
-            string col3 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableRight2RuleEnable);
 
             string query = String.Format("SELECT {1} FROM {0} WHERE {2} = {3}", table, col1, col2, rule);
             return QueryTable(query);

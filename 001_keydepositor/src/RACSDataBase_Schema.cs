@@ -749,7 +749,6 @@ namespace keydepositor
 				{
 					string asqlp8 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroup);
 					string asqlp9 = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupId);
-					string tnzwa = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupName);
 
 					string asql = "CREATE TABLE " + RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroup) + " (" +
 						RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableBoxGroupId) + " int, " +

@@ -204,9 +204,8 @@ namespace keydepositor
 
 		public List<RKDobject> GetObjects()
 		{
-			List<RKDobject> lcswpf = new List<RKDobject>();
 			String TABELA01_SQL_Query = String.Format("SELECT * FROM {0} ", RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableObj));
-			return lcswpf = QueryObject(TABELA01_SQL_Query);
+			return QueryObject(TABELA01_SQL_Query);
 		}
 
 		#endregion
@@ -238,9 +237,8 @@ namespace keydepositor
 
 		public List<RKDdevice> GetDevices()
 		{
-			List<RKDdevice> lcswpf = new List<RKDdevice>();
 			String TABELA01_SQL_Query = String.Format("SELECT * FROM {0} ", RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableDev));
-			return lcswpf = QueryDevice(TABELA01_SQL_Query);
+			return QueryDevice(TABELA01_SQL_Query);
 		}
 
 		#endregion
@@ -479,7 +477,6 @@ namespace keydepositor
 		{
 			string TABELAUB = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableUB); ;
 			string TABELAUB_User = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableUBUser); ;
-			string TABELAUB_Box = RACSDataBaseModifier.GetName(RACSBaseModifierCode.TableUBBox);
 
 			// Removes every box assignment of the user, whatever the box.
 			string TABELA01_SQL_Command = string.Format("DELETE FROM {0} WHERE {1} = {2}", TABELAUB, TABELAUB_User, UserId);

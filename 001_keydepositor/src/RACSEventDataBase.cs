@@ -1063,7 +1063,6 @@ namespace keydepositor
         {
             string base_table = RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEvent);
             string alter_colomn = RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEventLocalization);
-            string modifiercolumn = RACSEventDataBaseModifier.GetName(RACSEventDataBaseModifierCode.TableEventId);
             string update_query = string.Format("UPDATE {0} SET {1} = '900' WHERE {1} = '{2}'", base_table,alter_colomn, "cabinet 1");
             SqliteConnection connection = GetConnection();
             ExecuteNonQuery(connection, update_query);

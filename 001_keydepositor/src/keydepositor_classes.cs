@@ -315,7 +315,6 @@ namespace keydepositor
             List<long> aReservations = new List<long>();
 
             DateTime now = DateTime.Now;
-            DayOfWeek day = now.DayOfWeek;
             // Drops the seconds by formatting to minutes and parsing back, so 14:37:52 becomes
             // 14:37:00 before the two days are added.
             DateTime fNow = DateTime.ParseExact(now.ToString("yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture), "yyyy.MM.dd HH:mm", System.Globalization.CultureInfo.CurrentCulture);

@@ -99,7 +99,6 @@ namespace keydepositor.Activities
         private void UpdateList()
         {
 
-            List<keydepositor.Config.RKDScabinet> l = new List<keydepositor.Config.RKDScabinet>();
             var adapter = new CabinetListAdapter(this, ControllerStates.Instance.CabinetList);
             mListView.Adapter = adapter;
             // Scrolls to the last entry.

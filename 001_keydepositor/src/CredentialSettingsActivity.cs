@@ -334,7 +334,7 @@ namespace keydepositor
             List<int> factors = e.Factors;
             List<int> rights = e.Rights;
 
-            _database.DBEditCredential(cred.ID, cred.UserID, false, cred.Name, cred.ThreadLevel, cred.Master, "", "", false, (int)cred.BoxSize, cred.ExternalAllow);
+            _database.DBEditCredential(cred.ID, cred.UserID, false, cred.Name, cred.ThreadLevel, cred.Master, "", "", false, cred.BoxSize, cred.ExternalAllow);
 
             //Remove all Factor assignments then reassign to a new credential.
             foreach (long i in _database.DBGetAssignedFactorsids((int)cred.ID))

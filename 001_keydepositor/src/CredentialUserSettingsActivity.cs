@@ -516,7 +516,7 @@ namespace keydepositor
             RACSCredential cred = e.EditCredential;
             List<int> factors = e.Factors;
             List<int> rightsids = e.Rights;
-            _database.DBEditCredential((int)cred.ID, cred.UserID, false, cred.Name, cred.ThreadLevel, cred.Master, "", "", false, (int)cred.BoxSize, cred.ExternalAllow);
+            _database.DBEditCredential((int)cred.ID, cred.UserID, false, cred.Name, cred.ThreadLevel, cred.Master, "", "", false, cred.BoxSize, cred.ExternalAllow);
 
             // Release every factor currently linked to this credential before assigning the
             // selected ones. Reversing the two loops would unlink the factors just chosen.

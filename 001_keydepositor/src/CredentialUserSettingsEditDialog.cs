@@ -404,7 +404,7 @@ namespace keydepositor
 				mRightEdit.Text = "";
 				foreach (var item in checkedrightid)
 				{
-					RACSRights rr = _database.DBGetRight((int)item);
+					RACSRights rr = _database.DBGetRight(item);
 
 					string separador = "";
 
@@ -490,7 +490,7 @@ namespace keydepositor
 				mFactorsEdit.Text = "";
 				foreach (var item in checkedid)
 				{
-					RACSFactor factor = _database.DBGetFactor((int)item);
+					RACSFactor factor = _database.DBGetFactor(item);
 
 					string separador = "";
 

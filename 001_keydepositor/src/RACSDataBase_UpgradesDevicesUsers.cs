@@ -746,7 +746,7 @@ namespace keydepositor
 
 		public void DBEditCredential(RACSCredential cred)
 		{
-			DBEditCredential(cred.ID, cred.UserID, cred.Deleted, cred.Name, cred.ThreadLevel, cred.Master, cred.ValidFrom, cred.ValidTo, cred.SpecificValid, (int)cred.BoxSize, cred.ExternalAllow);
+			DBEditCredential(cred.ID, cred.UserID, cred.Deleted, cred.Name, cred.ThreadLevel, cred.Master, cred.ValidFrom, cred.ValidTo, cred.SpecificValid, cred.BoxSize, cred.ExternalAllow);
 		}
 
 		public void DBEditCredential(long id, long userId, bool deleted, string name, int threadlevel, bool master, string From, string To, bool Spec, int BoxSize, int ExternalAllow)
@@ -781,7 +781,7 @@ namespace keydepositor
 		{
 			// ID and UserID are cast from long to int, so values outside the Int32 range do not
 			// survive the cast.
-			DBAddCredential((int)cred.ID, (int)cred.UserID, cred.Deleted, cred.Name, cred.ThreadLevel, cred.Master, cred.ValidFrom, cred.ValidTo, cred.SpecificValid, (int)cred.BoxSize, cred.ExternalAllow);
+			DBAddCredential((int)cred.ID, (int)cred.UserID, cred.Deleted, cred.Name, cred.ThreadLevel, cred.Master, cred.ValidFrom, cred.ValidTo, cred.SpecificValid, cred.BoxSize, cred.ExternalAllow);
 		}
 
 		#endregion

@@ -1276,7 +1276,7 @@ namespace keydepositor
                         {
                             while (reader.Read())
                             {
-                                answer.Add((long)reader.GetInt32(0));
+                                answer.Add(reader.GetInt32(0));
                             }
                             reader.Close();
                         }

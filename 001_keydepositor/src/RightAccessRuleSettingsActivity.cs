@@ -113,10 +113,10 @@ namespace keydepositor {
       menu.MenuItemClick += (s, a) => {
         switch (a.Item.ItemId) {
           case Resource.Id.action_set_edit:
-            DialogEditRight((RACSRights)rig);
+            DialogEditRight(rig);
             break;
           case Resource.Id.action_set_delete:
-            DialogDeleteRight((RACSRights)rig);
+            DialogDeleteRight(rig);
             break;
         }
       };
@@ -297,7 +297,7 @@ namespace keydepositor {
       }
       if (fctrIdFunction != null) {
         foreach (int l in fctrIdFunction) {
-          _database.DBAddRight2Function(tmpRights.ID, (int)l);
+          _database.DBAddRight2Function(tmpRights.ID, l);
         }
       }
       // The list and the progress dialog are views and must be touched on the UI thread.
@@ -336,7 +336,7 @@ namespace keydepositor {
       _database.DBDelRight2FunctionByRight(tmpRights.ID);
       if (fctrIdFunction != null) {
         foreach (int l in fctrIdFunction) {
-          _database.DBAddRight2Function(tmpRights.ID, (int)l);
+          _database.DBAddRight2Function(tmpRights.ID, l);
         }
       }
       if (ruleIdLocation != null) {

@@ -170,9 +170,9 @@ namespace keydepositor
 			{
 				// The new id is the current maximum plus one, e.g. a maximum of 12 gives 13.
 				int id = (int)_database.DBgetScheduleRangeMaxId () + 1;
-				_database.DBAddScheduleRange((long)id, schedule.ID, e.Day1, e.Day2, e.Day3, e.Day4, e.Day5, e.Day6, e.Day7, e.Time1, e.Time2);
+				_database.DBAddScheduleRange(id, schedule.ID, e.Day1, e.Day2, e.Day3, e.Day4, e.Day5, e.Day6, e.Day7, e.Time1, e.Time2);
 				// Recorded so Cancel can remove this range.
-				NewRanges.Add((long)id);
+				NewRanges.Add(id);
 				UpdateList();
 			}
 			else

@@ -56,15 +56,15 @@ namespace keydepositor
 
 			_ui = new BaseUserInterface ();
 
-			openB = (Button)FindViewById<Button> (Resource.Id.OpenButton1);
-			closeB= (Button)FindViewById<Button> (Resource.Id.CloseButton2);
-			redB= (Button)FindViewById<Button> (Resource.Id.RedButton3);
-			greenB= (Button)FindViewById<Button> (Resource.Id.GreenButton4);
-			blueB= (Button)FindViewById<Button> (Resource.Id.BlueButton5);
-			orangeB= (Button)FindViewById<Button> (Resource.Id.OrangeButton6);
-			stateB= (Button)FindViewById<Button> (Resource.Id.StateButton7);
-			textTV = (TextView)this.FindViewById<TextView> (Resource.Id.textView8);
-			CommStateB = (Button)FindViewById<Button> (Resource.Id.CommState);
+			openB = FindViewById<Button> (Resource.Id.OpenButton1);
+			closeB= FindViewById<Button> (Resource.Id.CloseButton2);
+			redB= FindViewById<Button> (Resource.Id.RedButton3);
+			greenB= FindViewById<Button> (Resource.Id.GreenButton4);
+			blueB= FindViewById<Button> (Resource.Id.BlueButton5);
+			orangeB= FindViewById<Button> (Resource.Id.OrangeButton6);
+			stateB= FindViewById<Button> (Resource.Id.StateButton7);
+			textTV = this.FindViewById<TextView> (Resource.Id.textView8);
+			CommStateB = FindViewById<Button> (Resource.Id.CommState);
 
 
 			// seq runs on the thread pool so its sleeps keep the UI responsive. The progress

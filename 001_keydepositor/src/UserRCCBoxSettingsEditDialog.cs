@@ -80,7 +80,7 @@ namespace keydepositor
             {
                 if (box.Type == 0)
                 {
-                    allIds.Add((long)box.Id);
+                    allIds.Add(box.Id);
                     allNames.Add(box.Name);
                 }
             }
@@ -477,7 +477,7 @@ namespace keydepositor
                 mFactorsEdit.Text = "";
                 foreach (int item in checkedid)
                 {
-                    RACSFactor currentRACSFactor = _database.DBGetFactor((int)item);
+                    RACSFactor currentRACSFactor = _database.DBGetFactor(item);
                     string separator = "";
                     if (mFactorsEdit.Text.Length > 0)
                         separator = "; ";

@@ -96,7 +96,7 @@ namespace keydepositor {
 			case Resource.Id.action_user_plus:
 				// The next ID is the highest existing ID plus one; with a maximum of 7 the new
 				// user gets 8.
-				long newID = (long)_database.DBGetUserMaxId ();
+				long newID = _database.DBGetUserMaxId ();
 				DialogAddUser (newID + 1);
 				break;
 			}

@@ -318,7 +318,7 @@ namespace keydepositor
 
 
 							LoginActivity._database.DBAddRule(new RACSRules(ruleId, RightName_A2, true, scheduleId, providerFobId, false));
-							LoginActivity._database.DBAddRight2Rule((long)RightId_A1, (long)ruleId); //ajouter les liaison right-rule
+							LoginActivity._database.DBAddRight2Rule(RightId_A1, ruleId); //ajouter les liaison right-rule
 						}
 					}
 
@@ -326,7 +326,7 @@ namespace keydepositor
 					{
 						foreach (int fct in functionsList)
 						{
-							LoginActivity._database.DBAddRight2Function((long)RightId_A1, fct);
+							LoginActivity._database.DBAddRight2Function(RightId_A1, fct);
 						}
 					}
 

@@ -327,8 +327,8 @@ namespace keydepositor.Activities
             {
                 prefs.RCC512mode = (short)RCC512mode.InstantBox;
                 keydepositor.Controller.BoxControllerStates.Instance.RCC512mode = (short)RCC512mode.InstantBox;
-                prefs.RCC512Paczkomatmode = (bool)true;
-                keydepositor.Controller.BoxControllerStates.Instance.RCC512Paczkomatmode = (bool)true;
+                prefs.RCC512Paczkomatmode = true;
+                keydepositor.Controller.BoxControllerStates.Instance.RCC512Paczkomatmode = true;
 
                 RACSUser usertemp = new RACSUser(65535, "USER_TEMP", false, -1, 0, 0, "");
                 _database.DBAddUser(usertemp);

@@ -60,12 +60,12 @@ namespace keydepositor.Activities
             // ArrayAdapter item ids are positions, so the column value is zero-based. Rows 2 and 4
             // add 8, then 100 is added. Column 3 in row 2 gives 2 + 8 + 100 = 110. Column 1 in row
             // 1 gives 100.
-            long _teststate = _SpinnerCol.SelectedItemId;
+            long column = _SpinnerCol.SelectedItemId;
             long row = _SpinnerRow.SelectedItemId + 1;
-            long valnerio = _teststate;
+            long valnerio = column;
             if (row == 2 || row == 4)
             {
-                valnerio = _teststate + 8;
+                valnerio = column + 8;
             }
             valnerio = valnerio + 100;
             bool tf = false;

@@ -108,7 +108,7 @@ namespace keydepositor
                         _alsa.Accompaniment, _alsa.AuthMode, _alsa.Comment, _alsa.Group, _alsa.ExternalAuth));
                 }
                 // Sorting by name makes the list order independent of the database id order.
-                var listSorted = fobs.OrderBy(qx => qx.Name).Cast<Fobs>();
+                var listSorted = fobs.OrderBy(qx => qx.Name);
                 fobs = listSorted.ToList();
                 _AccessDoorKeyFobIds.Clear();
 

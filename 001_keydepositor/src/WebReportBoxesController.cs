@@ -331,7 +331,7 @@ namespace keydepositor
                         var events = RACSEventDataBase.Instance.EDBGetAllEventsByLocal(startDate, endDate, boxID + 1, false);
                         // Sorted by Date before export, so the file is in time order even though
                         // the on-screen list is not sorted.
-                        events = events.OrderBy(x => x.Date).Cast<RACSEvent>().ToList();
+                        events = events.OrderBy(x => x.Date).ToList();
 
                         HTTPservice.displayBoxNameInLocale(events);
 

@@ -65,7 +65,7 @@ namespace keydepositor
                 List<RACSAccessDoorKeyFob> rawList = LoginActivity._database.DBGetAccessDoorKeyFobs();
                 // The list is ordered by Name with the default string comparer, before the size
                 // limit is applied.
-                rawList = rawList.OrderBy(x => x.Name).Cast<RACSAccessDoorKeyFob>().ToList();
+                rawList = rawList.OrderBy(x => x.Name).ToList();
 
                 if (rawList.Count > 2000)
                 {

@@ -91,7 +91,7 @@ namespace keydepositor
                         LoginActivity.webServerLogin = true;
 
                         var users = LoginActivity._database.DBGetUsers();
-                        users = users.OrderBy(x => x.Name).Cast<RACSUser>().ToList(); // Burada users ordered edildi
+                        users = users.OrderBy(x => x.Name).ToList(); // Burada users ordered edildi
 
                         // The limit is strict: 2000 users are still sent, while 2001 get only the
                         // LARGE_DATA marker and no list.
@@ -171,7 +171,7 @@ namespace keydepositor
 
                         // OrderBy is stable, so events with the same Date keep the credential
                         // order they were collected in.
-                        events = events.OrderBy(x => x.Date).Cast<RACSEvent>().ToList();
+                        events = events.OrderBy(x => x.Date).ToList();
 
                         // Runs once over the whole list before any event is read in the loop
                         // below.
@@ -336,7 +336,7 @@ namespace keydepositor
                             }
                         }
 
-                        events = events.OrderBy(x => x.Date).Cast<RACSEvent>().ToList();
+                        events = events.OrderBy(x => x.Date).ToList();
 
                         HTTPservice.displayBoxNameInLocale(events);
 

@@ -48,7 +48,7 @@ namespace keydepositor.Activities
             _database = new RACSDataBase(this);
             // Sorting on PadNumbers puts "User 2" before "User 10". mList is filled from this same
             // order, so a list position indexes mUsers directly.
-            mUsers = _database.DBGetUsers().OrderBy(x => PadNumbers(x.Name)).Cast<RACSUser>().ToList();
+            mUsers = _database.DBGetUsers().OrderBy(x => PadNumbers(x.Name)).ToList();
 
             foreach (RACSUser u in mUsers)
             {

@@ -265,7 +265,7 @@ namespace keydepositor.Activities
         private void UpdateList()
         {
             // Sorting happens here on the UI thread, after Load has finished filling the list.
-            AnaliseResult = AnaliseResult.OrderBy(x => PadNumbers(x.Name)).Cast<StatKey>().ToList();
+            AnaliseResult = AnaliseResult.OrderBy(x => PadNumbers(x.Name)).ToList();
             var adapter = new KeyStatAdapter(this, AnaliseResult);
             mListView.Adapter = adapter;
             mListView.SetSelection(mListView.Count);

@@ -97,15 +97,15 @@ namespace keydepositor
             List < long > _AccessDoorKeyFobIds = _database.DBGetAccessDoorKeyFobIds();
 
             List < Fobs > fobs = new List<Fobs>();
-            RACSAccessDoorKeyFob _alsa = null;
+            RACSAccessDoorKeyFob keyFob = null;
 
             if (_AccessDoorKeyFobIds != null)
             {
                 foreach (long Id in _AccessDoorKeyFobIds)
                 {
-                    _alsa = _database.DBGetAccessDoorKeyFob(Id);
-                    fobs.Add(new Fobs(_alsa.ID, 0, _alsa.Name, _alsa.ID, _alsa.ZoneId, _alsa.FobStatus,
-                        _alsa.Accompaniment, _alsa.AuthMode, _alsa.Comment, _alsa.Group, _alsa.ExternalAuth));
+                    keyFob = _database.DBGetAccessDoorKeyFob(Id);
+                    fobs.Add(new Fobs(keyFob.ID, 0, keyFob.Name, keyFob.ID, keyFob.ZoneId, keyFob.FobStatus,
+                        keyFob.Accompaniment, keyFob.AuthMode, keyFob.Comment, keyFob.Group, keyFob.ExternalAuth));
                 }
                 // Sorting by name makes the list order independent of the database id order.
                 var listSorted = fobs.OrderBy(qx => qx.Name);

@@ -54,7 +54,7 @@ namespace keydepositor.Activities
 
         private List<string> mColumnList = new List<string>();
         private List<string> mRowList = new List<string>();
-        private List<RKDdevice> dd = new List<RKDdevice>();
+        private List<RKDdevice> detectedDevices = new List<RKDdevice>();
         private void _button_Click(object sender, EventArgs e)
         {
             // ArrayAdapter item ids are positions, so the column value is zero-based. Rows 2 and 4
@@ -70,7 +70,7 @@ namespace keydepositor.Activities
             valnerio = valnerio + 100;
             bool tf = false;
             // An address already reported by the scan is refused.
-            foreach (var item in dd)
+            foreach (var item in detectedDevices)
             {
                 if (item.ValnerioHumanId == valnerio)
                 {
@@ -147,11 +147,11 @@ namespace keydepositor.Activities
                     i = 21;
                 }
             }
-            dd = KeySlotBus.Instance.DetectDevices(true);
+            detectedDevices = KeySlotBus.Instance.DetectDevices(true);
             System.Threading.Thread.Sleep(2000);
             KeySlotBus.Instance.EnableLoop();
             bool state = false;
-            foreach (var item in dd)
+            foreach (var item in detectedDevices)
             {
                 if (item.ValnerioHumanId == 912)
                 {

@@ -192,7 +192,7 @@ namespace keydepositor
                         if (cmd.WaitFor() != 0)
                             throw new Exception();
                     }
-                    using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
+                    using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
                     {
                         cmd.InputStream.Close();
                         cmd.OutputStream.Close();
@@ -220,7 +220,7 @@ namespace keydepositor
                             cmd.OutputStream.Close();
                             cmd.ErrorStream.Close();
                         }
-                        using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
+                        using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
                         {
                             cmd.InputStream.Close();
                             cmd.OutputStream.Close();
@@ -289,7 +289,7 @@ namespace keydepositor
                         cmd.OutputStream.Close();
                         cmd.ErrorStream.Close();
                     }
-                    using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
+                    using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
                     {
                         cmd.InputStream.Close();
                         cmd.OutputStream.Close();
@@ -333,7 +333,7 @@ namespace keydepositor
                         cmd.OutputStream.Close();
                         cmd.ErrorStream.Close();
                     }
-                    using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
+                    using (Java.Lang.Process cmd = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACSEvent.db " + "\n"))
                     {
                         cmd.InputStream.Close();
                         cmd.OutputStream.Close();

@@ -613,7 +613,7 @@ namespace keydepositor
                         p.ErrorStream.Close();
                         exportOK = p.WaitFor() == 0;
                     }
-                    using (var p1 = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
+                    using (var p1 = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
                     {
                         p1.InputStream.Close();
                         p1.OutputStream.Close();
@@ -639,7 +639,7 @@ namespace keydepositor
                             p4.OutputStream.Close();
                             p4.ErrorStream.Close();
                         }
-                        using (var p2 = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
+                        using (var p2 = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
                         {
                             p2.InputStream.Close();
                             p2.OutputStream.Close();
@@ -720,7 +720,7 @@ namespace keydepositor
                         process.OutputStream.Close();
                         process.ErrorStream.Close();
                     }
-                    using (var p1 = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
+                    using (var p1 = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
                     {
                         p1.InputStream.Close();
                         p1.OutputStream.Close();
@@ -763,7 +763,7 @@ namespace keydepositor
                         p5.OutputStream.Close();
                         p5.ErrorStream.Close();
                     }
-                    using (var p2 = Java.Lang.Runtime.GetRuntime().Exec("chmod 777 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
+                    using (var p2 = Java.Lang.Runtime.GetRuntime().Exec("chmod 660 /data/data/pl.dratara.keydepositor/files/RACS.db \n"))
                     {
                         p2.InputStream.Close();
                         p2.OutputStream.Close();

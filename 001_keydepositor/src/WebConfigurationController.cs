@@ -561,7 +561,7 @@ namespace keydepositor
         {
             Dictionary<string, object> values = new Dictionary<string, object>();
 
-            values.Add("PrefAdminPass", _CustomPreferences.AdminPassword);
+            values.Add("PrefAdminPass", "");
             values.Add("PrefAutoLogOff", _CustomPreferences.PrefAutoLogOff);
             values.Add("PrefLogOffTimeout", _CustomPreferences.LogOffTimeout);
             if (!ControllerStates.Instance.PersonalDeposit)
@@ -628,7 +628,7 @@ namespace keydepositor
             values.Add("PrefRACSserveraddress", _CustomPreferences.PrefRACSid);
             values.Add("PrefRACS5Port", _CustomPreferences.PrefRACS5Port);
             values.Add("PrefRACSlogin", _CustomPreferences.PrefRACSlogin);
-            values.Add("PrefRACS5Password", _CustomPreferences.PrefRACS5Password);
+            values.Add("PrefRACS5Password", "");
             values.Add("PrefRACS5tls", _CustomPreferences.PrefRACS5tls);
             values.Add("PrefSerialNumber", _CustomPreferences.PrefSerialNumber);
             values.Add("PrefOwner", _CustomPreferences.PrefOwner);
@@ -636,11 +636,11 @@ namespace keydepositor
             values.Add("PrefwwwEnable", _CustomPreferences.PrefwwwEnable);
             values.Add("PrefwwwPort", _CustomPreferences.PrefwwwPort);
             values.Add("Prefwwwlogin", _CustomPreferences.PrefWWWlogin);
-            values.Add("PrefwwwPassword", _CustomPreferences.PrefWWWpass);
+            values.Add("PrefwwwPassword", "");
             values.Add("PrefWWWLogout", _CustomPreferences.PrefWWWLogout);
             values.Add("PrefEmailAddress", _CustomPreferences.PrefEmailAddress);
             values.Add("PrefEmailLogin", _CustomPreferences.PrefEmailLogin);
-            values.Add("PrefEmailPass", _CustomPreferences.PrefEmailPass); 
+            values.Add("PrefEmailPass", "");
             values.Add("PrefEmailPort", _CustomPreferences.PrefEmailPort);
             values.Add("PrefEmailHost", _CustomPreferences.PrefEmailHost);
             values.Add("PrefEmailSSL", _CustomPreferences.PrefEmailSSL);

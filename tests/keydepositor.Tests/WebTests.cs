@@ -198,6 +198,9 @@ namespace keydepositor.Tests
         {
             Assert.Equal("UPDATED", (string)web.Post("UpdateConfiguration", "PrefOwner", "Depot 7")["CONFIGURATIONS"]);
             Assert.Contains("Depot 7", web.Post("GetConfigurations").ToString());
+            // A password is set from the panel but never sent back to it.
+            Assert.Equal("UPDATED", (string)web.Post("UpdateConfiguration", "PrefEmailPass", "mail secret")["CONFIGURATIONS"]);
+            Assert.DoesNotContain("mail secret", web.Post("GetConfigurations").ToString());
         }
 
         [Fact]

@@ -886,7 +886,7 @@ namespace keydepositor
 
             string indexTextFilePath = System.IO.Path.Combine(developerDirectory, "index.txt");
 
-            string serverUriIndexTXT = "http://download.vendor.example/md70/RAACA/html" + htmlVersionString + "/index.txt";
+            string serverUriIndexTXT = "https://download.vendor.example/md70/RAACA/html" + htmlVersionString + "/index.txt";
 
             string[] fileNames = new string[] { };
 
@@ -970,7 +970,7 @@ namespace keydepositor
 
             if (System.IO.File.Exists(htmlFilePath))
             {
-                string serverURI = "http://download.vendor.example/md70/RAACA/html" + htmlVersionString + "/" + fileName;
+                string serverURI = "https://download.vendor.example/md70/RAACA/html" + htmlVersionString + "/" + fileName;
 
                 if (fileName.EndsWith("png"))
                 {
@@ -994,7 +994,7 @@ namespace keydepositor
             }
             else
             {
-                string serverURI = "http://download.vendor.example/md70/RAACA/html" + htmlVersionString + "/" + fileName;
+                string serverURI = "https://download.vendor.example/md70/RAACA/html" + htmlVersionString + "/" + fileName;
                 Console.WriteLine(serverURI);
 
                 if (fileName.EndsWith("png"))

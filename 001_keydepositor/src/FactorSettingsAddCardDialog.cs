@@ -167,9 +167,9 @@ namespace keydepositor
                     }
                     else
                     {
-                        // Text that is not a decimal long is stored unchanged. The error toast is
-                        // shown, but the factor is still saved and the dialog closes.
-                        finalString = this.mFactorValue.Text;
+                        // Text that is not a decimal long is refused with the error toast, and the
+                        // dialog stays open.
+                        return;
                     }
 
                     // Cards are stored in hex, so the lookup uses the hex text, as for a card

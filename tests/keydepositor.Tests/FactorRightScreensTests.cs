@@ -67,6 +67,10 @@ namespace keydepositor.Tests
             var db = StartOn("FactorSettingsActivity");
             Device.Run("menu menu_addcardFactor");
             Assert.Contains("toast: Toast message invalid factorvalue blank", Device.Run("tap btn_positive"));
+            // Text that is no decimal number is refused too, and the dialog stays open.
+            Device.Run("type et_factor_add_value 12ab");
+            Assert.StartsWith("== dialog FactorSettingsAddCardDialog", Device.Run("tap btn_positive"));
+            Assert.Null(db.DBGetFactor(1));
             Device.Run("type et_factor_add_value 2587");
             Device.Run("tap btn_positive");
             Settle("FactorSettingsActivity");

@@ -142,7 +142,8 @@ namespace keydepositor
             
 			if (_timerC == 0)
 			{
-				Dismiss();
+				// The timer ticks on a pool thread; the dialog is closed on the UI thread.
+				Activity?.RunOnUiThread(() => Dismiss());
 			}
 
 

@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using Android.Runtime;
 using keydepositor.Config;
 using Xunit;
 
@@ -163,6 +164,12 @@ namespace keydepositor.Tests
             string screen = Until("start StatisticActivity", "Key 2");
             Assert.Contains("0: Key 1 | 2d 00:0", screen);
             Assert.Contains("1: Key 2 | 7d 00:00:00", screen);
+
+            // Key 2, out before the range and returned three days ago, then out since: 7 days and today.
+            RACSEventDataBase.Instance.EDBAddEventWithFob(9, Day(-3), "102", 1, 2, "", 0);
+            Device.Run("tap saveBtn");
+            Device.WaitFor(() => (screen = HostShell.Screen()).StartsWith("== StatisticActivity"));
+            Assert.Contains("1: Key 2 | 7d", screen);
         }
 
         [Fact]

@@ -157,14 +157,15 @@ namespace keydepositor.Activities
                         if (evtlist[i].Type == 9 || evtlist[i].Type == 21 || evtlist[i].Type == 28)
                         {
                             
-                            // When a closing event comes first, the key's time is set to 0 and
-                            // nothing is added for the span before it.
+                            // When a closing event comes first, the key was out from the range
+                            // start, and its time is the span from the start to this closing.
                             if (i == 0)
                             {
 
                                 AnaliseResult.Where(w => w.KeyId == item.ID).ToList().ForEach(s => s.Time = 0);
                                 TimeSpan ftemp = evtlist[i].Date - fromdt;
                                 var ctemp = ftemp.TotalSeconds;
+                                AnaliseResult.Where(w => w.KeyId == item.ID).ToList().ForEach(s => s.Time = (long)ctemp);
 
                             }
                             else

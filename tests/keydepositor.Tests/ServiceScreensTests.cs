@@ -192,7 +192,15 @@ namespace keydepositor.Tests
             Assert.Contains("100: Close", Device.Run("tap StateButton7"));
             Device.Run("dialog positive");
 
+            // The second cabinet's row opens its own door (901, not on this bus), not the first's.
+            ControllerStates.Instance.CabinetList.Add(new Config.RKDScabinet("Cabinet 2"));
             Device.Run("start ServiceCabinetActivity");
+            Device.Run("longrow service_cabinetRecyclerView 1");
+            Device.Run("ctx 0");
+            Device.WaitFor(() => HostShell.Screen().StartsWith("== ServiceCabinetActivity"));
+            Thread.Sleep(1000);
+            Device.WaitFor(() => KeySlotBus.Instance.mFrameToSendList.Count == 0 && !KeySlotBus.Instance.mFrameSending);
+            Assert.NotEqual("NO:AL", devices.Value(900, Const485.MCX_doorlock));
             Device.Run("longrow service_cabinetRecyclerView 0");
             Device.Run("ctx 0");
             Device.WaitFor(() => devices.Value(900, Const485.MCX_doorlock) == "NO:AL");
@@ -240,13 +248,15 @@ namespace keydepositor.Tests
             Device.Run("start ServiceSlotReplaceActivity");
             // The scan of the whole bus takes about 40 s.
             Assert.True(SpinWait.SpinUntil(() => { Thread.Sleep(200); return HostShell.Screen().StartsWith("== ServiceSlotReplaceActivity"); }, 90000));
+            // Row 3 is the first row of the next module: column 4 there is 203.
+            Device.Run("pick service_deviceRowSpinner 2");
             Device.Run("pick service_deviceColSpinner 3");
             string screen = Device.Run("tap saveBtn");
             Device.WaitFor(() => (screen += HostShell.Screen()).Contains("toast: S Complite"));
-            Assert.Contains("103 MCT82CH config 101=103;", devices.Status());
+            Assert.Contains("203 MCT82CH config 101=203;", devices.Status());
             Assert.DoesNotContain("912 ", devices.Status());
             // Silent, the new module stays out of the other tests' detection.
-            devices.Silence(103, true);
+            devices.Silence(203, true);
         }
     }
 }

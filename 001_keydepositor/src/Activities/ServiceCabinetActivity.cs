@@ -55,27 +55,27 @@ namespace keydepositor.Activities
             switch (menuItemIndex)
             {
                 case 0:
-                    // OpenCabinet receives the menu item id, which is 0 in this case.
-                    OpenCabinet(menuItemIndex);
+                    // OpenCabinet receives the long-pressed row, the cabinet's index.
+                    OpenCabinet(info.Position);
                     break;
             }
             return true;
         }
 
-        private void OpenCabinet(int menuItemIndex)
+        private void OpenCabinet(int cabinetIndex)
         {
             progress = ProgressDialog.Show(this, GetString(Resource.String.sWait), GetString(Resource.String.sLoading), false);
-            ThreadPool.QueueUserWorkItem(o => ProceedOpenCabinet(menuItemIndex));
+            ThreadPool.QueueUserWorkItem(o => ProceedOpenCabinet(cabinetIndex));
         }
 
         /// <summary>
         /// The open command is sent three times, 500 ms apart, for about one second in total. This
         /// runs on a pool thread, so the sleeps do not block the UI.
         /// </summary>
-        private void ProceedOpenCabinet(int menuItemIndex)
+        private void ProceedOpenCabinet(int cabinetIndex)
         {
             List<int> l = new List<int>();
-            l.Add(menuItemIndex);
+            l.Add(cabinetIndex);
             ControllerStates.Instance.OpenDoorsSelective(l, true);
             Thread.Sleep(500);
             ControllerStates.Instance.OpenDoorsSelective(l, true);

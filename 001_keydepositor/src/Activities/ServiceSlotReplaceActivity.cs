@@ -58,8 +58,8 @@ namespace keydepositor.Activities
         private void _button_Click(object sender, EventArgs e)
         {
             // ArrayAdapter item ids are positions, so the column value is zero-based. Rows 2 and 4
-            // add 8, then 100 is added. Column 3 in row 2 gives 2 + 8 + 100 = 110. Column 1 in row
-            // 1 gives 100.
+            // add 8, then 100 is added, 200 for rows 3 and 4 (the module after). Column 3 in row 2
+            // gives 2 + 8 + 100 = 110, column 6 in row 3 gives 205. Column 1 in row 1 gives 100.
             long column = _SpinnerCol.SelectedItemId;
             long row = _SpinnerRow.SelectedItemId + 1;
             long valnerio = column;
@@ -67,7 +67,7 @@ namespace keydepositor.Activities
             {
                 valnerio = column + 8;
             }
-            valnerio = valnerio + 100;
+            valnerio = valnerio + (row > 2 ? 200 : 100);
             bool tf = false;
             // An address already reported by the scan is refused.
             foreach (var item in detectedDevices)

@@ -495,10 +495,10 @@ namespace keydepositor
                                 RACSEventDataBase.Instance.EDBAddEvent((int)RACSEventDataBase.EventType.CONFIG_KEY_SLOT_OPEN, ControllerStates.Instance.DTString(DateTime.Now), rp.HumanId.ToString(), 0, "", (int)MainActivity.USER.ADMIN);
                                 EPSOcomm.ValnerioFrameObj fob = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotOpen"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
-                                KeySlotBus.Instance.mFrameToSendList.Add(fob);
+                                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(fob);
                                 fob = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
-                                KeySlotBus.Instance.mFrameToSendList.Add(fob);
+                                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(fob);
                                 KeySlotBus.Instance.mFrameToSend = true;
                             }
                             else
@@ -506,10 +506,10 @@ namespace keydepositor
                                 RACSEventDataBase.Instance.EDBAddEvent((int)RACSEventDataBase.EventType.CONFIG_KEY_SLOT_CLOSE, ControllerStates.Instance.DTString(DateTime.Now), rp.HumanId.ToString(), 0, "", (int)MainActivity.USER.ADMIN);
                                 EPSOcomm.ValnerioFrameObj fob1 = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotClose"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
-                                KeySlotBus.Instance.mFrameToSendList.Add(fob1);
+                                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(fob1);
                                 fob1 = new EPSOcomm.ValnerioFrameObj(rp.Id, rp.HumanId, 0x01, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
                                 if (KeySlotBus.Instance.mFrameToSendListLock) System.Threading.Thread.Sleep(30);
-                                KeySlotBus.Instance.mFrameToSendList.Add(fob1);
+                                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(fob1);
                                 KeySlotBus.Instance.mFrameToSend = true;
                             }
                             res = 0;

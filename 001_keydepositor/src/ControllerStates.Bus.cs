@@ -149,7 +149,7 @@ namespace keydepositor
         {
             if (KeySlotBus.Instance.mFrameToSendListLock)
                 Thread.Sleep(30);
-            KeySlotBus.Instance.mFrameToSendList.Add(new ValnerioFrameObj(id, humanId, 1, 0, parameter));
+            lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(new ValnerioFrameObj(id, humanId, 1, 0, parameter));
         }
 
         /// <summary>

@@ -58,14 +58,14 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
 
                 valnerioFrameObj = new ValnerioFrameObj(slot.Id, slot.HumanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOff"));
                 if (KeySlotBus.Instance.mFrameToSendListLock)
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
             }
 
 
@@ -97,13 +97,13 @@ namespace keydepositor
                     {
                         Thread.Sleep(30);
                     }
-                    KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
+                    lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
                     valnerioFrameObj = new ValnerioFrameObj(slot.Id, slot.HumanId, 1, 0, Const485.VALNERIO485SVEnum("KeySlotLedDisarmOn"));
                     if (KeySlotBus.Instance.mFrameToSendListLock)
                     {
                         Thread.Sleep(30);
                     }
-                    KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
+                    lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(valnerioFrameObj);
                     KeySlotBus.Instance.mFrameToSend = true;
                 }
                 else

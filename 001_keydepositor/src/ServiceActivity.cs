@@ -122,7 +122,7 @@ namespace keydepositor
 				if (KeySlotBus.Instance.mFrameToSendListLock) {
 					System.Threading.Thread.Sleep (30);
 				}
-				KeySlotBus.Instance.mFrameToSendList.Add (fr);
+				lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add (fr);
 				Android.Util.Log.Debug("#########","serviceSend2" + Id);
 				KeySlotBus.Instance.mFrameToSend = true;
 				// Spaces frames 200 ms apart, so the whole run takes about 200 ms per slot.
@@ -138,7 +138,7 @@ namespace keydepositor
 			if (KeySlotBus.Instance.mFrameToSendListLock) {
 				System.Threading.Thread.Sleep (30);
 			}
-			KeySlotBus.Instance.mFrameToSendList.Add (fr);
+			lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add (fr);
 			Thread.Sleep(250);
 			KeySlotBus.Instance.mFrameToSend = true;
 		}

@@ -76,7 +76,7 @@ namespace keydepositor
                             {
                                 System.Threading.Thread.Sleep(30);
                             }
-                            KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
+                            lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
                         }
                         if (ControllerStates.Instance.SHoption == false)
                         {
@@ -87,7 +87,7 @@ namespace keydepositor
                                 {
                                     System.Threading.Thread.Sleep(30);
                                 }
-                                KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
+                                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
                             }
                         }
 
@@ -102,7 +102,7 @@ namespace keydepositor
                             {
                                 System.Threading.Thread.Sleep(30);
                             }
-                            KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
+                            lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
                         }
 
                         if (ControllerStates.Instance.SHoption == false)
@@ -114,7 +114,7 @@ namespace keydepositor
                                 {
                                     System.Threading.Thread.Sleep(30);
                                 }
-                                KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
+                                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(toSendFrame);
                             }
                         }
 

@@ -64,7 +64,7 @@ namespace keydepositor
             {
                 Thread.Sleep(30);
             }
-            KeySlotBus.Instance.mFrameToSendList.Add(packet);
+            lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             // This flag tells the bus loop there is something to send. It is set only after the
             // frame is already in the list.
             KeySlotBus.Instance.mFrameToSend = true;
@@ -77,7 +77,7 @@ namespace keydepositor
             {
                 Thread.Sleep(30);
             }
-            KeySlotBus.Instance.mFrameToSendList.Add(packet);
+            lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             KeySlotBus.Instance.mFrameToSend = true;
         }
 
@@ -91,7 +91,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
             else
             {
@@ -100,7 +100,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
 
             // The flag flips after queuing, so it matches the frame just sent.
@@ -118,7 +118,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
             else
             {
@@ -127,7 +127,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
 
             _orange = !_orange;
@@ -145,7 +145,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
             else
             {
@@ -154,7 +154,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
 
             _green = !_green;
@@ -172,7 +172,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
             else
             {
@@ -181,7 +181,7 @@ namespace keydepositor
                 {
                     Thread.Sleep(30);
                 }
-                KeySlotBus.Instance.mFrameToSendList.Add(packet);
+                lock (KeySlotBus.Instance.mFrameToSendList) KeySlotBus.Instance.mFrameToSendList.Add(packet);
             }
 
             _red = !_red;

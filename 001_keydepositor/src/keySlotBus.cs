@@ -1356,11 +1356,14 @@ namespace keydepositor
                                 // mFrameToSend setter reads this flag.
                                 mFrameToSendListLock = true;
                                 ControllerStates.Instance.loopstate = 896;
-                                // The frames are copied and the shared list emptied, so frames
-                                // queued during sending stay in mFrameToSendList for a later
-                                // flush.
-                                li = new List<ValnerioFrameObj>(mFrameToSendList);  //prekopirovanie zaznamov z listu do listu
-                                mFrameToSendList.Clear();  //vymazanie originalneho listu
+                                // The frames are copied and the shared list emptied under the
+                                // list's lock, which every sender takes to add, so frames queued
+                                // during sending stay in mFrameToSendList for a later flush.
+                                lock (mFrameToSendList)
+                                {
+                                    li = new List<ValnerioFrameObj>(mFrameToSendList);  //prekopirovanie zaznamov z listu do listu
+                                    mFrameToSendList.Clear();  //vymazanie originalneho listu
+                                }
                                 mFrameToSendListLock = false;
                                 ControllerStates.Instance.loopstate = 905;
                                 mFrameToSend = false; //znovu cekat

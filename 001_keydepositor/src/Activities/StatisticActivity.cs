@@ -162,7 +162,6 @@ namespace keydepositor.Activities
                             if (i == 0)
                             {
 
-                                AnaliseResult.Where(w => w.KeyId == item.ID).ToList().ForEach(s => s.Time = 0);
                                 TimeSpan ftemp = evtlist[i].Date - fromdt;
                                 var ctemp = ftemp.TotalSeconds;
                                 AnaliseResult.Where(w => w.KeyId == item.ID).ToList().ForEach(s => s.Time = (long)ctemp);
